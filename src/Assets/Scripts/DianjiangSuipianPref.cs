@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class DianjiangSuipianPref : MonoBehaviour
+{
+    public UILabel spname;
+    public UILabel spnum;
+
+	// Use this for initialization
+	void Start ()
+    {
+    
+	}
+	
+	// Update is called once per frame
+	void Update ()
+    {
+    
+	}
+
+    public void Updateshow(string info)
+    {
+        string[] ss=info.Split(',');
+        spname.text = ss[0];
+
+        int iii=1;
+        if (ss[1] == "SSR")
+            iii = 1;
+        else if (ss[1] == "SR")
+        {
+            iii = 2;
+        }
+        else if (ss[1] == "R")
+        {
+            iii = 3;
+        }
+        else if (ss[1] == "N")
+        {
+            iii = 4;
+        }
+
+        if (ss.Length > 2 && ss[2] == "UP")
+            iii *= 3;
+        spnum.text = "碎片x"+iii;
+
+        SGManager.ChangeColor(spname, ss[1]);
+    }
+}

@@ -1,0 +1,6 @@
+internal enum ErrorCode
+{
+	Success = 0,
+	ConnectError = -1,
+	TimeOutError = -2,
+}

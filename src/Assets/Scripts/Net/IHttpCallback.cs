@@ -1,0 +1,4 @@
+public interface IHttpCallback
+{
+	void OnHttpRespond (HttpPackage package);
+}

@@ -1,0 +1,5 @@
+public enum NetworkType
+{
+	Http = 0,
+	Socket = 1,
+}

@@ -1,0 +1,5 @@
+public enum ResponseContentType
+{
+	Stream = 0,
+	Json = 1,
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class GameSTipManager : MonoBehaviour
+{
+	public static GameSTipManager _intance;
+	public GameObject pref;
+	public GameObject bg;
+	public List<string> lists = new List<string> ();
+	void Awake ()
+	{
+		_intance = this;
+	}
+	// Use this for initialization
+	void Start ()
+	{
+	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		if (lists.Count > 0) {
+			GameObject gs = NGUITools.AddChild (bg, pref);
+			gs.transform.position = Vector3.zero;
+			gs.GetComponent<FightTipPref> ().PlayAnim (lists [0], "w");
+			lists.Remove (lists [0]);
+		}
+	}
+
+	public void Add (string s)
+	{
+		lists.Add (s);		
+	}
+}
