@@ -47,6 +47,7 @@ public class SGStartManager : MonoBehaviour {
 
         PlayerPrefs.SetString("sgbanben", "ad1.0");
         int nowserver = PlayerPrefs.GetInt("nowserver");
+        NetWriter.initurl = SGManager._instance.url;
         NetWriter.SetUrl();
         SetAction1999("getnowserver", nowserver + "," + PlayerPrefs.GetString("sgbanben"));
         if (nowserver == 0)
@@ -449,6 +450,7 @@ public class SGStartManager : MonoBehaviour {
 
     public void TestCallBack(ActionResult result)
     {
+        issending = false;
         string testpa = result.Get<string>("testpa");
         int actionstatus = result.Get<int>("actionstatus");
         if (actionstatus == 404)

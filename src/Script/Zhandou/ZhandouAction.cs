@@ -31,6 +31,7 @@ public ZhandouAction(string tp,string stats,string skn,int aposc,string bag,stri
         }
     }
 }
+public ZhandouAction(string t,string stas,string a):this(t,string.Empty,a,0){status = stas;}
 public ZhandouAction(string t,string stas,string a,int apos){
     status = stas;
     type = t;

@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+
+// The start: does the scene's part (the root objects, the managers on the objects where the scripts expect them,
+// the inspector settings) and runs the frame loop on the typed commands.
+public static class Program
+{
+    public static string url = Environment.GetEnvironmentVariable("SANGUO_URL") ?? "127.0.0.1:9001";
+
+    public static void Main(string[] args)
+    {
+        Console.OutputEncoding = System.Text.Encoding.UTF8;
+        Loop.Load(BuildScene);
+        Loop.Run(Console.In, Console.Out);
+    }
+
+    public static void BuildScene()
+    {
+        SGManager sg = new GameObject("SGManager").AddComponent<SGManager>();
+        sg.url = url;
+        new GameObject("FriendsManager").AddComponent<FriendsManager>();
+        new GameObject("AllSTipManager").AddComponent<AllSTipManager>().bg.SetActive(true);
+        new GameObject("GameSTipManager").AddComponent<GameSTipManager>().bg.SetActive(true);
+        new GameObject("FightTipManager").AddComponent<FightTipManager>();
+        sg.startgame.AddComponent<SGStartManager>();
+        SGGameManager game = sg.sggame.AddComponent<SGGameManager>();
+        game.team.AddComponent<TeamManager>();
+        game.pvpteam.AddComponent<PvpTeamManager>();
+        sg.register.AddComponent<RegisterTest>();
+        sg.mywujiangs.AddComponent<MyWujiangsManager>();
+        sg.wujianginfodesc.AddComponent<WujiangInfoManager>();
+        sg.jianghuninfodesc.AddComponent<JianghunInfoManager>();
+        sg.guanqiaDesc.AddComponent<GuanqiaDescManager>();
+        sg.chuzhan.AddComponent<ChuzhanzhunbeiManager>();
+        sg.zhandou.AddComponent<ZhandouManager>();
+        sg.zhandoumap.AddComponent<ZhandouMapManager>();
+        sg.zhandouresult.AddComponent<ZhandouResultManager>();
+        sg.startgame.SetActive(true);
+    }
+}
