@@ -22,7 +22,7 @@ public static class Program
         new GameObject("AllSTipManager").AddComponent<AllSTipManager>().bg.SetActive(true);
         new GameObject("GameSTipManager").AddComponent<GameSTipManager>().bg.SetActive(true);
         new GameObject("FightTipManager").AddComponent<FightTipManager>();
-        sg.startgame.AddComponent<SGStartManager>();
+        sg.startgame.AddComponent<SGStartManager>().serverGrid.SetActive(true);
         SGGameManager game = sg.sggame.AddComponent<SGGameManager>();
         game.team.AddComponent<TeamManager>();
         game.pvpteam.AddComponent<PvpTeamManager>();

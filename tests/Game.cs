@@ -17,7 +17,7 @@ static class Game
         Loop.logFile = Path.Combine(Loop.prefsFolder, "log.txt");
         Loop.throwErrors = true;
         Loop.Seed(1);
-        Program.url = url;
+        Program.url = url ?? Program.url;
         Loop.Load(Program.BuildScene);
     }
 
@@ -31,9 +31,27 @@ static class Game
         return sb.ToString();
     }
 
+    // The screen while the toast or tip that the commands bring is shown; then the toast is let go.
+    public static string TipAfter(params string[] commands)
+    {
+        Do(commands);
+        Do("wait 0.5");
+        string screen = Screen;
+        Do("wait 3");
+        return screen;
+    }
+
     public static string Screen
     {
         get { return Loop.ScreenText(); }
+    }
+
+    // The server stand-in on a free loopback port, set as the game's login server.
+    public static Server.GameServer Serve()
+    {
+        Server.GameServer server = Server.GameServer.Start(FreePort());
+        Program.url = "127.0.0.1:" + server.Port;
+        return server;
     }
 
     public static int FreePort()

@@ -13,9 +13,10 @@ public class StartScreenTests
     public void G3_NoServerShowsDisconnectedTipAndATapTriesAgain()
     {
         Game.Start(NoServer());
+        Game.Do("wait 0.1");
         Assert.Contains("SGManager/DiaoxianTip\n", Game.Screen);
         SGManager first = SGManager._instance;
-        Game.Do("tap");
+        Game.Do("tap", "wait 0.1");
         Assert.NotSame(first, SGManager._instance);
         Assert.Contains("SGManager/DiaoxianTip\n", Game.Screen);
     }
@@ -36,33 +37,24 @@ public class StartScreenTests
         Assert.DoesNotContain("gameintroInter", Game.Screen);
     }
 
-    static string TipAfter(params string[] commands)
-    {
-        Game.Do(commands);
-        Game.Do("wait 0.5");
-        string screen = Game.Screen;
-        Game.Do("wait 3");
-        return screen;
-    }
-
     [Fact]
     public void S6S7_IdAndPasswordChecksShowTheirTips()
     {
         Game.Start(NoServer());
-        Assert.Contains("bg/pref: 帐号长度不符", TipAfter("type loginidinput 1380000", "type loginpswinput 123456", "click SGStartManager ChangeIdLogin"));
-        Assert.Contains("bg/pref: 密码长度不符", TipAfter("type loginidinput 13800000001", "type loginpswinput 12345", "click SGStartManager ChangeIdLogin"));
-        Assert.Contains("bg/pref: 不能含有,", TipAfter("type loginidinput 1380000000,", "click SGStartManager ChangeIdLogin"));
-        Assert.Contains("bg/pref: 密码长度不符", TipAfter("type bindidinput 13800000001", "type bindpdwinput 12345678901234567", "click SGStartManager BindIdSure"));
-        Assert.Contains("bg/pref: 不能含有,", TipAfter("type bindidinput 13800000001", "type bindpdwinput 1234,56", "click SGStartManager BindIdSure"));
+        Assert.Contains("bg/pref: 帐号长度不符", Game.TipAfter("type loginidinput 1380000", "type loginpswinput 123456", "click SGStartManager ChangeIdLogin"));
+        Assert.Contains("bg/pref: 密码长度不符", Game.TipAfter("type loginidinput 13800000001", "type loginpswinput 12345", "click SGStartManager ChangeIdLogin"));
+        Assert.Contains("bg/pref: 不能含有,", Game.TipAfter("type loginidinput 1380000000,", "click SGStartManager ChangeIdLogin"));
+        Assert.Contains("bg/pref: 密码长度不符", Game.TipAfter("type bindidinput 13800000001", "type bindpdwinput 12345678901234567", "click SGStartManager BindIdSure"));
+        Assert.Contains("bg/pref: 不能含有,", Game.TipAfter("type bindidinput 13800000001", "type bindpdwinput 1234,56", "click SGStartManager BindIdSure"));
     }
 
     [Fact]
     public void S8_NicknameChecksAndRandomName()
     {
         Game.Start(NoServer());
-        Assert.Contains("bg/pref: 不能超过5个字", TipAfter("type createinput 赵子龙常山人", "click SGStartManager CreateSure"));
-        Assert.Contains("bg/pref: 不能含有X,x", TipAfter("type createinput 赵x", "click SGStartManager CreateSure"));
-        Assert.Contains("bg/pref: 昵称只能是汉字字母和数字组成", TipAfter("type createinput 赵-云", "click SGStartManager CreateSure"));
+        Assert.Contains("bg/pref: 不能超过5个字", Game.TipAfter("type createinput 赵子龙常山人", "click SGStartManager CreateSure"));
+        Assert.Contains("bg/pref: 不能含有X,x", Game.TipAfter("type createinput 赵x", "click SGStartManager CreateSure"));
+        Assert.Contains("bg/pref: 昵称只能是汉字字母和数字组成", Game.TipAfter("type createinput 赵-云", "click SGStartManager CreateSure"));
         Game.Do("click SGStartManager OnClickSuijiName");
         string name = SGStartManager._instance.createinput.value;
         Assert.InRange(name.Length, 3, 6);

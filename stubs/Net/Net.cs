@@ -1,5 +1,5 @@
 // Small replacement of the Scut-style network client: each action is posted over HTTP as a flat JSON object
-// (actionId, the parameters, Sid, Pid/Password) and the flat JSON reply comes back as an ActionResult.
+// (actionId, the parameters, Sid, Pid/Password) and the flat JSON reply comes back as an ActionResult in the next frame.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -62,7 +62,7 @@ public class Net
         {
             NetWriter.sid = sid;
         }
-        callback(result);
+        UnityEngine.Loop.later.Add(() => callback(result));
     }
 }
 

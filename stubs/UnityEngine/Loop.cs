@@ -17,6 +17,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static bool tapped;
         internal static bool reload;
+        internal static readonly List<Action> later = new List<Action>();
         static Action scene;
 
         static Loop()
@@ -40,12 +41,30 @@ namespace UnityEngine
             scene = build;
             roots.Clear();
             behaviours.Clear();
+            later.Clear();
             build();
             Frame();
         }
 
         public static void Frame()
         {
+            Action[] due = later.ToArray();
+            later.Clear();
+            foreach (Action a in due)
+            {
+                try
+                {
+                    a();
+                }
+                catch (Exception e)
+                {
+                    Debug.Log(e);
+                    if (throwErrors)
+                    {
+                        throw;
+                    }
+                }
+            }
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (Live(mb) && mb.gameObject.activeInHierarchy && !mb.started)
