@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 // The start: does the scene's part (the root objects, the managers on the objects where the scripts expect them,
@@ -18,7 +19,9 @@ public static class Program
     {
         SGManager sg = new GameObject("SGManager").AddComponent<SGManager>();
         sg.url = url;
-        new GameObject("FriendsManager").AddComponent<FriendsManager>();
+        sg.mywujiangsGrid.SetActive(true);
+        sg.mysuipiansGrid.SetActive(true);
+        new GameObject("FriendsManager").AddComponent<FriendsManager>().wujianginfoInter = sg.wujianginfodesc;
         new GameObject("AllSTipManager").AddComponent<AllSTipManager>().bg.SetActive(true);
         new GameObject("GameSTipManager").AddComponent<GameSTipManager>().bg.SetActive(true);
         new GameObject("FightTipManager").AddComponent<FightTipManager>();
@@ -27,8 +30,10 @@ public static class Program
         game.team.AddComponent<TeamManager>();
         game.pvpteam.AddComponent<PvpTeamManager>();
         sg.register.AddComponent<RegisterTest>();
-        sg.mywujiangs.AddComponent<MyWujiangsManager>();
-        sg.wujianginfodesc.AddComponent<WujiangInfoManager>();
+        MyWujiangsManager heroes = sg.mywujiangs.AddComponent<MyWujiangsManager>();
+        Fill(heroes.peiyanglist, heroes.peiyang, 7);
+        WujiangInfoManager info = sg.wujianginfodesc.AddComponent<WujiangInfoManager>();
+        Fill(info.jheplist, info.gameObject, 6);
         sg.jianghuninfodesc.AddComponent<JianghunInfoManager>();
         sg.guanqiaDesc.AddComponent<GuanqiaDescManager>();
         sg.chuzhan.AddComponent<ChuzhanzhunbeiManager>();
@@ -36,5 +41,22 @@ public static class Program
         sg.zhandoumap.AddComponent<ZhandouMapManager>();
         sg.zhandouresult.AddComponent<ZhandouResultManager>();
         sg.startgame.SetActive(true);
+    }
+
+    // The list the scene wires: as many new children of parent as the scripts index.
+    static void Fill(List<GameObject> list, GameObject parent, int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            list.Add(parent.transform.GetChild(parent.transform.childCount).gameObject);
+        }
+    }
+
+    static void Fill<T>(List<T> list, GameObject parent, int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            list.Add(parent.transform.GetChild(parent.transform.childCount).gameObject.GetComponent<T>());
+        }
     }
 }

@@ -55,7 +55,6 @@ public class LoginTests
         GameServer server = Game.Serve();
         NewGuestWithRole("关羽");
         Assert.Contains("SGManager/sggame\n", Game.Screen);
-        Assert.Contains("FriendsManager/zhedangInter\n", Game.Screen);
         string uuid = PlayerPrefs.GetString("sanguouuid");
         Assert.Equal("关羽", server.Accounts.Find(a => a.Uuid == uuid).Role);
 

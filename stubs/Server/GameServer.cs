@@ -17,6 +17,8 @@ namespace Server
         public string Uuid = "";
         public string Role = "";
         public long FrozenUntil;
+        public string UserId = "";
+        public Dictionary<string, string> Data = new Dictionary<string, string>();
     }
 
     public class GameServer
@@ -29,6 +31,8 @@ namespace Server
         public List<string> Skills = new List<string>();
         public List<Account> Accounts = new List<Account>();
         public Dictionary<string, Account> Sessions = new Dictionary<string, Account>();
+        public Dictionary<string, string> StartData = new Dictionary<string, string>();
+        public Dictionary<string, string> Globals = new Dictionary<string, string>();
 
         private HttpListener listener;
         private readonly object gate = new object();
@@ -82,8 +86,31 @@ namespace Server
                     case "account":
                         Accounts.Add(new Account { Id = f[0], Psw = f[1], Uuid = f[2], Role = f[3], FrozenUntil = long.Parse(f[4]) });
                         break;
+                    case "start":
+                        sp = val.IndexOf(' ');
+                        StartData[sp < 0 ? val : val.Substring(0, sp)] = sp < 0 ? "" : val.Substring(sp + 1);
+                        break;
+                    default: Globals[kind] = val; break;
                 }
             }
+            foreach (Account acc in Accounts)
+            {
+                GiveRole(acc, acc.Role);
+            }
+        }
+
+        // A new role starts with the data file's starting account.
+        private void GiveRole(Account acc, string name)
+        {
+            acc.Role = name;
+            acc.UserId = (10000 + Accounts.IndexOf(acc) + 1).ToString();
+            acc.Data = new Dictionary<string, string>(StartData);
+        }
+
+        private string Part(Dictionary<string, string> d, string key)
+        {
+            string v;
+            return d.TryGetValue(key, out v) ? v : "";
         }
 
         private void Loop()
@@ -187,7 +214,28 @@ namespace Server
         // The in-game action (SGGameManager.SetAction2000); acc is the session's account (null without a session).
         private Dictionary<string, object> Action2000(Account acc, string cmd, string args)
         {
-            return Reply(cmd, 0, "");
+            if (acc == null)
+            {
+                return Reply(cmd, 0, "请先登录");
+            }
+            Dictionary<string, object> r = Reply(cmd, 1, "");
+            switch (cmd)
+            {
+                case "init":
+                    foreach (string key in new string[] { "jhs", "wjs", "ziyuan", "map", "dj", "zhudi", "tks", "acs", "umail", "ufd", "uzdrk" })
+                    {
+                        r[key] = Part(acc.Data, key);
+                    }
+                    foreach (string key in new string[] { "kachiinfo", "huodonginfo", "guanqialvchanchuinfo" })
+                    {
+                        r[key] = Part(Globals, key);
+                    }
+                    r["id"] = acc.UserId;
+                    r["timechuo"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+                    r["wujiangskillinfo"] = string.Join("|", Skills);
+                    return r;
+            }
+            return Reply(cmd, 0, "unknown command " + cmd);
         }
 
         private Dictionary<string, object> Action1999(string cmd, string[] a)
@@ -260,7 +308,7 @@ namespace Server
                         acc = new Account { Uuid = a[0] };
                         Accounts.Add(acc);
                     }
-                    acc.Role = name;
+                    GiveRole(acc, name);
                     return WithSession(Reply(cmd, 1, ""), acc);
                 }
                 case "bindid":
@@ -352,7 +400,7 @@ namespace Server
             {
                 return new Dictionary<string, object> { { "actionstatus", 0 }, { "pstr", "昵称已存在" } };
             }
-            acc.Role = name;
+            GiveRole(acc, name);
             return WithSession(new Dictionary<string, object> { { "actionstatus", 1 }, { "UserID", acc.Id } }, acc);
         }
 

@@ -159,7 +159,8 @@ namespace UnityEngine
             return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
         }
 
-        // What an object shows: its label's text, sprite's name or input's value; null where it has none of them.
+        // What an object shows: its label's text, sprite's name or input's value (nothing while fully transparent);
+        // null where it has none of them.
         static string Shown(GameObject go)
         {
             foreach (Component c in go.components)
@@ -167,9 +168,10 @@ namespace UnityEngine
                 foreach (string member in new string[] { "text", "spriteName", "value" })
                 {
                     PropertyInfo p = c.GetType().GetProperty(member);
+                    PropertyInfo alpha = c.GetType().GetProperty("alpha");
                     if (p != null && p.PropertyType == typeof(string))
                     {
-                        return (string)p.GetValue(c) ?? string.Empty;
+                        return alpha != null && (float)alpha.GetValue(c) <= 0 ? string.Empty : (string)p.GetValue(c) ?? string.Empty;
                     }
                 }
             }

@@ -30,6 +30,38 @@ public class MyWujiangsManager : MonoBehaviour
         _instance = this;
     }
 
+    void OnEnable()
+    {
+        SGManager._instance.UpdateShowMywujiangs(string.Empty);
+    }
+
+    public void OpenWujiangInfo()
+    {
+        SGManager._instance.wujianginfodesc.SetActive(true);
+        WujiangInfoManager._instance.Init(selectedWJ);
+    }
+
+    // Training: "shengji" (level-up) or "shengxing" (star-up); the list shows the heroes that may be material.
+    public void OpenPeiyang(string type)
+    {
+        peiyangType = type;
+        peiyang.SetActive(true);
+        for (int j = 1; j < peiyanglist.Count; j++)
+        {
+            peiyanglist[j].SetActive(false);
+        }
+        peiyangexp.text = "0/" + SGManager._instance.GetExpByLevel(selectedWJ.level, selectedWJ.name);
+        peiyanglv2.text = "Lv." + selectedWJ.level;
+        peiyangneedgold.text = "0";
+        SGManager._instance.JiazaiWujiangsStart(SGManager._instance.mywujiangsGrid, SGManager._instance.wujiangs, type);
+    }
+
+    public void PeiyangBack()
+    {
+        peiyang.SetActive(false);
+        SGManager._instance.UpdateShowMywujiangs(SGManager._instance.currentur);
+    }
+
     public void UpdateJianghuns(List<Jianghun> list)
     {
     }

@@ -35,10 +35,75 @@ public class SGGameManager : MonoBehaviour
     public void GameCallBack(ActionResult result)
     {
         isSending = false;
-        if (result.Get<int>("actionstatus") == 404)
+        string testpa = result.Get<string>("testpa");
+        int actionstatus = result.Get<int>("actionstatus");
+        if (actionstatus == 404)
         {
             SGManager._instance.Diaoxian();
+            return;
         }
+        if (testpa == "init")
+        {
+            Init(result);
+        }
+        SGManager sg = SGManager._instance;
+        sg.JianghunAdds(Str(result, "jhadds"));
+        sg.JianghunChanges(Str(result, "jhchanges"));
+        sg.JianghunRemoves(Str(result, "jhremoves"));
+        sg.WujiangAdds(Str(result, "wjadds"));
+        sg.WujiangChanges(Str(result, "wjchanges"));
+        sg.WujiangRemoves(Str(result, "wjremoves"));
+        if (sg.mywujiangs.activeInHierarchy && (Str(result, "wjadds") + Str(result, "wjchanges") + Str(result, "wjremoves")) != string.Empty)
+        {
+            sg.UpdateShowMywujiangs(sg.currentur);
+        }
+    }
+
+    static string Str(ActionResult result, string key)
+    {
+        return result.Get<string>(key) ?? string.Empty;
+    }
+
+    static string[] Records(string s)
+    {
+        return s == string.Empty ? new string[0] : s.Split('|');
+    }
+
+    // The answer to init: the player's whole state.
+    void Init(ActionResult r)
+    {
+        SGManager sg = SGManager._instance;
+        sg.id = Str(r, "id");
+        sg.timesp = long.Parse(Str(r, "timechuo")) - SGManager.GetNowTimechuo();
+        if (Str(r, "wujiangskillinfo") != string.Empty)
+        {
+            sg.wujiangskillinfo.Clear();
+            foreach (string s in Records(Str(r, "wujiangskillinfo")))
+            {
+                sg.wujiangskillinfo.Add(new WujiangInfoSkill(s));
+            }
+        }
+        sg.GetMyWujiangs(Str(r, "jhs"), Str(r, "wjs"), Str(r, "ziyuan"), Str(r, "map"), Str(r, "dj"), Str(r, "zhudi"), Str(r, "tks"), Str(r, "acs"), Str(r, "umail"), Str(r, "ufd"));
+        sg.kachiinfo.Clear();
+        foreach (string s in Records(Str(r, "kachiinfo")))
+        {
+            sg.kachiinfo.Add(new KachiInfo(s));
+        }
+        sg.huodonginfo.Clear();
+        foreach (string s in Records(Str(r, "huodonginfo")))
+        {
+            sg.huodonginfo.Add(new Huodonginfo(s));
+        }
+        sg.guanqialvchanchuinfo.Clear();
+        foreach (string s in Records(Str(r, "guanqialvchanchuinfo")))
+        {
+            sg.guanqialvchanchuinfo[s.Split('=')[0]] = s.Split('=')[1];
+        }
+        if (Str(r, "uzdrk") != string.Empty)
+        {
+            sg.uzdrk = new Userzhudirank(Str(r, "uzdrk"));
+        }
+        FriendsManager._instance.zhedangInter.SetActive(false);
     }
 
     public void ChuzhengGo(string info)

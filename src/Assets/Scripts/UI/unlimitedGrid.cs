@@ -16,6 +16,10 @@ public class unlimitedGrid : MonoBehaviour
 
     public void creatItem()
     {
+        for (int i = transform.childCount - 1; i >= itemCount; i--)
+        {
+            Destroy(transform.GetChild(i).gameObject);
+        }
         for (int i = transform.childCount; i < itemCount; i++)
         {
             transform.GetChild(i);
