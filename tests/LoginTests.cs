@@ -28,6 +28,9 @@ public class LoginTests
         Assert.Contains("startgame/main\n", Game.Screen);
         Assert.Contains("startgame/currentserverl: 测试服", Game.Screen);
         Assert.Contains("startgame/getslistbtn\n", Game.Screen);
+        PlayerPrefs.SetInt("nowserver", 99);
+        Launch(true);
+        Assert.Contains("startgame/currentserverl: 测试服", Game.Screen);
         server.Version = "ad2.0";
         Launch();
         Assert.Contains("FriendsManager/tiplabel: ", Game.Screen);

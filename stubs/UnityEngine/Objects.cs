@@ -211,7 +211,7 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 position { get; set; }
-        public Transform parent { get; private set; }
+        internal Transform parent { get; private set; }
         public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index)

@@ -28,6 +28,8 @@ public class MyWujiangsManager : MonoBehaviour
     void Awake()
     {
         _instance = this;
+        peiyangexp.text = "0/0";
+        peiyangneedgold.text = "0";
     }
 
     void OnEnable()

@@ -5,7 +5,7 @@ public class ChooseWjPlayer : MonoBehaviour
 {
     public UILabel uname;
     public UILabel lv;
-    public UILabel status;
+    public UILabel zb;
     public GameObject diaframe;
     public UILabel dia;
     public bool isShowDia = false;
@@ -36,7 +36,7 @@ public class ChooseWjPlayer : MonoBehaviour
     public void UpdateShow(Friend fd, int st)
     {
         uname.text = fd.friendName;
-        lv.text = "Lv." + fd.lv;
-        status.text = st == 1 ? "已确认" : "选择中";
+        lv.text = fd.lv == 0 ? string.Empty : "Lv." + fd.lv;
+        zb.text = st == 1 ? "准备" : string.Empty;
     }
 }
