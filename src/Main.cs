@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 // The start: does the scene's part (the root objects, the managers on the objects where the scripts expect them,
@@ -31,9 +30,15 @@ public static class Program
         game.pvpteam.AddComponent<PvpTeamManager>();
         sg.register.AddComponent<RegisterTest>();
         MyWujiangsManager heroes = sg.mywujiangs.AddComponent<MyWujiangsManager>();
-        Fill(heroes.peiyanglist, heroes.peiyang, 7);
+        for (int i = 0; i < 7; i++)
+        {
+            heroes.peiyanglist.Add(Child(heroes.peiyang));
+        }
         WujiangInfoManager info = sg.wujianginfodesc.AddComponent<WujiangInfoManager>();
-        Fill(info.jheplist, info.gameObject, 6);
+        for (int i = 0; i < 6; i++)
+        {
+            info.jheplist.Add(Child(info.gameObject).GetComponent<JianghunEquipPref>());
+        }
         sg.jianghuninfodesc.AddComponent<JianghunInfoManager>();
         sg.guanqiaDesc.AddComponent<GuanqiaDescManager>();
         sg.chuzhan.AddComponent<ChuzhanzhunbeiManager>();
@@ -43,20 +48,9 @@ public static class Program
         sg.startgame.SetActive(true);
     }
 
-    // The list the scene wires: as many new children of parent as the scripts index.
-    static void Fill(List<GameObject> list, GameObject parent, int count)
+    // A new blank child of parent, as the prefab would have held it.
+    static GameObject Child(GameObject parent)
     {
-        for (int i = 0; i < count; i++)
-        {
-            list.Add(parent.transform.GetChild(parent.transform.childCount).gameObject);
-        }
-    }
-
-    static void Fill<T>(List<T> list, GameObject parent, int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            list.Add(parent.transform.GetChild(parent.transform.childCount).gameObject.GetComponent<T>());
-        }
+        return parent.transform.GetChild(parent.transform.childCount).gameObject;
     }
 }
