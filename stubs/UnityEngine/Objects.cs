@@ -156,11 +156,7 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
-    {
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
         bool awoken;
