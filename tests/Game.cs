@@ -35,7 +35,7 @@ static class Game
     public static string TipAfter(params string[] commands)
     {
         Do(commands);
-        Do("wait 0.5");
+        Do("wait 0.6");
         string screen = Screen;
         Do("wait 3");
         return screen;
