@@ -52,17 +52,6 @@ namespace Server
             return server;
         }
 
-        public void Stop()
-        {
-            try
-            {
-                listener.Close();
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-        }
-
         private void Load(string dataFile)
         {
             foreach (string raw in File.ReadAllLines(dataFile, Encoding.UTF8))

@@ -89,7 +89,7 @@ namespace UnityEngine
             }
         }
 
-        public static void Wait(float seconds)
+        static void Wait(float seconds)
         {
             for (float t = 0; t < seconds - step / 2; t += step)
             {
@@ -114,7 +114,7 @@ namespace UnityEngine
         }
 
         // The live, active component of the given type name, the index-th where there are several.
-        public static MonoBehaviour Find(string typeName, int index = 0)
+        static MonoBehaviour Find(string typeName, int index = 0)
         {
             foreach (MonoBehaviour mb in behaviours)
             {
@@ -127,7 +127,7 @@ namespace UnityEngine
         }
 
         // The first live object whose path of names ends with the given path.
-        public static GameObject FindObject(string path)
+        static GameObject FindObject(string path)
         {
             List<GameObject> all = new List<GameObject>();
             foreach (GameObject root in roots.ToArray())
@@ -235,23 +235,17 @@ namespace UnityEngine
                     return string.Empty;
                 case "type":
                     GameObject field = FindObject(words[1]);
-                    PropertyInfo value = null;
-                    Component input = null;
                     foreach (Component c in field == null ? new List<Component>() : field.components)
                     {
-                        if (c.GetType().GetProperty("value") != null && c.GetType().GetProperty("value").PropertyType == typeof(string))
+                        PropertyInfo value = c.GetType().GetProperty("value");
+                        if (value != null && value.PropertyType == typeof(string))
                         {
-                            input = c;
-                            value = c.GetType().GetProperty("value");
+                            value.SetValue(c, string.Join(" ", words, 2, words.Length - 2));
+                            Frame();
+                            return string.Empty;
                         }
                     }
-                    if (input == null)
-                    {
-                        return "no input " + words[1] + "\n";
-                    }
-                    value.SetValue(input, string.Join(" ", words, 2, words.Length - 2));
-                    Frame();
-                    return string.Empty;
+                    return "no input " + words[1] + "\n";
                 case "click":
                     return Click(words);
             }

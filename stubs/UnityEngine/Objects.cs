@@ -34,10 +34,6 @@ namespace UnityEngine
         bool active = true;
         readonly Transform ownTransform;
 
-        public GameObject() : this("GameObject")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -48,7 +44,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return ownTransform; } }
-        public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
         {
