@@ -21,7 +21,7 @@ namespace Server
         public Dictionary<string, string> Data = new Dictionary<string, string>();
     }
 
-    public class GameServer
+    public partial class GameServer
     {
         public int Port { get; private set; }
         public string Version = "ad1.0";
