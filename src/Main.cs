@@ -34,12 +34,30 @@ public static class Program
         {
             heroes.peiyanglist.Add(Child(heroes.peiyang));
         }
+        heroes.jianghunGrid = Child(heroes.jianghunInter);
+        heroes.jianghunGrid.name = "jianghunGrid";
+        foreach (string s in "一,二,三,四,五,六,攻击,攻击加成,防御,防御加成,兵力,兵力加成,暴击,暴击伤害,谋略命中,谋略抵抗,速度,应龙,白虎,青龙,朱雀,玄武,伏羲,女娲,神农,祝融,盘古,贪狼,伏龙,雏凤,幼麟,冢虎,麒麟,七杀,破军,共工,蚩尤".Split(','))
+        {
+            GameObject zhengli = Child(heroes.jianghunInter);
+            zhengli.AddComponent<JianghunzhengliClick>();
+            Child(zhengli).AddComponent<UILabel>().text = s;
+        }
         WujiangInfoManager info = sg.wujianginfodesc.AddComponent<WujiangInfoManager>();
         for (int i = 0; i < 6; i++)
         {
             info.jheplist.Add(Child(info.gameObject).GetComponent<JianghunEquipPref>());
         }
-        sg.jianghuninfodesc.AddComponent<JianghunInfoManager>();
+        JianghunInfoManager jhinfo = sg.jianghuninfodesc.AddComponent<JianghunInfoManager>();
+        for (int i = 0; i < 6; i++)
+        {
+            jhinfo.starlist.Add(Child(jhinfo.gameObject).GetComponent<UISprite>());
+            jhinfo.starlist[i].spriteName = "star";
+        }
+        for (int i = 0; i < 4; i++)
+        {
+            jhinfo.pros.Add(Child(jhinfo.gameObject).GetComponent<UILabel>());
+            jhinfo.prons.Add(Child(jhinfo.gameObject).GetComponent<UILabel>());
+        }
         sg.guanqiaDesc.AddComponent<GuanqiaDescManager>();
         sg.chuzhan.AddComponent<ChuzhanzhunbeiManager>();
         sg.zhandou.AddComponent<ZhandouManager>();

@@ -223,6 +223,9 @@ namespace Server
                     r["timechuo"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
                     r["wujiangskillinfo"] = string.Join("|", Skills);
                     return r;
+                case "equipjianghun":
+                case "xiexiajianghun":
+                    return EquipJianghun(acc, cmd, args.Split(','));
             }
             return Reply(cmd, 0, "unknown command " + cmd);
         }

@@ -21,9 +21,14 @@ public class MyWujiangsManager : MonoBehaviour
     public UILabel peiyanglv2;
     public UILabel peiyangneedgold;
     public Jianghun selectedJH;
-    public string jianghunType = string.Empty;
+    public string jianghunType = "equip";
     public UILabel jhqhlv2;
     public List<Jianghun> showlist = new List<Jianghun>();
+    public GameObject jianghunInter;
+    public GameObject jianghunGrid;
+    public UILabel huishouget;
+    public List<Jianghun> qianghualist = new List<Jianghun>();
+    public List<Jianghun> huishoulist = new List<Jianghun>();
 
     void Awake()
     {
@@ -64,39 +69,122 @@ public class MyWujiangsManager : MonoBehaviour
         SGManager._instance.UpdateShowMywujiangs(SGManager._instance.currentur);
     }
 
+    // After an answer that changed the player's heroes or souls: the selections follow the new records.
+    public void Shuaxin()
+    {
+        SGManager sg = SGManager._instance;
+        selectedWJ = selectedWJ == null ? null : sg.GetWujiangById(selectedWJ.id);
+        selectedJH = selectedJH == null ? null : sg.GetJianghunById(selectedJH.id);
+        sg.UpdateShowMywujiangs(sg.currentur);
+        if (jianghunInter.activeInHierarchy)
+        {
+            sg.JianghunZhengli();
+        }
+        if (sg.jianghuninfodesc.activeInHierarchy && selectedJH != null)
+        {
+            JianghunInfoManager._instance.UpdateShow(selectedJH);
+        }
+        if (sg.wujianginfodesc.activeInHierarchy)
+        {
+            WujiangInfoManager._instance.Init(selectedWJ);
+        }
+    }
+
+    // The soul view: "equip" (equip and take off), "qianghua" (material for selectedJH) or "huishou" (recycle).
+    public void OpenJianghun(string type)
+    {
+        QianghuaAllCancel();
+        HuishouAllCancel();
+        jianghunType = type;
+        jianghunInter.SetActive(true);
+        SGManager._instance.JianghunZhengli();
+    }
+
     public void UpdateJianghuns(List<Jianghun> list)
     {
+        SGManager._instance.JiazaiJianghunStart(jianghunGrid, list, jianghunType);
     }
 
     public void EquipJianghun()
     {
+        SGGameManager._instance.SetAction2000("equipjianghun", selectedJH.id + "," + selectedWJ.id);
     }
 
     public void XiexiaJianghun()
     {
+        SGGameManager._instance.SetAction2000("xiexiajianghun", selectedJH.id);
     }
 
     public void QianghuaClick(Jianghun jh)
     {
+        qianghualist.Add(jh);
+        UpdateQianghua();
     }
 
     public void QianghuaCancel(Jianghun jh)
     {
+        qianghualist.Remove(jh);
+        UpdateQianghua();
     }
 
     public void QianghuaAllCancel()
     {
+        foreach (Jianghun jh in qianghualist)
+        {
+            jh.isSelect = false;
+        }
+        qianghualist.Clear();
+        UpdateQianghua();
+    }
+
+    // The level selectedJH would reach with the chosen material.
+    void UpdateQianghua()
+    {
+        if (selectedJH == null)
+        {
+            return;
+        }
+        int exp = selectedJH.exp;
+        foreach (Jianghun jh in qianghualist)
+        {
+            exp += jh.GetQianghuExp();
+        }
+        jhqhlv2.text = selectedJH.WillLvupNum(exp).ToString();
     }
 
     public void HuishouClick(Jianghun jh)
     {
+        huishoulist.Add(jh);
+        UpdateHuishou();
     }
 
     public void HuishouCancel(Jianghun jh)
     {
+        huishoulist.Remove(jh);
+        UpdateHuishou();
     }
 
     public void HuishouAllCancel()
     {
+        foreach (Jianghun jh in huishoulist)
+        {
+            jh.isSelect = false;
+        }
+        huishoulist.Clear();
+        UpdateHuishou();
+    }
+
+    // What the chosen souls give back when recycled.
+    void UpdateHuishou()
+    {
+        int money = 0, canhun = 0, jinhun = 0, yuanhun = 0;
+        foreach (Jianghun jh in huishoulist)
+        {
+            money += jh.GetHSMoney();
+            canhun += jh.GetHSCanhun();
+            jinhun += jh.GetHSJinhun();
+            yuanhun += jh.GetHSYuanhun();
+        }
+        huishouget.text = huishoulist.Count == 0 ? string.Empty : "金币x" + money + " 残魂x" + canhun + " 金魂x" + jinhun + " 原魂x" + yuanhun;
     }
 }

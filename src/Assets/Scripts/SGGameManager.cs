@@ -53,9 +53,9 @@ public class SGGameManager : MonoBehaviour
         sg.WujiangAdds(Str(result, "wjadds"));
         sg.WujiangChanges(Str(result, "wjchanges"));
         sg.WujiangRemoves(Str(result, "wjremoves"));
-        if (sg.mywujiangs.activeInHierarchy && (Str(result, "wjadds") + Str(result, "wjchanges") + Str(result, "wjremoves")) != string.Empty)
+        if (sg.mywujiangs.activeInHierarchy && (Str(result, "wjadds") + Str(result, "wjchanges") + Str(result, "wjremoves") + Str(result, "jhchanges")) != string.Empty)
         {
-            sg.UpdateShowMywujiangs(sg.currentur);
+            MyWujiangsManager._instance.Shuaxin();
         }
     }
 
