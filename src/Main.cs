@@ -28,6 +28,12 @@ public static class Program
         SGGameManager game = sg.sggame.AddComponent<SGGameManager>();
         game.team.AddComponent<TeamManager>();
         game.pvpteam.AddComponent<PvpTeamManager>();
+        SGShopItemWindow shopw = game.shopWindow.AddComponent<SGShopItemWindow>();
+        foreach (string s in "应龙,白虎,青龙,朱雀,玄武,伏羲,女娲,神农,祝融,盘古,贪狼,伏龙,雏凤,幼麟,冢虎,麒麟,七杀,破军,共工,蚩尤,一,二,三,四,五,六".Split(','))
+        {
+            Child(shopw.window2).AddComponent<Jianghuntypechoose>().jhtype.text = s;
+        }
+        AppStore.receiver = game.AppStoreBack;
         sg.register.AddComponent<RegisterTest>();
         MyWujiangsManager heroes = sg.mywujiangs.AddComponent<MyWujiangsManager>();
         for (int i = 0; i < 7; i++)

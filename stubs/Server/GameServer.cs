@@ -210,6 +210,9 @@ namespace Server
             Dictionary<string, object> r = Reply(cmd, 1, "");
             switch (cmd)
             {
+                case "shop": return Shop(acc);
+                case "buy": return Buy(acc, args);
+                case "checktimeoutdingdan": return Dingdan();
                 case "init":
                     foreach (string key in new string[] { "jhs", "wjs", "ziyuan", "map", "dj", "zhudi", "tks", "acs", "umail", "ufd", "uzdrk" })
                     {

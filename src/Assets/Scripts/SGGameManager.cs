@@ -17,6 +17,8 @@ public class SGGameManager : MonoBehaviour
     public GameObject zhuxian;
     public GameObject jianghun;
     public GameObject juexing;
+    public GameObject shop;
+    public GameObject shopitempref;
 
     void Awake()
     {
@@ -45,6 +47,10 @@ public class SGGameManager : MonoBehaviour
         if (testpa == "init")
         {
             Init(result);
+        }
+        if (testpa == "shop" || testpa == "buy" || testpa == "checktimeoutdingdan")
+        {
+            ShopBack(testpa, actionstatus, result);
         }
         SGManager sg = SGManager._instance;
         sg.JianghunAdds(Str(result, "jhadds"));
@@ -104,6 +110,60 @@ public class SGGameManager : MonoBehaviour
             sg.uzdrk = new Userzhudirank(Str(r, "uzdrk"));
         }
         FriendsManager._instance.zhedangInter.SetActive(false);
+        sg.InitTransactionList();
+    }
+
+    // Opens the shop: its items come with the answer to "shop".
+    public void Shop()
+    {
+        SetAction2000("shop", string.Empty);
+    }
+
+    // The shop's answers (the list, a purchase, a receipt's check): the player's resources and the items as
+    // SGShopItem rows with their bought counts, or the refusal.
+    void ShopBack(string testpa, int actionstatus, ActionResult r)
+    {
+        SGManager sg = SGManager._instance;
+        if (testpa == "checktimeoutdingdan")
+        {
+            sg.RemoveReceiptList();
+            FriendsManager._instance.checkInter.SetActive(false);
+        }
+        if (actionstatus != 1)
+        {
+            AllSTipManager._intance.Add(Str(r, "pstr"));
+            return;
+        }
+        sg.GetMyWujiangs(string.Empty, string.Empty, Str(r, "ziyuan"), string.Empty, Str(r, "dj"), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+        if (Str(r, "pstr2") != string.Empty)
+        {
+            AllSTipManager._intance.Add(Str(r, "pstr2"));
+            shopWindow.SetActive(false);
+        }
+        if (testpa != "checktimeoutdingdan")
+        {
+            for (int i = shop.transform.childCount - 1; i >= 0; i--)
+            {
+                Destroy(shop.transform.GetChild(i).gameObject);
+            }
+            foreach (string s in Records(Str(r, "pstr")))
+            {
+                NGUITools.AddChild(shop, shopitempref).GetComponent<SGShopItem>().UpdateShow(new Task(s));
+            }
+            shop.SetActive(true);
+        }
+    }
+
+    // The App Store plug-in's answer to a gem purchase: a paid purchase's receipt waits in the list for the
+    // server's check; an unpaid one adds nothing.
+    public void AppStoreBack(string receipt)
+    {
+        if (receipt == string.Empty)
+        {
+            AllSTipManager._intance.Add("支付未完成");
+            return;
+        }
+        SGManager._instance.AddReceiptList(receipt);
     }
 
     public void ChuzhengGo(string info)

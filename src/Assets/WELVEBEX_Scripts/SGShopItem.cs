@@ -26,27 +26,27 @@ public class SGShopItem : MonoBehaviour {
         Suipian su = SGManager._instance.GetSuipianByName(task.name);
         if (su!=null)
         {
-            SGManager.ChangeColor(itemname, su.ur);
+            SGManager.ChangeColor(itemname, su.ur, false);
         }
         if (task.name == "粮草x120" ||task.name == "将印"|| task.name == "将印x10" || task.name == "金币120万" || task.name == "残魂x50" || task.name=="百炼校尉碎片"|| task.name == "4星精英校尉" || task.name == "5星将魂")
         {
-            SGManager.ChangeColor(itemname, "SR");
+            SGManager.ChangeColor(itemname, "SR", false);
         }
         else if (task.name == "兵符" || task.name == "兵符x10" || task.name == "校尉")
         {
-            SGManager.ChangeColor(itemname, "N");
+            SGManager.ChangeColor(itemname, "N", false);
         }
         else if (task.name == "精英校尉" || task.name == "兵符x10" || task.name == "金币11万" || task.name == "校尉")
         {
-            SGManager.ChangeColor(itemname, "R");
+            SGManager.ChangeColor(itemname, "R", false);
         }
         else if (task.name == "金魂x50" || task.name == "金魂x10" || task.name == "关羽碎片" || task.name == "5星精英校尉" || task.name == "百炼校尉" || task.name == "6星将魂")
         {
-            SGManager.ChangeColor(itemname, "SSR");
+            SGManager.ChangeColor(itemname, "SSR", false);
         }
         else if (task.name == "原魂x50" || task.name == "稀有将魂")
         {
-            SGManager.ChangeColor(itemname, "SP");
+            SGManager.ChangeColor(itemname, "SP", false);
         }
        
         
