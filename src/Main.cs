@@ -20,7 +20,19 @@ public static class Program
         sg.url = url;
         sg.mywujiangsGrid.SetActive(true);
         sg.mysuipiansGrid.SetActive(true);
-        new GameObject("FriendsManager").AddComponent<FriendsManager>().wujianginfoInter = sg.wujianginfodesc;
+        FriendsManager friends = new GameObject("FriendsManager").AddComponent<FriendsManager>();
+        friends.wujianginfoInter = sg.wujianginfodesc;
+        friends.friendGrid = Child(friends.friendInter, "friendGrid");
+        friends.requestGrid = Child(friends.friendInter, "requestGrid");
+        friends.tuijianGrid = Child(friends.friendInter, "tuijianGrid");
+        friends.friendPref.AddComponent<FriendlistPref>();
+        friends.requestPref.AddComponent<FriendRequest>();
+        friends.tuijianPref.AddComponent<TuijianOrSearchFirenPref>();
+        friends.chatGrid = Child(friends.chatInter, "chatGrid");
+        friends.pfname = Child(friends.playerFrame, "pfname").AddComponent<UILabel>();
+        friends.pfonline = Child(friends.playerFrame, "pfonline").AddComponent<UILabel>();
+        friends.mingpianGrid = Child(friends.playerFrame, "mingpianGrid");
+        friends.mingpianPref.AddComponent<MingpianwujiangPref>();
         new GameObject("AllSTipManager").AddComponent<AllSTipManager>().bg.SetActive(true);
         new GameObject("GameSTipManager").AddComponent<GameSTipManager>().bg.SetActive(true);
         new GameObject("FightTipManager").AddComponent<FightTipManager>();
@@ -28,6 +40,14 @@ public static class Program
         SGGameManager game = sg.sggame.AddComponent<SGGameManager>();
         game.team.AddComponent<TeamManager>();
         game.pvpteam.AddComponent<PvpTeamManager>();
+        game.mailGrid = Child(game.mailInter, "mailGrid");
+        game.mailPref.AddComponent<MailPref>();
+        game.mailtitle = Child(game.mailInfoInter, "mailtitle").AddComponent<UILabel>();
+        game.maildesc = Child(game.mailInfoInter, "maildesc").AddComponent<UILabel>();
+        game.mailitems = Child(game.mailInfoInter, "mailitems").AddComponent<UILabel>();
+        game.taskGrid = Child(game.taskInter, "taskGrid");
+        game.achieveGrid = Child(game.taskInter, "achieveGrid");
+        game.taskPref.AddComponent<TaskPrefManager>();
         sg.register.AddComponent<RegisterTest>();
         MyWujiangsManager heroes = sg.mywujiangs.AddComponent<MyWujiangsManager>();
         for (int i = 0; i < 7; i++)
@@ -52,5 +72,12 @@ public static class Program
     static GameObject Child(GameObject parent)
     {
         return parent.transform.GetChild(parent.transform.childCount).gameObject;
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = Child(parent);
+        child.name = name;
+        return child;
     }
 }

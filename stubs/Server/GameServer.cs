@@ -211,7 +211,7 @@ namespace Server
             switch (cmd)
             {
                 case "init":
-                    foreach (string key in new string[] { "jhs", "wjs", "ziyuan", "map", "dj", "zhudi", "tks", "acs", "umail", "ufd", "uzdrk" })
+                    foreach (string key in new string[] { "jhs", "wjs", "ziyuan", "map", "dj", "zhudi", "tks", "acs", "umail", "ufd", "uzdrk", "msgs" })
                     {
                         r[key] = Part(acc.Data, key);
                     }
@@ -223,6 +223,12 @@ namespace Server
                     r["timechuo"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
                     r["wujiangskillinfo"] = string.Join("|", Skills);
                     return r;
+                case "agreeaddfriend": return AgreeAddFriend(acc, args);
+                case "disagreeaddfriend": return DisagreeAddFriend(acc, args);
+                case "tuijian": return Tuijian(acc);
+                case "mingpian": return Mingpian(acc, args);
+                case "taskget": return Claim(acc, cmd, "tks", args);
+                case "achieveget": return Claim(acc, cmd, "acs", args);
             }
             return Reply(cmd, 0, "unknown command " + cmd);
         }

@@ -15,6 +15,20 @@ public class FriendsManager : MonoBehaviour
     public Friend clickFriend;
     public string liuyanType = string.Empty;
     public bool toAppleStore;
+    public GameObject friendInter;
+    public GameObject friendGrid;
+    public GameObject requestGrid;
+    public GameObject tuijianGrid;
+    public GameObject friendPref;
+    public GameObject requestPref;
+    public GameObject tuijianPref;
+    public GameObject chatInter;
+    public GameObject chatGrid;
+    public GameObject playerFrame;
+    public UILabel pfname;
+    public UILabel pfonline;
+    public GameObject mingpianGrid;
+    public GameObject mingpianPref;
 
     void Awake()
     {
@@ -23,7 +37,7 @@ public class FriendsManager : MonoBehaviour
 
     public bool IsFriendInterActive()
     {
-        return requestInter.activeInHierarchy || wujianginfoInter.activeInHierarchy;
+        return requestInter.activeInHierarchy || wujianginfoInter.activeInHierarchy || friendInter.activeInHierarchy || playerFrame.activeInHierarchy;
     }
 
     public void SetTip(string tip)
@@ -38,11 +52,82 @@ public class FriendsManager : MonoBehaviour
         xiaoquanInter.transform.position = t.position;
     }
 
-    public void OpenPlayerFrame(Friend fd)
+    // The friend window: my friends (closest and unread first), the requests sent to me, and the recommended players.
+    public void OpenFriendInter()
     {
+        friendInter.SetActive(true);
+        UserFriends uf = SGManager._instance.userfriends;
+        uf.SortFriends();
+        ClearGrid(friendGrid);
+        foreach (Friend f in uf.friends)
+        {
+            NGUITools.AddChild(friendGrid, friendPref).GetComponent<FriendlistPref>().UpdateShow(f);
+        }
+        ClearGrid(requestGrid);
+        foreach (Message m in uf.messages)
+        {
+            if (m.messageType == "addfriend")
+            {
+                NGUITools.AddChild(requestGrid, requestPref).GetComponent<FriendRequest>().UpdateShow(m);
+            }
+        }
+        SGGameManager._instance.SetAction2000("tuijian", string.Empty);
     }
 
+    // The answer to tuijian: the players I may ask to be friends, a _-list of Friend.
+    public void UpdateShowTuijian(string fds)
+    {
+        ClearGrid(tuijianGrid);
+        foreach (string s in fds.Split('_'))
+        {
+            if (s != string.Empty)
+            {
+                NGUITools.AddChild(tuijianGrid, tuijianPref).GetComponent<TuijianOrSearchFirenPref>().UpdateShow(new Friend(s));
+            }
+        }
+    }
+
+    // The player card: name, level and online text; its heroes come with the answer to mingpian.
+    public void OpenPlayerFrame(Friend fd)
+    {
+        playerFrame.SetActive(true);
+        pfname.text = fd.friendName + " Lv." + fd.lv;
+        pfonline.text = fd.GetOnlineInfo();
+        ClearGrid(mingpianGrid);
+        SGGameManager._instance.SetAction2000("mingpian", fd.friendId);
+    }
+
+    // The answer to mingpian: a |-list of the player's heroes, each with its souls (Wujiang(info, ismingpian)).
+    public void UpdateShowMingpian(string wjs)
+    {
+        foreach (string s in wjs.Split('|'))
+        {
+            if (s == string.Empty)
+            {
+                continue;
+            }
+            Wujiang wj = new Wujiang(s, "mingpian");
+            WujiangInfoSkill wis = SGManager._instance.GetWujiangskillInfoByWujiangid(wj.wujiangid);
+            if (wis != null)
+            {
+                wis.GetWujiangByWujiang(wj);
+            }
+            NGUITools.AddChild(mingpianGrid, mingpianPref).GetComponent<MingpianwujiangPref>().Init(wj);
+        }
+    }
+
+    // The chat history with a friend, newest at the end.
     public void UpdateShowChatMsg(Friend fd, bool b)
     {
+        chatInter.SetActive(true);
+        SGManager._instance.JiazaiMsgStart(chatGrid, SGManager._instance.userfriends.messages, "tofriend", fd.friendId);
+    }
+
+    public static void ClearGrid(GameObject grid)
+    {
+        for (int i = grid.transform.childCount - 1; i >= 0; i--)
+        {
+            Destroy(grid.transform.GetChild(i).gameObject);
+        }
     }
 }

@@ -47,6 +47,31 @@ public class SGGameManager : MonoBehaviour
             Init(result);
         }
         SGManager sg = SGManager._instance;
+        foreach (string s in Records(Str(result, "msgs")))
+        {
+            sg.userfriends.AddMessage(new Message(s));
+        }
+        if (testpa == "agreeaddfriend" || testpa == "disagreeaddfriend")
+        {
+            if (actionstatus == 1 && Str(result, "pstr") != string.Empty)
+            {
+                sg.userfriends.friends.Add(new Friend(Str(result, "pstr")));
+            }
+            FriendsManager._instance.OpenFriendInter();
+        }
+        if (testpa == "tuijian")
+        {
+            FriendsManager._instance.UpdateShowTuijian(Str(result, "pstr"));
+        }
+        if (testpa == "mingpian")
+        {
+            FriendsManager._instance.UpdateShowMingpian(Str(result, "pstr"));
+        }
+        if (testpa == "taskget" || testpa == "achieveget")
+        {
+            sg.GetMyWujiangs("", "", Str(result, "ziyuan"), "", "", "", Str(result, "tks"), Str(result, "acs"), "", "");
+            OpenTasks();
+        }
         sg.JianghunAdds(Str(result, "jhadds"));
         sg.JianghunChanges(Str(result, "jhchanges"));
         sg.JianghunRemoves(Str(result, "jhremoves"));
@@ -114,8 +139,51 @@ public class SGGameManager : MonoBehaviour
     {
     }
 
+    public GameObject mailInter;
+    public GameObject mailGrid;
+    public GameObject mailPref;
+    public GameObject mailInfoInter;
+    public UILabel mailtitle;
+    public UILabel maildesc;
+    public UILabel mailitems;
+    public GameObject taskInter;
+    public GameObject taskGrid;
+    public GameObject achieveGrid;
+    public GameObject taskPref;
+
+    // The mail window: one row a mail.
+    public void OpenMails()
+    {
+        mailInter.SetActive(true);
+        FriendsManager.ClearGrid(mailGrid);
+        foreach (MailInfo m in SGManager._instance.mails)
+        {
+            NGUITools.AddChild(mailGrid, mailPref).GetComponent<MailPref>().UpdateShow(m);
+        }
+    }
+
     public void OpenMail(MailInfo mail)
     {
+        mailInfoInter.SetActive(true);
+        mailtitle.text = mail.name;
+        maildesc.text = mail.desc;
+        mailitems.text = string.Join(" ", mail.items);
+    }
+
+    // The tasks and achievements window: progress, 领取 or 已领取 on each row.
+    public void OpenTasks()
+    {
+        taskInter.SetActive(true);
+        FriendsManager.ClearGrid(taskGrid);
+        foreach (Task t in SGManager._instance.tasks)
+        {
+            NGUITools.AddChild(taskGrid, taskPref).GetComponent<TaskPrefManager>().Init(t);
+        }
+        FriendsManager.ClearGrid(achieveGrid);
+        foreach (Achieve a in SGManager._instance.achieves)
+        {
+            NGUITools.AddChild(achieveGrid, taskPref).GetComponent<TaskPrefManager>().Init(a);
+        }
     }
 
     public void UpdateHuodong(Huodonginfo huodong)

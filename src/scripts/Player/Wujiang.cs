@@ -134,11 +134,11 @@ public class Wujiang
         skill3 = infos[16];
         skillsp = infos[17];
         jianghunlist[0] = tes[1] == string.Empty ? null : new Jianghun(tes[1]);
-        jianghunlist[1] = tes[1] == string.Empty ? null : new Jianghun(tes[2]);
-        jianghunlist[2] = tes[1] == string.Empty ? null : new Jianghun(tes[3]);
-        jianghunlist[3] = tes[1] == string.Empty ? null : new Jianghun(tes[4]);
-        jianghunlist[4] = tes[1] == string.Empty ? null : new Jianghun(tes[5]);
-        jianghunlist[5] = tes[1] == string.Empty ? null : new Jianghun(tes[6]);
+        jianghunlist[1] = tes[2] == string.Empty ? null : new Jianghun(tes[2]);
+        jianghunlist[2] = tes[3] == string.Empty ? null : new Jianghun(tes[3]);
+        jianghunlist[3] = tes[4] == string.Empty ? null : new Jianghun(tes[4]);
+        jianghunlist[4] = tes[5] == string.Empty ? null : new Jianghun(tes[5]);
+        jianghunlist[5] = tes[6] == string.Empty ? null : new Jianghun(tes[6]);
         jhstr = int.Parse(infos[24]);
         jhdef = int.Parse(infos[25]);
         jhhp = int.Parse(infos[26]);
