@@ -123,6 +123,7 @@ public class FriendsManager : MonoBehaviour
         SGManager._instance.JiazaiMsgStart(chatGrid, SGManager._instance.userfriends.messages, "tofriend", fd.friendId);
     }
 
+    // Empties a grid before its rows are added again, as TeamManager.UpdateShowInviteList does.
     public static void ClearGrid(GameObject grid)
     {
         for (int i = grid.transform.childCount - 1; i >= 0; i--)
