@@ -214,7 +214,7 @@ namespace Server
                 case "buy": return Buy(acc, args);
                 case "checktimeoutdingdan": return Dingdan();
                 case "init":
-                    foreach (string key in new string[] { "jhs", "wjs", "ziyuan", "map", "dj", "zhudi", "tks", "acs", "umail", "ufd", "uzdrk" })
+                    foreach (string key in new string[] { "jhs", "wjs", "ziyuan", "map", "dj", "zhudi", "tks", "acs", "umail", "ufd", "uzdrk", "msgs" })
                     {
                         r[key] = Part(acc.Data, key);
                     }
@@ -229,6 +229,12 @@ namespace Server
                 case "equipjianghun":
                 case "xiexiajianghun":
                     return EquipJianghun(acc, cmd, args.Split(','));
+                case "agreeaddfriend": return AgreeAddFriend(acc, args);
+                case "disagreeaddfriend": return DisagreeAddFriend(acc, args);
+                case "tuijian": return Tuijian(acc);
+                case "mingpian": return Mingpian(acc, args);
+                case "taskget": return Claim(acc, cmd, "tks", args);
+                case "achieveget": return Claim(acc, cmd, "acs", args);
             }
             return Reply(cmd, 0, "unknown command " + cmd);
         }
