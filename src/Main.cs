@@ -28,6 +28,15 @@ public static class Program
         SGGameManager game = sg.sggame.AddComponent<SGGameManager>();
         game.team.AddComponent<TeamManager>();
         game.pvpteam.AddComponent<PvpTeamManager>();
+        ZhaomuManager zhaomu = game.zhaomu.AddComponent<ZhaomuManager>();
+        for (int i = 0; i < 2; i++)
+        {
+            zhaomu.kachiGs.Add(Child(zhaomu.main));
+            zhaomu.mainxianshikachinames.Add(Child(zhaomu.kachiGs[i]).GetComponent<UILabel>());
+        }
+        game.zhaomupref.AddComponent<ZhaomuPrefManager>();
+        game.huodongpref.AddComponent<HuodongPref>();
+        game.dianjiangpref.AddComponent<DianjiangPrefManager>();
         sg.register.AddComponent<RegisterTest>();
         MyWujiangsManager heroes = sg.mywujiangs.AddComponent<MyWujiangsManager>();
         for (int i = 0; i < 7; i++)

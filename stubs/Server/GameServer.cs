@@ -36,7 +36,7 @@ namespace Server
 
         private HttpListener listener;
         private readonly object gate = new object();
-        private readonly Random random = new Random();
+        public Random random = new Random();
 
         public static GameServer Start(int port, string dataFile = null)
         {
@@ -215,14 +215,16 @@ namespace Server
                     {
                         r[key] = Part(acc.Data, key);
                     }
-                    foreach (string key in new string[] { "kachiinfo", "huodonginfo", "guanqialvchanchuinfo" })
+                    foreach (string key in new string[] { "kachiinfo", "huodonginfo", "guanqialvchanchuinfo", "dianjianglist" })
                     {
-                        r[key] = Part(Globals, key);
+                        r[key] = key == "kachiinfo" || key == "huodonginfo" ? Dated(Part(Globals, key)) : Part(Globals, key);
                     }
                     r["id"] = acc.UserId;
                     r["timechuo"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
                     r["wujiangskillinfo"] = string.Join("|", Skills);
                     return r;
+                case "usejiangyin":
+                case "usejiangyin10": return Zhaomu(acc, cmd, args);
             }
             return Reply(cmd, 0, "unknown command " + cmd);
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,10 +18,45 @@ public class SGGameManager : MonoBehaviour
     public GameObject zhuxian;
     public GameObject jianghun;
     public GameObject juexing;
+    public GameObject zhaomu;
+    public GameObject zhaomuresult;
+    public GameObject zhaomupref;
+    public GameObject huodong;
+    public GameObject huodongpref;
+    public GameObject huodongInter;
+    public GameObject dianjiang;
+    public GameObject dianjiangpref;
+    List<ZhaomuPrefManager> zhaomucards = new List<ZhaomuPrefManager>();
+    float djTimer;
+    int djIndex;
 
     void Awake()
     {
         _instance = this;
+    }
+
+    void Update()
+    {
+        if (!isUping && zhaomucards.Count > 0)
+        {
+            isUping = true;
+            zhaomucards[0].UpdateShow();
+            zhaomucards.RemoveAt(0);
+        }
+        if (dianjiang.activeInHierarchy && wTimer > 0 && dianjianglist.Count > 0)
+        {
+            wTimer -= Time.deltaTime;
+            djTimer += Time.deltaTime;
+            if (djTimer >= 0.2f)
+            {
+                djTimer = 0;
+                djIndex = (djIndex + 1) % dianjianglist.Count;
+                if (!dianjianglist[djIndex].isSelect)
+                {
+                    dianjianglist[djIndex].Faguang();
+                }
+            }
+        }
     }
 
     public void SetAction2000(string testpa, string pa)
@@ -45,6 +81,10 @@ public class SGGameManager : MonoBehaviour
         if (testpa == "init")
         {
             Init(result);
+        }
+        if (testpa == "usejiangyin" || testpa == "usejiangyin10")
+        {
+            ZhaomuBack(result);
         }
         SGManager sg = SGManager._instance;
         sg.JianghunAdds(Str(result, "jhadds"));
@@ -104,30 +144,119 @@ public class SGGameManager : MonoBehaviour
             sg.uzdrk = new Userzhudirank(Str(r, "uzdrk"));
         }
         FriendsManager._instance.zhedangInter.SetActive(false);
+        sg.dianjianglist = new List<string>(Records(Str(r, "dianjianglist")));
+    }
+
+    static void Clear(GameObject go)
+    {
+        for (int i = go.transform.childCount - 1; i >= 0; i--)
+        {
+            Destroy(go.transform.GetChild(i).gameObject);
+        }
+    }
+
+    // The answer to usejiangyin / usejiangyin10: the spent 将印 or gems, and the result cards shown one by one.
+    void ZhaomuBack(ActionResult r)
+    {
+        ZhaomuManager._instance.CloseBuyjiangyinInter();
+        if (r.Get<int>("actionstatus") != 1)
+        {
+            GameSTipManager._intance.Add(Str(r, "pstr"));
+            return;
+        }
+        SGManager sg = SGManager._instance;
+        sg.GetMyWujiangs("", "", Str(r, "ziyuan"), "", Str(r, "dj"), "", "", "", "", "");
+        sg.UpdateZhaomulist(Str(r, "pstr"), ZhaomuManager._instance.currenkachi == "fanhun");
+        Clear(zhaomuresult);
+        zhaomuresult.SetActive(true);
+        zhaomucards.Clear();
+        isUping = false;
+        foreach (Wujiang wj in sg.zhaomulist)
+        {
+            ZhaomuPrefManager card = NGUITools.AddChild(zhaomuresult, zhaomupref).GetComponent<ZhaomuPrefManager>();
+            for (int i = 0; i < 6; i++)
+            {
+                card.star.Add(card.starG.transform.GetChild(i).GetComponent<UISprite>());
+            }
+            card.Init(wj);
+            zhaomucards.Add(card);
+        }
+    }
+
+    // The recruit screen's ×1 and ×10 buttons: the price confirm for that many.
+    public void Zhaohuan(int n)
+    {
+        ZhaomuManager._instance.zhaohuannum = n;
+        ZhaomuManager._instance.OpenBuyJiangyinInter();
+    }
+
+    // The 活动 button: the event list, a row for each event open now.
+    public void Huodong()
+    {
+        huodong.SetActive(true);
+        Clear(huodong);
+        foreach (Huodonginfo hd in SGManager._instance.huodonginfo)
+        {
+            if (hd.IsInTime())
+            {
+                NGUITools.AddChild(huodong, huodongpref).GetComponent<HuodongPref>().UpdateShow(hd);
+            }
+        }
+    }
+
+    // The 点将 button: a cell for each of SGManager.dianjianglist, lit in turn while wTimer (seconds) lasts.
+    public void Dianjiang()
+    {
+        dianjiang.SetActive(true);
+        Clear(dianjiang);
+        dianjianglist.Clear();
+        foreach (string s in SGManager._instance.dianjianglist)
+        {
+            DianjiangPrefManager dp = NGUITools.AddChild(dianjiang, dianjiangpref).GetComponent<DianjiangPrefManager>();
+            dp.UpdateShow(s);
+            dianjianglist.Add(dp);
+        }
+        wTimer = 10;
     }
 
     public void ChuzhengGo(string info)
     {
     }
 
+    // A 点将 cell's bonus: n seconds more (A) or off (B).
     public void DianjiangMore(int n)
     {
+        wTimer += n;
     }
 
     public void OpenMail(MailInfo mail)
     {
     }
 
+    // A recharge event in detail: its name, text and dates.
     public void UpdateHuodong(Huodonginfo huodong)
     {
+        DateTime st = huodong.starttime;
+        DateTime en = huodong.endtime;
+        huodongInter.SetActive(true);
+        huodongInter.GetComponent<UILabel>().text = huodong.name + "\n" + huodong.desc + "\n" + st.Year + "年" + st.Month + "月" + st.Day + "日" + "-" + en.Year + "年" + en.Month + "月" + en.Day + "日";
     }
 
     public void HuodongBack()
     {
+        huodongInter.SetActive(false);
+        huodong.SetActive(false);
     }
 
+    // The recruit hall: the pools open now.
     public void Zhaomu()
     {
+        ZhaomuManager zm = zhaomu.GetComponent<ZhaomuManager>();
+        zm.jiangyinInter.SetActive(false);
+        zm.bingfuInter.SetActive(false);
+        zm.main.SetActive(true);
+        zhaomu.SetActive(true);
+        zm.UpdateShow();
     }
 
     public void UpdateGongdazhudi()

@@ -1,0 +1,138 @@
+// Server stand-in for recruiting (将印招募, limited pools, 返魂): draws from the pools in data.txt at the screen's odds.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Server
+{
+    public partial class GameServer
+    {
+        // A list of KachiInfo or Huodonginfo records whose start and end are seconds from now, with unix times.
+        private string Dated(string list)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            List<string> records = new List<string>();
+            foreach (string s in list.Split('|'))
+            {
+                string[] f = s.Split('_');
+                f[2] = (now + long.Parse(f[2])).ToString();
+                f[3] = (now + long.Parse(f[3])).ToString();
+                records.Add(string.Join("_", f));
+            }
+            return list == "" ? "" : string.Join("|", records);
+        }
+
+        // usejiangyin / usejiangyin10 with the pool: spends 将印 first and 88 gems for each one missing, then draws.
+        private Dictionary<string, object> Zhaomu(Account acc, string cmd, string pool)
+        {
+            int n = cmd == "usejiangyin10" ? 10 : 1;
+            if (pool != "normal" && pool != "fanhun" && !Dated(Part(Globals, "kachiinfo")).Split('|').Any(k => IsOpen(k, pool)))
+            {
+                return Reply(cmd, 0, "卡池未开启");
+            }
+            string[] zy = acc.Data["ziyuan"].Split('_');
+            int used = Math.Min(int.Parse(zy[18]), n);
+            int gems = (n - used) * 88;
+            if (int.Parse(zy[1]) < gems)
+            {
+                return Reply(cmd, 0, "宝石不足");
+            }
+            zy[18] = (int.Parse(zy[18]) - used).ToString();
+            zy[1] = (int.Parse(zy[1]) - gems).ToString();
+            Dictionary<string, object> r = pool == "fanhun" ? Fanhun(acc, n) : Draw(acc, zy, Part(Globals, "kachi:" + pool).Split(','), n);
+            acc.Data["ziyuan"] = string.Join("_", zy);
+            r["ziyuan"] = acc.Data["ziyuan"];
+            return r;
+        }
+
+        private static bool IsOpen(string kachi, string pool)
+        {
+            string[] f = kachi.Split('_');
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return f[0] == pool && long.Parse(f[2]) <= now && now <= long.Parse(f[3]);
+        }
+
+        // n heroes of the pool: SSR 2%, SR 10%, R 88%, at least one SR in ten; an owned hero comes as its shards.
+        private Dictionary<string, object> Draw(Account acc, string[] zy, string[] ids, int n)
+        {
+            List<string[]> heroes = Part(Globals, "kachiwujiang").Split('|').Select(s => s.Split('_')).ToList();
+            List<string> results = new List<string>();
+            List<string> adds = new List<string>();
+            bool sr = false;
+            for (int i = 0; i < n; i++)
+            {
+                int roll = random.Next(100);
+                string ur = roll < 2 ? "SSR" : roll < 12 || (i == 9 && !sr) ? "SR" : "R";
+                sr |= ur != "R";
+                string[] list = ids.Where(id => heroes.Exists(h => h[36] == id && h[34] == ur)).ToArray();
+                string pick = list[random.Next(list.Length)];
+                string[] wj = (string[])heroes.Find(h => h[36] == pick).Clone();
+                List<string> wjs = Part(acc.Data, "wjs").Split('|').Where(s => s != "").ToList();
+                if (wjs.Exists(s => s.Split('_')[36] == wj[36]))
+                {
+                    wj[35] = "1";
+                    zy[40] = AddSuipian(zy[40], wj, Shards(ur, int.Parse(wj[3])));
+                }
+                else
+                {
+                    wj[0] = "w" + (wjs.Select(s => int.Parse(s.Split('_')[0].Substring(1))).DefaultIfEmpty(0).Max() + 1);
+                    wjs.Add(string.Join("_", wj));
+                    adds.Add(string.Join("_", wj));
+                    acc.Data["wjs"] = string.Join("|", wjs);
+                }
+                results.Add(string.Join("_", wj));
+            }
+            Dictionary<string, object> r = Reply(n == 10 ? "usejiangyin10" : "usejiangyin", 1, string.Join("|", results));
+            r["wjadds"] = string.Join("|", adds);
+            return r;
+        }
+
+        // The shards an owned hero of that rarity and star comes as (the result card shows the same count).
+        public static int Shards(string ur, int star)
+        {
+            return ur == "SSR" ? (star - 2) * 25 + 50 : ur == "SR" ? (star - 2) * 10 + 20 : (star - 2) * 5 + 5;
+        }
+
+        private static string AddSuipian(string suipians, string[] wj, int num)
+        {
+            List<string> list = suipians.Split('|').ToList();
+            int i = list.FindIndex(s => s.Split(',')[0] == wj[36]);
+            if (i < 0)
+            {
+                list.Add(wj[36] + "," + wj[1] + "," + wj[34] + ",0");
+                i = list.Count - 1;
+            }
+            string[] f = list[i].Split(',');
+            f[3] = (int.Parse(f[3]) + num).ToString();
+            list[i] = string.Join(",", f);
+            return string.Join("|", list);
+        }
+
+        // n soul items: 原魂x50 1%, 金魂x50 5%, 残魂x5 94%, added to the items (dj) of that name.
+        private Dictionary<string, object> Fanhun(Account acc, int n)
+        {
+            List<string> results = new List<string>();
+            List<string> dj = Part(acc.Data, "dj").Split('|').Where(s => s != "").ToList();
+            for (int i = 0; i < n; i++)
+            {
+                int roll = random.Next(100);
+                string item = roll < 1 ? "原魂x50" : roll < 6 ? "金魂x50" : "残魂x5";
+                results.Add(item);
+                string name = item.Split('x')[0];
+                int k = dj.FindIndex(s => s.Split('_')[2] == name);
+                if (k < 0)
+                {
+                    dj.Add("nomap_" + (dj.Count + 1) + "_" + name + "_将印返魂所得_0_0_0_0");
+                    k = dj.Count - 1;
+                }
+                string[] f = dj[k].Split('_');
+                f[7] = (int.Parse(f[7]) + int.Parse(item.Split('x')[1])).ToString();
+                dj[k] = string.Join("_", f);
+            }
+            acc.Data["dj"] = string.Join("|", dj);
+            Dictionary<string, object> r = Reply(n == 10 ? "usejiangyin10" : "usejiangyin", 1, string.Join("_", results));
+            r["dj"] = acc.Data["dj"];
+            return r;
+        }
+    }
+}
