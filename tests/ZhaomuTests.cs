@@ -87,6 +87,10 @@ public class ZhaomuTests
         Dictionary<string, Color> colours = new Dictionary<string, Color> { { "SSR", new Color(1, 0.56f, 0) }, { "SR", new Color(0.8f, 0, 1) }, { "R", new Color(0.01f, 0.38f, 1) } };
         Assert.Equal(colours[owned.ur], card.GetComponent<UISprite>().color);
         Assert.False(SGGameManager._instance.isUping);
+        Game.Do("set jiangyinInter off", "click ZhaomuManager OnClickJiangyinFanhun", "click SGGameManager Zhaohuan 1", "click ZhaomuManager Buyjiangyinzhaohuan", "wait 1");
+        Assert.Contains("zhaomupref/wujiangname: 残魂x5", Game.Screen);
+        Assert.DoesNotContain("zhaomupref/ur", Game.Screen);
+        Assert.Equal(5, sg.GetDaojuNumByName("残魂"));
     }
 
     [Fact]
@@ -176,7 +180,7 @@ public class ZhaomuTests
     }
 
     [Fact]
-    public void DrawsFollowTheOddsWithAtLeastOneSRInTen()
+    public void DrawsFollowTheOddsWithAtLeastOneSRInTenFromOpenPoolsOnly()
     {
         server = GameServer.Start(Game.FreePort());
         server.random = new System.Random(7);
@@ -199,5 +203,7 @@ public class ZhaomuTests
         }
         Assert.InRange(count["SSR"], 30, 90);
         Assert.InRange(count["SR"], 300, 450);
+        Dictionary<string, object> closed = server.Handle(new Dictionary<string, string> { { "actionId", "2000" }, { "testpa", "usejiangyin,春节招募" }, { "Sid", "t" } });
+        Assert.Equal("卡池未开启", closed["pstr"]);
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -236,8 +235,8 @@ public class SGGameManager : MonoBehaviour
     // A recharge event in detail: its name, text and dates.
     public void UpdateHuodong(Huodonginfo huodong)
     {
-        DateTime st = huodong.starttime;
-        DateTime en = huodong.endtime;
+        System.DateTime st = huodong.starttime;
+        System.DateTime en = huodong.endtime;
         huodongInter.SetActive(true);
         huodongInter.GetComponent<UILabel>().text = huodong.name + "\n" + huodong.desc + "\n" + st.Year + "年" + st.Month + "月" + st.Day + "日" + "-" + en.Year + "年" + en.Month + "月" + en.Day + "日";
     }
