@@ -108,7 +108,7 @@ public class ZhaomuTests
         EnterGame();
         SGGameManager game = SGGameManager._instance;
         Game.Do("click SGGameManager Dianjiang", "wait 0.25");
-        Assert.Equal("赵云", game.dianjianglist[0].spname);
+        Assert.Contains("dianjiangpref/suipianname: 赵云", Game.Screen);
         Assert.Contains("dianjiangpref/bunos: A3", Game.Screen);
         Assert.Single(game.dianjianglist, c => c.isfaguang);
         float time = game.wTimer;

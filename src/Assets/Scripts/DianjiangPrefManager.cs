@@ -49,7 +49,7 @@ public class DianjiangPrefManager : MonoBehaviour
         suipianname.text = spname;
 
         bunos.text = bu;
-        SGManager.ChangeColor(suipianname, spur);
+        SGManager.ChangeColor(suipianname, spur, false);
     }
 
     public void Faguang()
