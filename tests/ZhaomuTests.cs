@@ -180,29 +180,31 @@ public class ZhaomuTests
     }
 
     [Fact]
-    public void DrawsFollowTheOddsWithAtLeastOneSRInTenFromOpenPoolsOnly()
+    public void DrawsFollowTheOddsWithAnSRInTenAnSSRInTheFirstTenAndInFiftyFromOpenPoolsOnly()
     {
         server = GameServer.Start(Game.FreePort());
         server.random = new System.Random(7);
         Account acc = server.Accounts[0];
         server.Sessions["t"] = acc;
-        Dictionary<string, int> count = new Dictionary<string, int> { { "SSR", 0 }, { "SR", 0 }, { "R", 0 } };
+        List<string> urs = new List<string>();
         for (int i = 0; i < 300; i++)
         {
             string[] zy = acc.Data["ziyuan"].Split('_');
             zy[1] = "100000";
             acc.Data["ziyuan"] = string.Join("_", zy);
             Dictionary<string, object> r = server.Handle(new Dictionary<string, string> { { "actionId", "2000" }, { "testpa", "usejiangyin10,normal" }, { "Sid", "t" } });
-            string[] urs = r["pstr"].ToString().Split('|').Select(s => s.Split('_')[34]).ToArray();
-            Assert.Equal(10, urs.Length);
-            Assert.Contains(urs, u => u != "R");
-            foreach (string u in urs)
-            {
-                count[u]++;
-            }
+            string[] ten = r["pstr"].ToString().Split('|').Select(s => s.Split('_')[34]).ToArray();
+            Assert.Equal(10, ten.Length);
+            Assert.Contains(ten, u => u != "R");
+            urs.AddRange(ten);
         }
-        Assert.InRange(count["SSR"], 30, 90);
-        Assert.InRange(count["SR"], 300, 450);
+        Assert.Contains("SSR", urs.Take(10));
+        for (int i = 0; i < urs.Count; i += 50)
+        {
+            Assert.Contains("SSR", urs.Skip(i).Take(50));
+        }
+        Assert.InRange(urs.Count(u => u == "SSR"), 40, 130);
+        Assert.InRange(urs.Count(u => u == "SR"), 300, 450);
         Dictionary<string, object> closed = server.Handle(new Dictionary<string, string> { { "actionId", "2000" }, { "testpa", "usejiangyin,春节招募" }, { "Sid", "t" } });
         Assert.Equal("卡池未开启", closed["pstr"]);
     }

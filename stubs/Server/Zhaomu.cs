@@ -39,7 +39,7 @@ namespace Server
             }
             zy[18] = (int.Parse(zy[18]) - used).ToString();
             zy[1] = (int.Parse(zy[1]) - gems).ToString();
-            Dictionary<string, object> r = pool == "fanhun" ? Fanhun(acc, n) : Draw(acc, zy, Part(Globals, "kachi:" + pool).Split(','), n);
+            Dictionary<string, object> r = pool == "fanhun" ? Fanhun(acc, n) : Draw(acc, zy, Part(Globals, "kachi:" + pool).Split(','), n, pool == "normal");
             acc.Data["ziyuan"] = string.Join("_", zy);
             r["ziyuan"] = acc.Data["ziyuan"];
             return r;
@@ -52,9 +52,14 @@ namespace Server
             return f[0] == pool && long.Parse(f[2]) <= now && now <= long.Parse(f[3]);
         }
 
-        // n heroes of the pool: SSR 2%, SR 10%, R 88%, at least one SR in ten; an owned hero comes as its shards.
-        private Dictionary<string, object> Draw(Account acc, string[] zy, string[] ids, int n)
+        // n heroes of the pool: SSR 2%, SR 10%, R 88%, at least one SR in ten, an SSR in the ordinary pool's first ten and
+        // in every fifty draws; an owned hero comes as its shards.
+        private Dictionary<string, object> Draw(Account acc, string[] zy, string[] ids, int n, bool normal)
         {
+            // the draws of this fifty-draw cycle, whether it gave an SSR, whether the first ten was drawn
+            string[] zm = (Part(acc.Data, "zhaomu") == "" ? "0,0,0" : acc.Data["zhaomu"]).Split(',');
+            bool first = n == 10 && normal && zm[2] == "0";
+            bool ssr = false;
             List<string[]> heroes = Part(Globals, "kachiwujiang").Split('|').Select(s => s.Split('_')).ToList();
             List<string> results = new List<string>();
             List<string> adds = new List<string>();
@@ -62,8 +67,11 @@ namespace Server
             for (int i = 0; i < n; i++)
             {
                 int roll = random.Next(100);
-                string ur = roll < 2 ? "SSR" : roll < 12 || (i == 9 && !sr) ? "SR" : "R";
+                zm[0] = (int.Parse(zm[0]) + 1).ToString();
+                string ur = roll < 2 || (first && i == 9 && !ssr) || (zm[0] == "50" && zm[1] == "0") ? "SSR" : roll < 12 || (i == 9 && !sr) ? "SR" : "R";
                 sr |= ur != "R";
+                ssr |= ur == "SSR";
+                zm = zm[0] == "50" ? new string[] { "0", "0", zm[2] } : new string[] { zm[0], ur == "SSR" ? "1" : zm[1], zm[2] };
                 string[] list = ids.Where(id => heroes.Exists(h => h[36] == id && h[34] == ur)).ToArray();
                 string pick = list[random.Next(list.Length)];
                 string[] wj = (string[])heroes.Find(h => h[36] == pick).Clone();
@@ -82,6 +90,8 @@ namespace Server
                 }
                 results.Add(string.Join("_", wj));
             }
+            zm[2] = first ? "1" : zm[2];
+            acc.Data["zhaomu"] = string.Join(",", zm);
             Dictionary<string, object> r = Reply(n == 10 ? "usejiangyin10" : "usejiangyin", 1, string.Join("|", results));
             r["wjadds"] = string.Join("|", adds);
             return r;
