@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 // The start: does the scene's part (the root objects, the managers on the objects where the scripts expect them,
@@ -40,10 +41,43 @@ public static class Program
             info.jheplist.Add(Child(info.gameObject).GetComponent<JianghunEquipPref>());
         }
         sg.jianghuninfodesc.AddComponent<JianghunInfoManager>();
-        sg.guanqiaDesc.AddComponent<GuanqiaDescManager>();
-        sg.chuzhan.AddComponent<ChuzhanzhunbeiManager>();
-        sg.zhandou.AddComponent<ZhandouManager>();
-        sg.zhandoumap.AddComponent<ZhandouMapManager>();
+        GuanqiaDescManager desc = sg.guanqiaDesc.AddComponent<GuanqiaDescManager>();
+        desc.chanchus = new List<UILabel>();
+        for (int i = 0; i < 4; i++)
+        {
+            desc.chanchus.Add(Child(sg.guanqiaDesc).GetComponent<UILabel>());
+        }
+        foreach (GameObject panel in new GameObject[] { game.zhuxian, game.juexing, game.jianghun })
+        {
+            for (int i = 1; i <= 8; i++)
+            {
+                Child(panel).AddComponent<ZhangjieClick>().name = i.ToString();
+            }
+        }
+        ChuzhanzhunbeiManager prep = sg.chuzhan.AddComponent<ChuzhanzhunbeiManager>();
+        prep.grid.SetActive(true);
+        for (int i = 0; i < 5; i++)
+        {
+            prep.chuzhanlist.Add(Child(prep.gameObject));
+            prep.chuzhanlist[i].AddComponent<ChuzhanShow>();
+        }
+        ZhandouManager battle = ZhandouManager._instance = sg.zhandou.AddComponent<ZhandouManager>();
+        battle.wjcontainer.SetActive(true);
+        battle.atzero.SetActive(true);
+        for (int i = 0; i < 10; i++)
+        {
+            battle.poslist.Add(Child(battle.gameObject));
+        }
+        foreach (string s in new string[] { "skill1", "skill2", "skill3", "skillsp" })
+        {
+            battle.skilclicks.Add(Child(battle.gameObject).AddComponent<ZhandouSkillClick>());
+            battle.skilclicks[battle.skilclicks.Count - 1].name = s;
+        }
+        ZhandouMapManager map = sg.zhandoumap.AddComponent<ZhandouMapManager>();
+        foreach (GameObject go in new GameObject[] { map.nodeInter, map.nodes, map.msggrid, map.diaGrid, map.daojuGrid, map.smallmap })
+        {
+            go.SetActive(true);
+        }
         sg.zhandouresult.AddComponent<ZhandouResultManager>();
         sg.startgame.SetActive(true);
     }

@@ -223,6 +223,14 @@ namespace Server
                     r["timechuo"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
                     r["wujiangskillinfo"] = string.Join("|", Skills);
                     return r;
+                case "chuzheng": return Chuzheng(acc, args);
+                case "shoubei": return Shoubei(acc, args);
+                case "clicknode":
+                case "checknode":
+                case "rest":
+                case "chetui":
+                case "usedaoju":
+                case "dropdaoju": return OnMap(acc, cmd, args);
             }
             return Reply(cmd, 0, "unknown command " + cmd);
         }

@@ -25,6 +25,14 @@ public class SGGameManager : MonoBehaviour
 
     public void SetAction2000(string testpa, string pa)
     {
+        if (testpa == "sendexcute")
+        {
+            // The battle runs in the game: the choice goes to the project's battle code, its actions come back as an answer.
+            Zhandou._instance.SendExcute(pa.Replace(',', '+'));
+            ZhandouManager._instance.zdactionList = new List<ZhandouAction>();
+            ZhandouManager._instance.GetActionList(Actions());
+            return;
+        }
         isSending = true;
         ActionParam param = new ActionParam();
         param["testpa"] = testpa + "," + pa;
@@ -45,6 +53,10 @@ public class SGGameManager : MonoBehaviour
         if (testpa == "init")
         {
             Init(result);
+        }
+        if (testpa == "chuzheng" || testpa == "clicknode" || testpa == "checknode" || testpa == "rest" || testpa == "chetui" || testpa == "usedaoju" || testpa == "dropdaoju" || testpa == "shoubei" || testpa == "mapliuyanagree")
+        {
+            MapAnswer(testpa, actionstatus, result);
         }
         SGManager sg = SGManager._instance;
         sg.JianghunAdds(Str(result, "jhadds"));
@@ -108,6 +120,84 @@ public class SGGameManager : MonoBehaviour
 
     public void ChuzhengGo(string info)
     {
+        SetAction2000("chuzheng", info);
+    }
+
+    // The answers of the sortie and the map: pstr the message or the map, pstr2 the resources, pstr3 the items.
+    void MapAnswer(string testpa, int status, ActionResult r)
+    {
+        SGManager sg = SGManager._instance;
+        ZhandouMapManager m = ZhandouMapManager._instance;
+        if (Str(r, "pstr2") != string.Empty)
+        {
+            sg.userziyuan = new Userziyuan(Str(r, "pstr2"));
+        }
+        if (Str(r, "pstr3") != string.Empty)
+        {
+            sg.daojus.Clear();
+            foreach (string s in Records(Str(r, "pstr3")))
+            {
+                sg.daojus.Add(new MapDaoju(s));
+            }
+        }
+        if (status != 1)
+        {
+            AllSTipManager._intance.Add(Str(r, "pstr"));
+            return;
+        }
+        if (testpa == "chuzheng")
+        {
+            sg.currentMap = new MapInfo(Str(r, "pstr"));
+            sg.OpenMap();
+        }
+        else if (testpa == "clicknode" || testpa == "checknode")
+        {
+            if (Str(r, "pstr") == "vic")
+            {
+                m.mapoverstr = "vic";
+                m.SetDialogue(sg.currentMap.enddia);
+                m.ParseDialogue();
+                return;
+            }
+            m.GetCurrentNodePref().CheckFight();
+            if (m.diastatus == "fight")
+            {
+                // The encounter: the project's battle code starts from the string CheckFight built, in the game.
+                new Zhandou(m.delaypa);
+                m.delayaction = Actions();
+                m.delaypa = "1_pve_" + m.delaypa;
+            }
+        }
+        else if (testpa == "rest")
+        {
+            foreach (string s in sg.currentMap.Rest())
+            {
+                m.AddMsg(s, "w", 1, 1);
+            }
+            m.UpdateShow();
+        }
+        else if (testpa == "chetui")
+        {
+            sg.ZhandouOver();
+            m.mapoverstr = "def";
+            m.CheckMapOver();
+        }
+        else if (testpa == "usedaoju" || testpa == "dropdaoju")
+        {
+            m.AddMsg(Str(r, "pstr"), "y", 1, 1);
+            m.UpdateDaoju();
+        }
+        else
+        {
+            AllSTipManager._intance.Add(Str(r, "pstr"));
+        }
+    }
+
+    // The battle's actions so far, as the answer a battle gives: ZhandouAction records joined by '$'.
+    static string Actions()
+    {
+        List<string> list = Zhandou._instance.actionlists.ConvertAll(a => a.ToStr());
+        return string.Join("$", list);
     }
 
     public void DianjiangMore(int n)
@@ -138,39 +228,62 @@ public class SGGameManager : MonoBehaviour
     {
     }
 
+    // The main story's chapters: those of the player's current part (篇), up to the chapter reached.
     public void UpdateZhangjie()
     {
+        Userziyuan u = SGManager._instance.userziyuan;
+        ShowZhangjie(zhuxian, "zhuxian", u.pianIndex, u.zhangjieIndex);
+    }
+
+    // The stage modes: the shown panel's chapter (层) buttons, as many as are unlocked.
+    void ShowZhangjie(GameObject panel, string type, int pian, int num)
+    {
+        SGManager._instance.zhandoutype = type;
+        SGManager._instance.piannow = pian;
+        panel.SetActive(true);
+        for (int i = 0; i < panel.transform.childCount; i++)
+        {
+            panel.transform.GetChild(i).gameObject.SetActive(i < num);
+        }
     }
 
     public void Zhurong()
     {
+        ShowZhangjie(jianghun, "jianghun", 1, SGManager._instance.GetDaojuNumByName("祝融"));
     }
 
     public void Nvwa()
     {
+        ShowZhangjie(jianghun, "jianghun", 2, SGManager._instance.GetDaojuNumByName("女娲"));
     }
 
     public void Chiyou()
     {
+        ShowZhangjie(jianghun, "jianghun", 3, SGManager._instance.GetDaojuNumByName("蚩尤"));
     }
 
     public void Pangu()
     {
+        ShowZhangjie(jianghun, "jianghun", 4, SGManager._instance.GetDaojuNumByName("盘古"));
     }
 
     public void Qinglong()
     {
+        ShowZhangjie(juexing, "juexing", 1, SGManager._instance.userziyuan.qinglongIndex);
     }
 
     public void Baihu()
     {
+        ShowZhangjie(juexing, "juexing", 2, SGManager._instance.userziyuan.baihuIndex);
     }
 
     public void Zhuque()
     {
+        ShowZhangjie(juexing, "juexing", 3, SGManager._instance.userziyuan.zhuqueIndex);
     }
 
     public void Xuanwu()
     {
+        ShowZhangjie(juexing, "juexing", 4, SGManager._instance.userziyuan.xuanwuIndex);
     }
 }

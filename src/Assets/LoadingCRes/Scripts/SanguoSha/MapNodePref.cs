@@ -79,11 +79,11 @@ public class MapNodePref : MonoBehaviour {
 		}else if(node.item!=string.Empty){
 			if (node.item=="破咒符"){
 				AllSTipManager._intance.Add("获得破咒符");
-				SGManager._instance.daojus.Add(new MapDaoju(node.item));
+				SGManager._instance.daojus.Add(new MapDaoju(node.item + "_0_" + node.item + "__0_0_0_1"));
 				node.item = string.Empty;
 			}else if(node.item=="七星刀图"){
 				AllSTipManager._intance.Add("获得七星刀图");
-				SGManager._instance.daojus.Add(new MapDaoju(node.item));
+				SGManager._instance.daojus.Add(new MapDaoju(node.item + "_0_" + node.item + "__0_0_0_1"));
 				node.item = string.Empty;
 			}
 		}
