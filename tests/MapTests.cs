@@ -1,0 +1,200 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Server;
+using Xunit;
+
+// Stages, sortie preparation and the adventure map: C1-C2, P1-P5, M1-M11, through the start's scene and the server stand-in.
+public class MapTests
+{
+    static GameServer server;
+
+    static SGManager Sg
+    {
+        get { return SGManager._instance; }
+    }
+
+    static ZhandouMapManager Map
+    {
+        get { return ZhandouMapManager._instance; }
+    }
+
+    static void EnterGame()
+    {
+        server = Game.Serve();
+        Game.Start(null);
+        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1");
+    }
+
+    static string Data(string key)
+    {
+        return server.Accounts.Last().Data[key];
+    }
+
+    // The prep screen's hero rows, in order.
+    static List<string> Rows()
+    {
+        return Regex.Matches(Game.Screen, "SGManager/chuzhan/grid/[^/\n]+/wujiangname: (.*)").Select(m => m.Groups[1].Value).ToList();
+    }
+
+    static void Pick(params string[] heroes)
+    {
+        foreach (string h in heroes)
+        {
+            Game.Do("click MyWujiangPref#" + Rows().IndexOf(h) + " OnClick");
+        }
+    }
+
+    // The first chapter of the main story, its prep screen, the heroes picked, 出征, the opening dialogue skipped.
+    static void Sortie(params string[] heroes)
+    {
+        Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
+        Pick(heroes);
+        Game.Do("click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
+    }
+
+    // A tap on the map node of that name, then the move and the server's answer.
+    static void Go(string node)
+    {
+        Map.nodelist.Find(n => n.node.name == node).OnClick();
+        Game.Do("wait 0.6");
+    }
+
+    // Plays the battle on the screen: each turn the first living enemy is struck, until the map shows again.
+    static void Fight()
+    {
+        for (int i = 0; i < 40 && !Sg.zhandoumap.activeInHierarchy; i++)
+        {
+            ZhandouWujiangManager enemy = ZhandouManager._instance.targetlist.FirstOrDefault();
+            if (enemy != null && ZhandouManager._instance.zdactionList.Count == 0)
+            {
+                enemy.OnClickPerson();
+            }
+            Game.Do("wait 1");
+        }
+    }
+
+    [Fact]
+    public void C1_EachStageModeShowsItsChaptersTextsLevelLootRationsAndDailyCount()
+    {
+        EnterGame();
+        Game.Do("click SGGameManager UpdateZhangjie");
+        Assert.Matches("zhuxian/3\n", Game.Screen);
+        Assert.DoesNotContain("zhuxian/4\n", Game.Screen);
+        Game.Do("click ZhangjieClick#1 OnClick");
+        string s = Game.Screen;
+        Assert.Contains("pianL: 黄巾篇", s);
+        Assert.Contains("zhangjieIndex: 第二章", s);
+        Assert.Contains("needlv: 5", s);
+        Assert.Contains(": 廖化碎片", s);
+        Assert.Contains("needliangcao: 20", s);
+        Game.Do("click GuanqiaDescManager Back", "set zhuxian off", "click SGGameManager Qinglong", "click ZhangjieClick#1 OnClick");
+        s = Game.Screen;
+        Assert.Equal("juexing", Sg.zhandoutype);
+        Assert.Contains("pianL: 神兽祠", s);
+        Assert.Contains("zhangjiename: 青龙祠", s);
+        Assert.Contains("zhangjieIndex: 第二层", s);
+        Assert.Contains("needlv: 20", s);
+        Assert.Contains(": 青龙之心", s);
+        Assert.Contains("meiricishu: 3", s);
+        Game.Do("click GuanqiaDescManager Back", "set juexing off", "click SGGameManager Zhurong", "click ZhangjieClick#0 OnClick");
+        s = Game.Screen;
+        Assert.Contains("pianL: 上古之地", s);
+        Assert.Contains("zhangjiename: 火神殿", s);
+        Assert.Contains(": 魂石x50", s);
+        Game.Do("click GuanqiaDescManager Back", "click SGGameManager Nvwa");
+        Assert.DoesNotContain("jianghun/1\n", Game.Screen);
+    }
+
+    [Fact]
+    public void C2_P5_ChuzhengOpensThePrepScreenAndCancelGoesBack()
+    {
+        EnterGame();
+        Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
+        Assert.True(Sg.chuzhan.activeInHierarchy);
+        Assert.False(Sg.sggame.activeInHierarchy);
+        Assert.Contains("chuzhan/chuzhanbtn", Game.Screen);
+        Assert.Contains("chuzhan/needjl: 20", Game.Screen);
+        Game.Do("click ChuzhanzhunbeiManager Cancel");
+        Assert.False(Sg.chuzhan.activeInHierarchy);
+        Assert.True(Sg.sggame.activeInHierarchy);
+    }
+
+    [Fact]
+    public void P2_PickingAHeroFillsASlotWithItsStatsAndTheSlotTakesItBack()
+    {
+        EnterGame();
+        Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng");
+        Pick("曹操");
+        Assert.Contains("chuzhan/shuxing", Game.Screen);
+        Assert.Contains("chuzhan/skill1name: 奸雄", Game.Screen);
+        Assert.Matches("chuzhan/[0-9]+/wujiangname: 曹操", Game.Screen);
+        Game.Do("click ChuzhanShow OnClick");
+        Assert.DoesNotMatch("chuzhan/[0-9]+/wujiangname: 曹操", Game.Screen);
+        Assert.DoesNotContain("chuzhan/shuxing", Game.Screen);
+        Assert.False(Sg.wujiangs.Find(w => w.name == "曹操").isSelect);
+    }
+
+    [Fact]
+    public void P1_M9_TheLastLineupIsRestoredAfterARetreat()
+    {
+        EnterGame();
+        Sortie("赵云", "关羽");
+        Game.Do("click ZhandouMapManager Chetui", "wait 0.1");
+        Assert.Equal("", Data("map"));
+        Assert.True(Sg.zhandouresult.activeInHierarchy);
+        Sg.zhandouresult.SetActive(false);
+        Game.Do("set sggame on", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng");
+        Assert.Matches("chuzhan/[0-9]+/wujiangname: 赵云", Game.Screen);
+        Assert.Matches("chuzhan/[0-9]+/wujiangname: 关羽", Game.Screen);
+    }
+
+    [Theory]
+    [InlineData("UpdateZhangjie", 0, "1,1", 20, "攻占广宗")]
+    [InlineData("Qinglong", 1, "jx1,2", 20, "击败青龙将")]
+    [InlineData("Zhurong", 0, "jh1,1", 30, "击败祝融卫")]
+    public void P3_M1_EachModesSortieSpendsRationsAndEntersTheStagesMap(string mode, int chapter, string stage, int rations, string viccon)
+    {
+        EnterGame();
+        Game.Do("click SGGameManager " + mode, "click ZhangjieClick#" + chapter + " OnClick", "click GuanqiaDescManager Chuzheng");
+        Pick("赵云", "曹操");
+        Game.Do("click ChuzhanzhunbeiManager Chuzheng", "wait 0.1");
+        Assert.True(Sg.zhandoumap.activeInHierarchy);
+        Assert.Contains("zhandoumap/viccon: " + viccon, Game.Screen);
+        Assert.Equal(new[] { "赵云", "曹操" }, Sg.currentMap.zhujues.Select(z => z.name));
+        Assert.Equal(120 - rations, Sg.userziyuan.junliang);
+        Assert.StartsWith(server.Globals["ditu," + stage].Split('=')[0], Data("map"));
+    }
+
+    [Fact]
+    public void P3_ShortOfRationsTheSortieIsRefused()
+    {
+        EnterGame();
+        string[] zy = Data("ziyuan").Split('_');
+        zy[15] = "25";
+        server.Accounts.Last().Data["ziyuan"] = string.Join("_", zy);
+        Game.Do("set sggame off", "set sggame on");
+        Sg.userziyuan.junliang = 25;
+        Game.Do("click SGGameManager Zhurong", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng");
+        Pick("赵云");
+        string s = Game.TipAfter("click ChuzhanzhunbeiManager Chuzheng", "wait 0.1");
+        Assert.Contains("粮草不足", s);
+        Assert.False(Sg.zhandoumap.activeInHierarchy);
+        Assert.True(Sg.sggame.activeInHierarchy);
+    }
+
+    [Fact]
+    public void P4_TheDefenceLineupIsSavedAndShownNextTime()
+    {
+        EnterGame();
+        Game.Do("set sggame off", "set chuzhan on");
+        Assert.Contains("chuzhan/shoubeibtn", Game.Screen);
+        Assert.Matches("chuzhan/[0-9]+/wujiangname: 赵云", Game.Screen);
+        Pick("张飞");
+        Game.Do("click ChuzhanzhunbeiManager Shoubei", "wait 0.1");
+        Assert.Equal("w1,w2,w5,w7", Sg.userziyuan.shoubei);
+        Assert.Equal("w1,w2,w5,w7", Data("ziyuan").Split('_')[28]);
+        Game.Do("set chuzhan off", "set chuzhan on");
+        Assert.Matches("chuzhan/[0-9]+/wujiangname: 张飞", Game.Screen);
+    }
+}
