@@ -197,4 +197,135 @@ public class MapTests
         Game.Do("set chuzhan off", "set chuzhan on");
         Assert.Matches("chuzhan/[0-9]+/wujiangname: 张飞", Game.Screen);
     }
+
+    [Fact]
+    public void M2_MovesGoStepByStepCountRoundsWearVillagesAndStopAtMountainsAndRivers()
+    {
+        EnterGame();
+        Sortie("赵云");
+        Go("密林");
+        Go("田野");
+        Assert.Contains("zuobiao: 0,2", Game.Screen);
+        Assert.Contains("round: 28/30", Game.Screen);
+        Assert.Contains("强盗正在攻击村庄(4/6)", Game.Screen);
+        Go("漳水");
+        Assert.Contains("这里无法行走", Game.Screen);
+        Assert.Contains("zuobiao: 0,2", Game.Screen);
+        Assert.Equal("0,2", Data("map").Split('_')[14] + "," + Data("map").Split('_')[15]);
+    }
+
+    [Fact]
+    public void M3_TheOpeningDialoguePlaysLineByLineAndSkipEndsIt()
+    {
+        EnterGame();
+        Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
+        Pick("赵云");
+        Game.Do("click ChuzhanzhunbeiManager Chuzheng", "wait 0.1");
+        Assert.Contains("diaName: 刘备", Game.Screen);
+        Assert.Contains(": 黄巾作乱，百姓流离", Game.Screen);
+        Game.Do("wait 2");
+        Assert.Contains("diaName: 关羽", Game.Screen);
+        Assert.Contains("zhandoumap/tiaoguo", Game.Screen);
+        Game.Do("click ZhandouMapManager Tiaoguo");
+        Assert.DoesNotContain("zhandoumap/dia\n", Game.Screen);
+        Assert.Equal("", Map.status);
+    }
+
+    [Fact]
+    public void M4_AnEncounterPlaysItsDialogueThenTheBattleOpensWithBothSidesAndAWinGoesBackToTheMap()
+    {
+        EnterGame();
+        Sortie("赵云", "曹操");
+        Go("官道");
+        Assert.Contains("diaName: 黄巾斥候", Game.Screen);
+        Game.Do("wait 2");
+        string s = Game.Screen;
+        Assert.True(Sg.zhandou.activeInHierarchy);
+        Assert.Contains("wjcontainer/pref/wujiangnameLabel: 赵云", s);
+        Assert.Contains("wjcontainer/pref/wujiangnameLabel: 曹操", s);
+        Assert.Contains("wjcontainer/ePref/wujiangnameLabel: 黄巾斥候", s);
+        Fight();
+        Assert.True(Sg.zhandoumap.activeInHierarchy);
+        Assert.Empty(Sg.currentMap.GetCurrentNode().enemylist);
+        Assert.DoesNotContain("#1_", Data("map").Split('.')[1]);
+        Assert.Equal("500", Data("map").Split('_')[8]);
+    }
+
+    [Fact]
+    public void M5_M7_AnAmbushCostsTroopsAPickedItemIsListedAndItemsAreUsedAndDropped()
+    {
+        EnterGame();
+        Sortie("赵云");
+        Go("密林");
+        ZhandouWujiang zy = Sg.currentMap.zhujues[0];
+        Assert.Contains("中了伏兵的箭雨,死伤惨重", Game.Screen);
+        Assert.Equal(zy.hp - zy.hp / 20, zy.hpmaxnow);
+        Assert.Contains("+" + zy.hpmaxnow + "+" + zy.hpnow + "+", Data("map"));
+        Game.TipAfter("click ZhandouMapManager Tiaoguo");
+        Go("田野");
+        Assert.Contains("七星刀图", Sg.daojus.Select(d => d.name));
+        Assert.Contains("|七星刀图_0_七星刀图__0_0_0_1", Data("dj"));
+        Game.Do("click ZhandouMapManager OnClickDaoju");
+        Assert.Contains("daojunum: 2/80", Game.Screen);
+        Game.Do("click MapDaojuClick#0 OnClick", "click ZhandouMapManager UseDaoju", "wait 0.1");
+        Assert.Contains("这里没有宝藏", Game.Screen);
+        Game.Do("click MapDaojuClick#1 OnClick");
+        Assert.Contains("此道具不可使用", Game.TipAfter("click ZhandouMapManager UseDaoju"));
+        Game.Do("click MapDaojuClick#1 OnClick", "click ZhandouMapManager DropDaoju", "wait 0.1");
+        Assert.Contains("daojunum: 1/80", Game.Screen);
+        Assert.DoesNotContain("七星刀图", Data("dj"));
+        Game.Do("click ZhandouMapManager DaojuBack");
+        Assert.Equal("", Map.status);
+    }
+
+    [Fact]
+    public void M6_TheOverviewShowsExploredNodesCitiesAndVillagesAndHidesTheRest()
+    {
+        EnterGame();
+        Sortie("赵云");
+        Game.Do("click ZhandouMapManager SmallMapOpen");
+        string s = Game.Screen;
+        Assert.Contains("smallmapnode: 大营", s);
+        Assert.Contains("smallmapnode: 广宗", s);
+        Assert.Contains("smallmapnode: 官道", s);
+        Assert.DoesNotContain("smallmapnode: 树林", s);
+        Assert.Equal(12, Regex.Matches(s, "smallmapnode: ").Count);
+        Game.Do("click ZhandouMapManager NodesMapOpen");
+        Assert.False(Map.smallmapInter.activeInHierarchy);
+    }
+
+    [Fact]
+    public void M8_RestInCampRestoresTroopsAndElsewhereIsRefused()
+    {
+        EnterGame();
+        Sortie("赵云");
+        Go("密林");
+        Game.Do("click ZhandouMapManager Rest");
+        Assert.Contains("城池，营寨和祠中休息可以让士兵恢复体力", Game.Screen);
+        Go("大营");
+        ZhandouWujiang zy = Sg.currentMap.zhujues[0];
+        int before = zy.hpnow;
+        Game.Do("click ZhandouMapManager Rest", "wait 0.1");
+        Assert.Equal(zy.hpmaxnow, zy.hpnow);
+        Assert.Contains("赵云的" + (zy.hpnow - before) + "名士兵恢复了战斗力", Game.Screen);
+        Assert.Contains("+" + zy.hpnow + "+", Data("map"));
+        Assert.Contains("round: 27/30", Game.Screen);
+    }
+
+    [Fact]
+    public void M11_TakingTheCityEndsTheMapAndOpensTheResult()
+    {
+        EnterGame();
+        Sortie("赵云", "曹操", "诸葛亮");
+        foreach (string node in new string[] { "官道", "村庄", "小路", "荒野", "广宗" })
+        {
+            Go(node);
+            Game.Do("click ZhandouMapManager Tiaoguo", "wait 0.1");
+            Fight();
+            Game.Do("click ZhandouMapManager Tiaoguo", "wait 0.1");
+        }
+        Assert.Equal("vic", Map.mapoverstr);
+        Assert.True(Sg.zhandouresult.activeInHierarchy);
+        Assert.Equal("", Data("map"));
+    }
 }
