@@ -54,7 +54,7 @@ public class SGGameManager : MonoBehaviour
         {
             Init(result);
         }
-        if (testpa == "chuzheng" || testpa == "clicknode" || testpa == "checknode" || testpa == "rest" || testpa == "chetui" || testpa == "usedaoju" || testpa == "dropdaoju" || testpa == "shoubei" || testpa == "mapliuyanagree")
+        if (testpa == "chuzheng" || testpa == "clicknode" || testpa == "checknode" || testpa == "rest" || testpa == "chetui" || testpa == "usedaoju" || testpa == "dropdaoju" || testpa == "shoubei")
         {
             MapAnswer(testpa, actionstatus, result);
         }
