@@ -150,10 +150,10 @@ public class MapTests
     }
 
     [Theory]
-    [InlineData("UpdateZhangjie", 0, "1,1", 20, "攻占广宗")]
-    [InlineData("Qinglong", 1, "jx1,2", 20, "击败青龙将")]
-    [InlineData("Zhurong", 0, "jh1,1", 30, "击败祝融卫")]
-    public void P3_M1_EachModesSortieSpendsRationsAndEntersTheStagesMap(string mode, int chapter, string stage, int rations, string viccon)
+    [InlineData("UpdateZhangjie", 0, "1,1", 20, "攻占广宗", "觉醒每日", 3)]
+    [InlineData("Qinglong", 1, "jx1,2", 20, "击败青龙将", "觉醒每日", 2)]
+    [InlineData("Zhurong", 0, "jh1,1", 30, "击败祝融卫", "将魂每日", 2)]
+    public void P3_M1_EachModesSortieSpendsRationsAndEntersTheStagesMap(string mode, int chapter, string stage, int rations, string viccon, string daily, int left)
     {
         EnterGame();
         Game.Do("click SGGameManager " + mode, "click ZhangjieClick#" + chapter + " OnClick", "click GuanqiaDescManager Chuzheng");
@@ -163,6 +163,7 @@ public class MapTests
         Assert.Contains("zhandoumap/viccon: " + viccon, Game.Screen);
         Assert.Equal(new[] { "赵云", "曹操" }, Sg.currentMap.zhujues.Select(z => z.name));
         Assert.Equal(120 - rations, Sg.userziyuan.junliang);
+        Assert.Equal(left, Sg.GetDaojuNumByName(daily));
         Assert.StartsWith(server.Globals["ditu," + stage].Split('=')[0], Data("map"));
     }
 
