@@ -28,6 +28,12 @@ public class SGGameManager : MonoBehaviour
         if (testpa == "sendexcute")
         {
             // The battle runs in the game: the choice goes to the project's battle code, its actions come back as an answer.
+            // Auto battle ("pos,,,") leaves the choice to the game: the unit's first skill on an enemy.
+            ZhandouWujiang z = Zhandou._instance.GetWJByPoscode(int.Parse(pa.Split(',')[0]));
+            if (pa.Split(',')[1] == string.Empty)
+            {
+                pa = z.poscode + "," + z.skill1.skillname + "," + Zhandou._instance.GetARandomEnemy(z).poscode;
+            }
             Zhandou._instance.SendExcute(pa.Replace(',', '+'));
             ZhandouManager._instance.zdactionList = new List<ZhandouAction>();
             ZhandouManager._instance.GetActionList(Actions());

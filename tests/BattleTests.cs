@@ -1,0 +1,50 @@
+using System.Linq;
+using Server;
+using Xunit;
+
+// The battle a map encounter opens, computed by the project's battle code in the game: B4, B5, B7.
+public class BattleTests
+{
+    static GameServer server;
+
+    // A new role's first chapter with two heroes, its dialogue skipped, moved onto the scouts: their battle is on.
+    static void Encounter()
+    {
+        server = Game.Serve();
+        Game.Start(null);
+        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1");
+        Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
+        Game.Do("click MyWujiangPref#0 OnClick", "click MyWujiangPref#1 OnClick", "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
+        ZhandouMapManager._instance.nodelist.Find(n => n.node.name == "官道").OnClick();
+        Game.Do("wait 0.6", "click ZhandouMapManager Tiaoguo", "wait 1");
+    }
+
+    [Fact]
+    public void B4_AutoBattleFightsOnWithoutAChoiceUntilTheMapShowsAgain()
+    {
+        Encounter();
+        Assert.True(SGManager._instance.zhandou.activeInHierarchy);
+        Game.Do("click ZhandouManager SetZidong");
+        Assert.True(SGManager._instance.iszidong);
+        Assert.Contains("zhandou/quxiaozidongbtn", Game.Screen);
+        Game.Do("wait 6");
+        Assert.True(SGManager._instance.zhandoumap.activeInHierarchy);
+        Assert.Empty(SGManager._instance.currentMap.GetCurrentNode().enemylist);
+    }
+
+    [Fact]
+    public void B5_B7_SpeedTogglesAndRetreatEndsTheMapInDefeat()
+    {
+        Encounter();
+        Game.Do("click ZhandouManager ChangeSpd");
+        Assert.Contains("hitspdl: 倍速", Game.Screen);
+        Assert.Equal(1f, SGManager._instance.zonghitspd);
+        Game.Do("click ZhandouManager ChangeSpd");
+        Assert.Contains("hitspdl: 正常", Game.Screen);
+        Game.Do("click ZhandouManager Chetui", "wait 0.1");
+        Assert.False(SGManager._instance.zhandou.activeInHierarchy);
+        Assert.True(SGManager._instance.zhandouresult.activeInHierarchy);
+        Assert.Equal("def", ZhandouMapManager._instance.mapoverstr);
+        Assert.Equal("", server.Accounts.Last().Data["map"]);
+    }
+}
