@@ -47,4 +47,20 @@ public class BattleTests
         Assert.Equal("def", ZhandouMapManager._instance.mapoverstr);
         Assert.Equal("", server.Accounts.Last().Data["map"]);
     }
+
+    [Fact]
+    public void B2_B3_ASkillOnCooldownSaysHowLongAnEmptyOneIsIgnoredAndAChosenTargetIsStruck()
+    {
+        Encounter();
+        ZhandouManager zm = ZhandouManager._instance;
+        Assert.Contains("还需要1回合才可使用", Game.TipAfter("click ZhandouSkillClick#2 OnPress true"));
+        Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
+        Game.Do("click ZhandouSkillClick#1 OnPress true");
+        Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
+        ZhandouWujiangManager enemy = zm.targetlist.Single();
+        Assert.True(enemy.teamcode >= 10);
+        enemy.OnClickPerson();
+        Game.Do("wait 3");
+        Assert.Equal("dead", enemy.zdwj.status);
+    }
 }

@@ -145,11 +145,11 @@ namespace Server
         }
 
         // A hero (Wujiang record) as a battle unit of the player's side (ZhandouWujiang record), its skills from
-        // its skill templates: skill1 a plain hit, skill3 a stronger one that costs strategy points.
+        // its skill templates: skill1 a plain hit, skill3 a stronger one that costs a strategy point and waits two turns.
         private string Unit(string[] w, int pos)
         {
             string[] t = (Skills.Find(s => s.Split(',')[0] == w[36]) ?? "," + w[14] + ",," + w[16]).Split(',');
-            string s1 = Skill(t[1], "0+100"), s3 = Skill(t[3], "2+150");
+            string s1 = Skill(t[1], "0+100", 0), s3 = Skill(t[3], "1+150", 2);
             int[] v = new int[8];
             for (int i = 0; i < 8; i++)
             {
@@ -160,10 +160,10 @@ namespace Server
                 + s1 + "||" + s3 + "||";
         }
 
-        private static string Skill(string template, string cpdmg)
+        private static string Skill(string template, string cpdmg, int cd)
         {
             string[] t = template.Split('=');
-            return t[0] == "" ? "" : t[0] + "+dantidmg+1duan+" + cpdmg + "+" + (t.Length > 2 ? t[2] : t[0]) + "+0+0";
+            return t[0] == "" ? "" : t[0] + "+dantidmg+1duan+" + cpdmg + "+" + (t.Length > 2 ? t[2] : t[0]) + "+" + cd + "+0";
         }
 
         // Everything done on the map: the answer carries the new state the client mirrors.

@@ -25,7 +25,7 @@ public ZhandouAction(string tp,string stats,string skn,int aposc,string bag,stri
     if(stats == "1"){
         ZhandouWujiang attwj = Zhandou._instance.GetWJByPoscode(aposc);
         int result = attwj.GetCp();
-        status = result+"_"+attwj.skill1.nowcd+"|"+attwj.skill2.nowcd+"|"+attwj.skill3.nowcd+"|"+attwj.skillsp.nowcd;
+        status = result+"_"+attwj.cp+"|"+attwj.cp+"|"+attwj.cp+"|"+attwj.cp;
         foreach(ZhandouWujiang wj in Zhandou._instance.wujiangs){
             status += "_" +wj.poscode + "|" + wj.BuffsToString();
         }
@@ -46,7 +46,7 @@ public ZhandouAction(string t,string stas,string a,int apos){
     if(stas == "1"){
         ZhandouWujiang attwj = Zhandou._instance.GetWJByPoscode(apos);
         int result = attwj.GetCp();
-        status = result+"_"+attwj.skill1.nowcd+"|"+attwj.skill2.nowcd+"|"+attwj.skill3.nowcd+"|"+attwj.skillsp.nowcd;            
+        status = result+"_"+attwj.cp+"|"+attwj.cp+"|"+attwj.cp+"|"+attwj.cp;            
         foreach(ZhandouWujiang wj in Zhandou._instance.wujiangs){
             status += "_" +wj.poscode + "|" + wj.BuffsToString();
         }
