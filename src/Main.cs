@@ -64,6 +64,9 @@ public static class Program
         ZhandouManager battle = ZhandouManager._instance = sg.zhandou.AddComponent<ZhandouManager>();
         battle.wjcontainer.SetActive(true);
         battle.atzero.SetActive(true);
+        EnemyInfoDescManager enemyInfo = battle.enemeyinfoDesc.AddComponent<EnemyInfoDescManager>();
+        enemyInfo.bufGrid.SetActive(true);
+        enemyInfo.skillGrid.SetActive(true);
         for (int i = 0; i < 10; i++)
         {
             battle.poslist.Add(Child(battle.gameObject));

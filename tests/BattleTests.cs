@@ -63,4 +63,34 @@ public class BattleTests
         Game.Do("wait 3");
         Assert.Equal("dead", enemy.zdwj.status);
     }
+
+    [Fact]
+    public void B6_TheEnemyInfoPanelShowsTheEnemysStatsAndSkillsAndCloses()
+    {
+        Encounter();
+        Game.Do("click ZhandouManager EnemyInfo");
+        string s = Game.Screen;
+        Assert.Contains("enemeyinfoDesc/wujiangName: 黄巾斥候", s);
+        Assert.Contains("enemeyinfoDesc/hp: 300/300/300", s);
+        Assert.Contains("enemeyinfoDesc/strl: 60", s);
+        Assert.Contains(": 猛击", s);
+        Game.Do("click EnemyInfoDescManager Next");
+        Assert.Contains("enemeyinfoDesc/wujiangName: 赵云", Game.Screen);
+        Game.Do("click EnemyInfoDescManager Back");
+        Assert.DoesNotContain("enemeyinfoDesc", Game.Screen);
+    }
+
+    [Fact]
+    public void B9_ALostBattleSaysTheArmyIsRoutedAndOpensTheResult()
+    {
+        Encounter();
+        ZhandouWujiang enemy = Zhandou._instance.wujiangs.Find(w => w.teamcode >= 10);
+        enemy.str = 1000000;
+        enemy.hp = enemy.hpmaxnow = enemy.hpnow = 10000000;
+        Game.Do("click ZhandouManager SetZidong", "wait 20");
+        Assert.Contains("全军溃败", string.Join(",", ZhandouMapManager._instance.dialogues2));
+        Game.Do("wait 2");
+        Assert.Equal("def", ZhandouMapManager._instance.mapoverstr);
+        Assert.True(SGManager._instance.zhandouresult.activeInHierarchy);
+    }
 }
