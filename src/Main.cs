@@ -81,7 +81,9 @@ public static class Program
         {
             go.SetActive(true);
         }
-        sg.zhandouresult.AddComponent<ZhandouResultManager>();
+        ZhandouResultManager result = sg.zhandouresult.AddComponent<ZhandouResultManager>();
+        result.wjgrid.SetActive(true);
+        result.itemgrid.SetActive(true);
         sg.startgame.SetActive(true);
     }
 

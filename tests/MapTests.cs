@@ -327,6 +327,11 @@ public class MapTests
         }
         Assert.Equal("vic", Map.mapoverstr);
         Assert.True(Sg.zhandouresult.activeInHierarchy);
+        Assert.Contains("zhandouresult/vicordef: 胜利", Game.Screen);
+        Assert.Contains("zhandouresult/pingjia: S", Game.Screen);
+        Assert.Contains("经验和金币及将魂额外增加25%", Game.Screen);
+        Assert.Equal(3, Regex.Matches(Game.Screen, "wjgrid/wjpref/addexp: EXP\\+1500").Count);
+        Assert.Contains("itemgrid/itempref/num: 300", Game.Screen);
         Assert.Equal("", Data("map"));
     }
 }

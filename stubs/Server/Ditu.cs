@@ -166,7 +166,8 @@ namespace Server
             return t[0] == "" ? "" : t[0] + "+dantidmg+1duan+" + cpdmg + "+" + (t.Length > 2 ? t[2] : t[0]) + "+" + cd + "+0";
         }
 
-        // Everything done on the map: the answer carries the new state the client mirrors.
+        // Everything done on the map: the answer carries the new state the client mirrors; taking the city ends the map,
+        // rated by the rounds left (S from four fifths of them, then A, B, C, D by fifths).
         private Dictionary<string, object> OnMap(Account acc, string cmd, string args)
         {
             if (Part(acc.Data, "map") == "")
@@ -213,7 +214,9 @@ namespace Server
                         zy[2] = (int.Parse(zy[2]) + map.H(9)).ToString();
                         acc.Data["ziyuan"] = string.Join("_", zy);
                         acc.Data["map"] = "";
-                        return Reply(cmd, 1, "vic", acc.Data["ziyuan"]);
+                        r = Reply(cmd, 1, "vic", acc.Data["ziyuan"]);
+                        r["pstr4"] = "DCBAS".Substring(Math.Min(4, map.H(3) * 5 / Math.Max(1, map.H(4))), 1);
+                        return r;
                     }
                     NodeEvent(acc, map, here);
                     break;

@@ -161,6 +161,12 @@ public class SGGameManager : MonoBehaviour
             if (Str(r, "pstr") == "vic")
             {
                 m.mapoverstr = "vic";
+                sg.zhandoupingjia = Str(r, "pstr4");
+                if (sg.zhandouresult.activeInHierarchy)
+                {
+                    ZhandouResultManager._instance.UpdateShow(true);
+                    return;
+                }
                 m.SetDialogue(sg.currentMap.enddia);
                 m.ParseDialogue();
                 return;
