@@ -333,5 +333,8 @@ public class MapTests
         Assert.Equal(3, Regex.Matches(Game.Screen, "wjgrid/wjpref/addexp: EXP\\+1500").Count);
         Assert.Contains("itemgrid/itempref/num: 300", Game.Screen);
         Assert.Equal("", Data("map"));
+        Game.Do("click ZhandouResultManager Fanhui");
+        Assert.True(Sg.sggame.activeInHierarchy);
+        Assert.Contains("zhuxian/3\n", Game.Screen);
     }
 }
