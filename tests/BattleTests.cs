@@ -93,4 +93,19 @@ public class BattleTests
         Assert.Equal("def", ZhandouMapManager._instance.mapoverstr);
         Assert.True(SGManager._instance.zhandouresult.activeInHierarchy);
     }
+
+    [Fact]
+    public void TP2_TheStrikesSkillNameAndItsDamageShowOverTheUnits()
+    {
+        Encounter();
+        string skill = ZhandouManager._instance.nwj.zdwj.skill1.skillname;
+        ZhandouManager._instance.targetlist.Single().OnClickPerson();
+        string seen = "";
+        for (int i = 0; i < 40; i++)
+        {
+            seen += Game.Do("wait 0.05") + Game.Screen;
+        }
+        Assert.Contains("pref/skillpref/1: " + skill, seen);
+        Assert.Matches("ePref/pref/label: [0-9]+", seen);
+    }
 }
