@@ -337,4 +337,22 @@ public class MapTests
         Assert.True(Sg.sggame.activeInHierarchy);
         Assert.Contains("zhuxian/3\n", Game.Screen);
     }
+
+    [Fact]
+    public void M11_TakingTheFurthestChapterOpensTheNextOne()
+    {
+        EnterGame();
+        Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#2 OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
+        Pick("赵云");
+        Game.Do("click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
+        Go("青州");
+        Game.Do("click ZhandouMapManager Tiaoguo", "wait 0.1");
+        Fight();
+        Game.Do("click ZhandouMapManager Tiaoguo", "wait 0.1", "click ZhandouMapManager Tiaoguo");
+        Assert.True(Sg.zhandouresult.activeInHierarchy);
+        Game.Do("click ZhandouResultManager Fanhui");
+        Assert.Contains("zhuxian/4\n", Game.Screen);
+        Assert.Equal(4, Sg.userziyuan.zhangjieIndex);
+        Assert.Equal("4", Data("ziyuan").Split('_')[17]);
+    }
 }

@@ -139,6 +139,7 @@ namespace Server
             zy[15] = (int.Parse(zy[15]) - need).ToString();
             acc.Data["ziyuan"] = string.Join("_", zy);
             acc.Data["map"] = map.ToString();
+            acc.Data["stage"] = a[0] + "," + a[1];
             Dictionary<string, object> r = Reply("chuzheng", 1, acc.Data["map"], acc.Data["ziyuan"]);
             r["pstr3"] = Part(acc.Data, "dj");
             return r;
@@ -214,7 +215,9 @@ namespace Server
                         zy[2] = (int.Parse(zy[2]) + map.H(9)).ToString();
                         acc.Data["ziyuan"] = string.Join("_", zy);
                         acc.Data["map"] = "";
+                        Unlock(acc, acc.Data["stage"].Split(','));
                         r = Reply(cmd, 1, "vic", acc.Data["ziyuan"]);
+                        r["pstr3"] = acc.Data["dj"];
                         r["pstr4"] = "DCBAS".Substring(Math.Min(4, map.H(3) * 5 / Math.Max(1, map.H(4))), 1);
                         return r;
                     }
@@ -257,6 +260,36 @@ namespace Server
             }
             acc.Data["map"] = map.ToString();
             return r;
+        }
+
+        // Taking the furthest stage of a mode opens its next one, where there is one: the main story's chapter
+        // (Userziyuan fields 16-17), a shrine's layer (fields 22-25), a temple's layer (its item's count).
+        private void Unlock(Account acc, string[] stage)
+        {
+            if (stage[0] == "zd")
+            {
+                return;
+            }
+            string[] zy = acc.Data["ziyuan"].Split('_');
+            List<string> dj = new List<string>(acc.Data["dj"].Split('|'));
+            string mode = stage[0].Length > 1 ? stage[0].Substring(0, 2) : "";
+            int n = stage[0].Length > 1 ? int.Parse(stage[0].Substring(2)) : 0, layer = int.Parse(stage[1]);
+            int i = mode == "jx" ? 21 + n : mode == "jh" ? dj.FindIndex(d => d.Split('_')[2] == new[] { "祝融", "女娲", "蚩尤", "盘古" }[n - 1]) : 17;
+            string[] d = mode == "jh" ? dj[i].Split('_') : null;
+            if ((mode != "" || zy[16] == stage[0]) && (d != null ? d[7] : zy[i]) == stage[1] && Globals.ContainsKey("ditu," + stage[0] + "," + (layer + 1)))
+            {
+                if (d != null)
+                {
+                    d[7] = (layer + 1).ToString();
+                    dj[i] = string.Join("_", d);
+                    acc.Data["dj"] = string.Join("|", dj);
+                }
+                else
+                {
+                    zy[i] = (layer + 1).ToString();
+                    acc.Data["ziyuan"] = string.Join("_", zy);
+                }
+            }
         }
 
         // A node without enemies: an ambush costs troops, a dialogue plays once, else an item is picked up.
