@@ -61,6 +61,7 @@ public static class Program
             prep.chuzhanlist.Add(Child(prep.gameObject));
             prep.chuzhanlist[i].AddComponent<ChuzhanShow>();
         }
+        // The battle code writes into ZhandouManager._instance before the battle screen first shows.
         ZhandouManager battle = ZhandouManager._instance = sg.zhandou.AddComponent<ZhandouManager>();
         battle.wjcontainer.SetActive(true);
         battle.atzero.SetActive(true);
