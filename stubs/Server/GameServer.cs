@@ -237,6 +237,14 @@ namespace Server
                 case "achieveget": return Claim(acc, cmd, "acs", args);
                 case "usejiangyin":
                 case "usejiangyin10": return Zhaomu(acc, cmd, args);
+                case "chuzheng": return Chuzheng(acc, args);
+                case "shoubei": return Shoubei(acc, args);
+                case "clicknode":
+                case "checknode":
+                case "rest":
+                case "chetui":
+                case "usedaoju":
+                case "dropdaoju": return OnMap(acc, cmd, args);
             }
             return Reply(cmd, 0, "unknown command " + cmd);
         }

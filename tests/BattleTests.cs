@@ -1,0 +1,111 @@
+using System.Linq;
+using Server;
+using Xunit;
+
+// The battle a map encounter opens, computed by the project's battle code in the game: B4, B5, B7.
+public class BattleTests
+{
+    static GameServer server;
+
+    // A new role's first chapter with two heroes, its dialogue skipped, moved onto the scouts: their battle is on.
+    static void Encounter()
+    {
+        server = Game.Serve();
+        Game.Start(null);
+        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1");
+        Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
+        Game.Do("click MyWujiangPref#0 OnClick", "click MyWujiangPref#1 OnClick", "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
+        ZhandouMapManager._instance.nodelist.Find(n => n.node.name == "官道").OnClick();
+        Game.Do("wait 0.6", "click ZhandouMapManager Tiaoguo", "wait 1");
+    }
+
+    [Fact]
+    public void B4_AutoBattleFightsOnWithoutAChoiceUntilTheMapShowsAgain()
+    {
+        Encounter();
+        Assert.True(SGManager._instance.zhandou.activeInHierarchy);
+        Game.Do("click ZhandouManager SetZidong");
+        Assert.True(SGManager._instance.iszidong);
+        Assert.Contains("zhandou/quxiaozidongbtn", Game.Screen);
+        Game.Do("wait 6");
+        Assert.True(SGManager._instance.zhandoumap.activeInHierarchy);
+        Assert.Empty(SGManager._instance.currentMap.GetCurrentNode().enemylist);
+    }
+
+    [Fact]
+    public void B5_B7_SpeedTogglesAndRetreatEndsTheMapInDefeat()
+    {
+        Encounter();
+        Game.Do("click ZhandouManager ChangeSpd");
+        Assert.Contains("hitspdl: 倍速", Game.Screen);
+        Assert.Equal(1f, SGManager._instance.zonghitspd);
+        Game.Do("click ZhandouManager ChangeSpd");
+        Assert.Contains("hitspdl: 正常", Game.Screen);
+        Game.Do("click ZhandouManager Chetui", "wait 0.1");
+        Assert.False(SGManager._instance.zhandou.activeInHierarchy);
+        Assert.True(SGManager._instance.zhandouresult.activeInHierarchy);
+        Assert.Equal("def", ZhandouMapManager._instance.mapoverstr);
+        Assert.Equal("", server.Accounts.Last().Data["map"]);
+    }
+
+    [Fact]
+    public void B2_B3_ASkillOnCooldownSaysHowLongAnEmptyOneIsIgnoredAndAChosenTargetIsStruck()
+    {
+        Encounter();
+        ZhandouManager zm = ZhandouManager._instance;
+        Assert.Contains("还需要1回合才可使用", Game.TipAfter("click ZhandouSkillClick#2 OnPress true"));
+        Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
+        Game.Do("click ZhandouSkillClick#1 OnPress true");
+        Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
+        ZhandouWujiangManager enemy = zm.targetlist.Single();
+        Assert.True(enemy.teamcode >= 10);
+        enemy.OnClickPerson();
+        Game.Do("wait 3");
+        Assert.Equal("dead", enemy.zdwj.status);
+    }
+
+    [Fact]
+    public void B6_TheEnemyInfoPanelShowsTheEnemysStatsAndSkillsAndCloses()
+    {
+        Encounter();
+        Game.Do("click ZhandouManager EnemyInfo");
+        string s = Game.Screen;
+        Assert.Contains("enemeyinfoDesc/wujiangName: 黄巾斥候", s);
+        Assert.Contains("enemeyinfoDesc/hp: 300/300/300", s);
+        Assert.Contains("enemeyinfoDesc/strl: 60", s);
+        Assert.Contains(": 猛击", s);
+        Game.Do("click EnemyInfoDescManager Next");
+        Assert.Contains("enemeyinfoDesc/wujiangName: 赵云", Game.Screen);
+        Game.Do("click EnemyInfoDescManager Back");
+        Assert.DoesNotContain("enemeyinfoDesc", Game.Screen);
+    }
+
+    [Fact]
+    public void B9_ALostBattleSaysTheArmyIsRoutedAndOpensTheResult()
+    {
+        Encounter();
+        ZhandouWujiang enemy = Zhandou._instance.wujiangs.Find(w => w.teamcode >= 10);
+        enemy.str = 1000000;
+        enemy.hp = enemy.hpmaxnow = enemy.hpnow = 10000000;
+        Game.Do("click ZhandouManager SetZidong", "wait 20");
+        Assert.Contains("全军溃败", string.Join(",", ZhandouMapManager._instance.dialogues2));
+        Game.Do("wait 2");
+        Assert.Equal("def", ZhandouMapManager._instance.mapoverstr);
+        Assert.True(SGManager._instance.zhandouresult.activeInHierarchy);
+    }
+
+    [Fact]
+    public void TP2_TheStrikesSkillNameAndItsDamageShowOverTheUnits()
+    {
+        Encounter();
+        string skill = ZhandouManager._instance.nwj.zdwj.skill1.skillname;
+        ZhandouManager._instance.targetlist.Single().OnClickPerson();
+        string seen = "";
+        for (int i = 0; i < 40; i++)
+        {
+            seen += Game.Do("wait 0.05") + Game.Screen;
+        }
+        Assert.Contains("pref/skillpref/1: " + skill, seen);
+        Assert.Matches("ePref/pref/label: [0-9]+", seen);
+    }
+}
