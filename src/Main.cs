@@ -27,6 +27,7 @@ public static class Program
         friends.requestGrid = Child(friends.friendInter, "requestGrid");
         friends.tuijianGrid = Child(friends.friendInter, "tuijianGrid");
         friends.friendPref.AddComponent<FriendlistPref>();
+        friends.liuyanPref.AddComponent<MapliuyanPref>();
         friends.requestPref.AddComponent<FriendRequest>();
         friends.tuijianPref.AddComponent<TuijianOrSearchFirenPref>();
         friends.chatGrid = Child(friends.chatInter, "chatGrid");

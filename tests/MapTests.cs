@@ -355,4 +355,17 @@ public class MapTests
         Assert.Equal(4, Sg.userziyuan.zhangjieIndex);
         Assert.Equal("4", Data("ziyuan").Split('_')[17]);
     }
+
+    [Fact]
+    public void M10_TheMapsMessageBoardListsItsMessagesAndAnUpvoteCounts()
+    {
+        EnterGame();
+        Sortie("赵云");
+        Game.Do("click FriendsManager OpenMapliuyan", "wait 0.1");
+        Assert.Contains("liuyanPref/fn: 赵六 Lv.18\nFriendsManager/liuyanInter/liuyanPref/agreenum: 5\n", Game.Screen);
+        Assert.True(FriendsManager._instance.IsFriendInterActive());
+        Game.Do("click MapliuyanPref#0 Agree", "wait 0.1");
+        Assert.Contains("liuyanPref/agreenum: 6\n", Game.Screen);
+        Assert.Contains(",18,6,ly2", server.Globals["liuyan,1"]);
+    }
 }

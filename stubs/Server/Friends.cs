@@ -150,5 +150,25 @@ namespace Server
             }
             return Reply(cmd, 0, "");
         }
+
+        // A map's message board (the data file's "liuyan,<zhangjieId>", 10-field Message records): mapliuyan
+        // <zhangjieId> lists it; mapliuyanagree <zhangjieId>,<msgid> upvotes one of its messages.
+        private Dictionary<string, object> Liuyan(string cmd, string args)
+        {
+            string[] a = args.Split(',');
+            string key = "liuyan," + a[0];
+            string[] recs = Part(Globals, key).Split('|');
+            for (int i = 0; cmd == "mapliuyanagree" && i < recs.Length; i++)
+            {
+                string[] f = recs[i].Split(',');
+                if (f.Length == 10 && f[9] == a[1])
+                {
+                    f[8] = (int.Parse(f[8]) + 1).ToString();
+                    recs[i] = string.Join(",", f);
+                }
+            }
+            Globals[key] = string.Join("|", recs);
+            return Reply(cmd, 1, Globals[key]);
+        }
     }
 }

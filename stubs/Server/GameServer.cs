@@ -232,6 +232,8 @@ namespace Server
                 case "agreeaddfriend": return AgreeAddFriend(acc, args);
                 case "disagreeaddfriend": return DisagreeAddFriend(acc, args);
                 case "tuijian": return Tuijian(acc);
+                case "mapliuyan":
+                case "mapliuyanagree": return Liuyan(cmd, args);
                 case "mingpian": return Mingpian(acc, args);
                 case "taskget": return Claim(acc, cmd, "tks", args);
                 case "achieveget": return Claim(acc, cmd, "acs", args);

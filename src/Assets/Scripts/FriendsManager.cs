@@ -29,6 +29,8 @@ public class FriendsManager : MonoBehaviour
     public UILabel pfonline;
     public GameObject mingpianGrid;
     public GameObject mingpianPref;
+    public GameObject liuyanInter;
+    public GameObject liuyanPref;
 
     void Awake()
     {
@@ -37,7 +39,7 @@ public class FriendsManager : MonoBehaviour
 
     public bool IsFriendInterActive()
     {
-        return requestInter.activeInHierarchy || wujianginfoInter.activeInHierarchy || friendInter.activeInHierarchy || playerFrame.activeInHierarchy;
+        return requestInter.activeInHierarchy || wujianginfoInter.activeInHierarchy || friendInter.activeInHierarchy || playerFrame.activeInHierarchy || liuyanInter.activeInHierarchy;
     }
 
     public void SetTip(string tip)
@@ -121,6 +123,27 @@ public class FriendsManager : MonoBehaviour
     {
         chatInter.SetActive(true);
         SGManager._instance.JiazaiMsgStart(chatGrid, SGManager._instance.userfriends.messages, "tofriend", fd.friendId);
+    }
+
+    // The message board (留言) of the current map; its messages come with the answer to mapliuyan.
+    public void OpenMapliuyan()
+    {
+        liuyanType = "map";
+        SGGameManager._instance.SetAction2000("mapliuyan", SGManager._instance.currentMap.zhangjieId.ToString());
+    }
+
+    // The answer to mapliuyan or to an upvote: the board's messages, a |-list of 10-field Message records.
+    public void UpdateShowLiuyan(string msgs)
+    {
+        liuyanInter.SetActive(true);
+        ClearGrid(liuyanInter);
+        foreach (string s in msgs.Split('|'))
+        {
+            if (s != string.Empty)
+            {
+                NGUITools.AddChild(liuyanInter, liuyanPref).GetComponent<MapliuyanPref>().UpdateShow(new Message(s, true));
+            }
+        }
     }
 
     // Empties a grid before its rows are added again, as TeamManager.UpdateShowInviteList does.

@@ -122,6 +122,10 @@ public class SGGameManager : MonoBehaviour
             }
             FriendsManager._instance.OpenFriendInter();
         }
+        if (testpa == "mapliuyan" || testpa == "mapliuyanagree")
+        {
+            FriendsManager._instance.UpdateShowLiuyan(Str(result, "pstr"));
+        }
         if (testpa == "tuijian")
         {
             FriendsManager._instance.UpdateShowTuijian(Str(result, "pstr"));
