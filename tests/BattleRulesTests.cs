@@ -6,13 +6,13 @@ public class BattleRulesTests
 {
     const string Skill = "猛击+dantidmg+1duan+0+100+对单体目标造成攻击100%的伤害+0+0";
 
-    static string Unit(int team, int pos, int str, int def, int spd, int crt = 0)
+    internal static string Unit(int team, int pos, int str, int def, int spd, int crt = 0)
     {
         return team + "+" + pos + "+0+normal+u" + pos + "+0+" + str + "+" + def + "+10000+10000+10000+" + spd + "+" + crt + "+150+0+0++0+w" + pos + "+枪+++|" + Skill + "||" + Skill.Replace("猛击", "突刺").Replace("+0+100+", "+2+150+") + "||";
     }
 
     // The project's battle code run in the start's scene, as a map encounter runs it: up to the player's first turn.
-    static Zhandou Battle(params string[] units)
+    internal static Zhandou Battle(params string[] units)
     {
         Game.Start("127.0.0.1:" + Game.FreePort());
         return new Zhandou("tansuo_0_" + string.Join("_", units));

@@ -998,7 +998,7 @@ public class ZhandouWujiang{
         if (zs.type == "beidong") {
             if (zs.smalltype == "zhenlong2" || zs.smalltype == "zhenlong" || zs.smalltype == "zhenlong3")
             {
-                ZhandouSkill zhenlongzhdj = new ZhandouSkill("真龙护体+aoedmg+"+zs.smalltype+"+0+"+zs.dmg+"++0");
+                ZhandouSkill zhenlongzhdj = new ZhandouSkill("真龙护体+aoedmg+"+zs.smalltype+"+0+"+zs.dmg+"++0+0");
                 SkillUse(zhenlongzhdj, null, false, true);
             }
         }
@@ -2121,7 +2121,7 @@ public class ZhandouWujiang{
                         if (zw.IsCanAt())
                         {
                             zw.WeihuiheBefore();
-                            ZhandouSkill zsk = new ZhandouSkill("黄天当立+dantidmg+1duanxuanyun+0+" + zw.skill2.dmg + "++0");
+                            ZhandouSkill zsk = new ZhandouSkill("黄天当立+dantidmg+1duanxuanyun+0+" + zw.skill2.dmg + "++0+0");
                             zw.SkillUse(zsk, this, true);
                         }
                     }
@@ -2180,7 +2180,7 @@ public class ZhandouWujiang{
                         {
                             zw.iszhenlong = true;
                             zw.WeihuiheBefore();
-                            ZhandouSkill zhenlongzhdj = new ZhandouSkill("真龙护体+aoedmg+" + zw.skill2.smalltype + "+0+" + zw.skill2.dmg + "++0");
+                            ZhandouSkill zhenlongzhdj = new ZhandouSkill("真龙护体+aoedmg+" + zw.skill2.smalltype + "+0+" + zw.skill2.dmg + "++0+0");
                             zw.SkillUse(zhenlongzhdj, Zhandou._instance.GetARandomEnemy(zw), false, true);
                         }
                     }
@@ -2729,7 +2729,7 @@ public class ZhandouWujiang{
                         if (zw.IsCanAt())
                         {
                             zw.WeihuiheBefore();
-                            ZhandouSkill zsk = new ZhandouSkill("黄天当立+dantidmg+1duanxuanyun+0+" + zw.skill2.dmg + "++0");
+                            ZhandouSkill zsk = new ZhandouSkill("黄天当立+dantidmg+1duanxuanyun+0+" + zw.skill2.dmg + "++0+0");
                             zw.SkillUse(zsk, this, true);
                         }
                     }
@@ -2790,7 +2790,7 @@ public class ZhandouWujiang{
                         {
                             zw.iszhenlong = true;
                             zw.WeihuiheBefore();
-                            ZhandouSkill zhenlongzhdj = new ZhandouSkill("真龙护体+aoedmg+" + zw.skill2.smalltype + "+0+" + zw.skill2.dmg + "++0");
+                            ZhandouSkill zhenlongzhdj = new ZhandouSkill("真龙护体+aoedmg+" + zw.skill2.smalltype + "+0+" + zw.skill2.dmg + "++0+0");
                             zw.SkillUse(zhenlongzhdj, Zhandou._instance.GetARandomEnemy(zw), false, true);
                         }
                     }

@@ -114,7 +114,7 @@ public class Zhandou  {
 	}
 	public ZhandouWujiang NextAt(){
 		TimeToNextAt();
-		if(CheckListIsCanAt()){
+		if(CheckListIsCanAt()||GetMinTimeToAt()==0||GetMinTimeToAt()==1000000){
 		ZhandouWujiang nextzw = wujiangs[0];
 		int maxatbar = 0;
 		foreach (ZhandouWujiang w in wujiangs)

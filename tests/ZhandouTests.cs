@@ -1,0 +1,30 @@
+using System.Linq;
+using Xunit;
+
+// The battle's slips mended where a battle hits them: the passives' counter-strikes, the turn order of a very fast unit.
+public class ZhandouTests
+{
+    [Theory]
+    [InlineData("黄天当立+beidong+huangtian+0+100+x+0+0", 7, 100000)]
+    [InlineData("真龙护体+beidong+zhenlong+0+100+x+0+0", 6, 100)]
+    public void APassivesCounterStrikeIsABattleSkillOfItsOwn(string passive, int holder, int str)
+    {
+        string second = BattleRulesTests.Unit(10, 7, 100, 100, 100);
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, str, 0, 200), BattleRulesTests.Unit(10, 6, 100, 0, 1).Replace("||突刺", holder == 6 ? "|" + passive + "|突刺" : "||突刺"), holder == 7 ? second.Replace("||突刺", "|" + passive + "|突刺") : second);
+        for (int i = 0; i < 40 && !z.actionlists.Any(a => a.skname == passive.Split('+')[0]); i++)
+        {
+            z.GetWJByPoscode(1).hpnow = 10000;
+            z.SendExcute("1+猛击+6");
+        }
+        Assert.Contains(z.actionlists, a => a.skname == passive.Split('+')[0] && a.aposcode == holder);
+    }
+
+    [Fact]
+    public void AUnitFasterThanTheGapToTheActionBarsEndActsInsteadOfWaitingForever()
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 100, 1500).Replace("+0+normal", "+998800+normal"), BattleRulesTests.Unit(10, 6, 100, 100, 100));
+        Assert.Equal("atbefore", z.actionlists.Last().type);
+        Assert.Equal(1, z.actionlists.Last().aposcode);
+        Assert.DoesNotContain(z.actionlists, a => a.aposcode == 6);
+    }
+}
