@@ -41,22 +41,22 @@ public class ZhandouResultExpManager : MonoBehaviour
         if (wujiang.ur == "SSR")
         {
             wujiangname.color = new Color(1f, 0.56f, 0f);
-            SGManager.ChangeColor(wujiangname, wj.ur);
+            SGManager.ChangeColor(wujiangname, wj.ur, false);
         }
         else if (wujiang.ur == "SR")
         {
             wujiangname.color = new Color(0.8f, 0f, 1f);
-            SGManager.ChangeColor(wujiangname, wj.ur);
+            SGManager.ChangeColor(wujiangname, wj.ur, false);
         }
         else if (wujiang.ur == "R")
         {
             wujiangname.color = new Color(0f, 0.38f, 1f);
-            SGManager.ChangeColor(wujiangname, wj.ur);
+            SGManager.ChangeColor(wujiangname, wj.ur, false);
         }
         else if (wujiang.ur == "N")
         {
             wujiangname.color = new Color(153 / 255f, 153 / 255f, 153 / 255f);
-            SGManager.ChangeColor(wujiangname, wj.ur);
+            SGManager.ChangeColor(wujiangname, wj.ur, false);
         }
         for (int i = 0; i < star.Count; i++)
         {
@@ -130,59 +130,59 @@ public class ZhandouResultItem : MonoBehaviour
             {
                 if(jh.IsSp())
                 {
-                    SGManager.ChangeColor(itemname, "SP");
+                    SGManager.ChangeColor(itemname, "SP", false);
                 }
                 else
                 {
-                    SGManager.ChangeColor(itemname, "SSR");
+                    SGManager.ChangeColor(itemname, "SSR", false);
                 }              
             }
             else if (jh.star == 5 || jh.star == 4)
             {
-                SGManager.ChangeColor(itemname, "SR");
+                SGManager.ChangeColor(itemname, "SR", false);
             }
             else if (jh.star == 2 || jh.star == 3)
             {
-                SGManager.ChangeColor(itemname, "R");
+                SGManager.ChangeColor(itemname, "R", false);
             }
             else if (jh.star == 1)
             {
-                SGManager.ChangeColor(itemname, "N");
+                SGManager.ChangeColor(itemname, "N", false);
             }
         }
         else
         {
             if (n == "高级龙鳞" || n == "高级龟壳" || n == "高级虎爪" || n == "高级凤羽")
             {
-                SGManager.ChangeColor(itemname, "SR");
+                SGManager.ChangeColor(itemname, "SR", false);
             }
             else if (n == "中级龙鳞" || n == "中级龟壳" || n == "中级虎爪" || n == "中级凤羽")
             {
-                SGManager.ChangeColor(itemname, "R");
+                SGManager.ChangeColor(itemname, "R", false);
             }
             else if (n == "低级龙鳞" || n == "低级龟壳" || n == "低级虎爪" || n == "低级凤羽")
             {
-                SGManager.ChangeColor(itemname, "N");
+                SGManager.ChangeColor(itemname, "N", false);
             }
             if (n == "青龙之心" || n == "白虎之心" || n == "朱雀之心" || n == "玄武之心" || n == "青龙之魂" || n == "白虎之魂" || n == "朱雀之魂" || n == "玄武之魂" || n == "金魂")
             {
-                SGManager.ChangeColor(itemname, "SSR");
+                SGManager.ChangeColor(itemname, "SSR", false);
             }
             else if (n == "驻地卷")
             {
-                SGManager.ChangeColor(itemname, "R");
+                SGManager.ChangeColor(itemname, "R", false);
             }
             else if (n == "兵符")
             {
-                SGManager.ChangeColor(itemname, "N");
+                SGManager.ChangeColor(itemname, "N", false);
             }
             else if (n == "粮草" || n == "将印" || n == "点将卷" || n == "残魂")
             {
-                SGManager.ChangeColor(itemname, "SR");
+                SGManager.ChangeColor(itemname, "SR", false);
             }
             else if (n == "原魂")
             {
-                SGManager.ChangeColor(itemname, "SP");
+                SGManager.ChangeColor(itemname, "SP", false);
             }
         }
 
