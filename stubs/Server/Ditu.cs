@@ -211,15 +211,9 @@ namespace Server
                     }
                     if (here[1] == "城池" && here.Length <= 11)
                     {
-                        string[] zy = acc.Data["ziyuan"].Split('_');
-                        zy[2] = (int.Parse(zy[2]) + map.H(9)).ToString();
-                        acc.Data["ziyuan"] = string.Join("_", zy);
                         acc.Data["map"] = "";
                         Unlock(acc, acc.Data["stage"].Split(','));
-                        r = Reply(cmd, 1, "vic", acc.Data["ziyuan"]);
-                        r["pstr3"] = acc.Data["dj"];
-                        r["pstr4"] = "DCBAS".Substring(Math.Min(4, map.H(3) * 5 / Math.Max(1, map.H(4))), 1);
-                        return r;
+                        return Jiangli(acc, map, "DCBAS".Substring(Math.Min(4, map.H(3) * 5 / Math.Max(1, map.H(4))), 1));
                     }
                     NodeEvent(acc, map, here);
                     break;

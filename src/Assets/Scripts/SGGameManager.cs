@@ -359,8 +359,11 @@ public class SGGameManager : MonoBehaviour
             {
                 m.mapoverstr = "vic";
                 sg.zhandoupingjia = Str(r, "pstr4");
+                sg.currentMap.items.AddRange(Records(Str(r, "pstr5")));
                 if (sg.zhandouresult.activeInHierarchy)
                 {
+                    // The result is open already (the battle took the map's last city): its rows show the heroes' new exp.
+                    sg.WujiangChanges(Str(r, "wjchanges"));
                     ZhandouResultManager._instance.UpdateShow(true);
                     return;
                 }
