@@ -5,10 +5,10 @@ using Xunit;
 // The battle a map encounter opens, computed by the project's battle code in the game: B4, B5, B7.
 public class BattleTests
 {
-    static GameServer server;
+    internal static GameServer server;
 
     // A new role's first chapter with two heroes, its dialogue skipped, moved onto the scouts: their battle is on.
-    static void Encounter()
+    internal static void Encounter()
     {
         server = Game.Serve();
         Game.Start(null);
@@ -49,7 +49,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B2_B3_ASkillOnCooldownSaysHowLongAnEmptyOneIsIgnoredAndAChosenTargetIsStruck()
+    public void B2_B3_ASkillOnCooldownSaysHowLongAPassiveIsRefusedAndAChosenTargetIsStruck()
     {
         Encounter();
         ZhandouManager zm = ZhandouManager._instance;
@@ -57,6 +57,7 @@ public class BattleTests
         Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
         Game.Do("click ZhandouSkillClick#1 OnPress true");
         Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
+        Assert.Contains("zhandou/skilldesc: 行动后提升自身速度10点", Game.Screen);
         ZhandouWujiangManager enemy = zm.targetlist.Single();
         Assert.True(enemy.teamcode >= 10);
         enemy.OnClickPerson();

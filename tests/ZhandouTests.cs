@@ -1,9 +1,39 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
-// The battle's slips mended where a battle hits them: the passives' counter-strikes, the turn order of a very fast unit.
+// The battle a map encounter opens, played on its screen (B1, B2's skillsp); the battle's slips mended where a battle hits
+// them: the passives' counter-strikes, the turn order of a very fast unit.
 public class ZhandouTests
 {
+    [Fact]
+    public void B1_B2_TheUnitsStandOnTheirPlacesAndTimelineTheActionsPlayOneByOneAndTheSkillspStrikesWhenReady()
+    {
+        BattleTests.Encounter();
+        ZhandouManager zm = ZhandouManager._instance;
+        Assert.All(zm.wujiangs, w => Assert.Same(zm.poslist[w.poscode - 1], w.pos));
+        Assert.Equal(new[] { "赵云", "曹操", "黄巾斥候" }, Regex.Matches(Game.Screen, "atzero/atnodePref/0: (.*)").Select(m => m.Groups[1].Value));
+        ZhandouWujiang enemy = Zhandou._instance.wujiangs.Find(w => w.teamcode >= 10);
+        enemy.hpmaxnow = enemy.hpnow = 100000;
+        for (int i = 0; i < 30 && zm.nowskill != zm.nwj.zdwj.skillsp; i++)
+        {
+            Game.Do("click ZhandouSkillClick#3 OnPress true");
+            if (zm.nowskill != zm.nwj.zdwj.skillsp && zm.targetlist.Count > 0)
+            {
+                zm.targetlist.Single().OnClickPerson();
+                int n = zm.zdactionList.Count;
+                Game.Do("wait 0.05");
+                Assert.InRange(zm.zdactionList.Count, 1, n - 1);
+                Game.Do("wait 3");
+            }
+        }
+        Assert.Equal("aoedmg", zm.nowskill.type);
+        int hp = enemy.hpnow;
+        zm.targetlist.Single().OnClickPerson();
+        Assert.Contains(Zhandou._instance.actionlists, a => a.skname == zm.nwj.zdwj.skillsp.skillname && a.type.StartsWith("admg"));
+        Assert.True(enemy.hpnow < hp);
+    }
+
     [Theory]
     [InlineData("黄天当立+beidong+huangtian+0+100+x+0+0", 7, 100000)]
     [InlineData("真龙护体+beidong+zhenlong+0+100+x+0+0", 6, 100)]

@@ -146,11 +146,13 @@ namespace Server
         }
 
         // A hero (Wujiang record) as a battle unit of the player's side (ZhandouWujiang record), its skills from
-        // its skill templates: skill1 a plain hit, skill3 a stronger one that costs a strategy point and waits two turns.
+        // its skill templates: skill1 a plain hit, skill2 its passive (a text only here), skill3 a stronger hit that costs a
+        // strategy point and waits two turns, skillsp a hit on all enemies that costs two and waits three.
         private string Unit(string[] w, int pos)
         {
             string[] t = (Skills.Find(s => s.Split(',')[0] == w[36]) ?? "," + w[14] + ",," + w[16]).Split(',');
             string s1 = Skill(t[1], "0+100", 0), s3 = Skill(t[3], "1+150", 2);
+            string s2 = t.Length > 2 && w[15] != "0" ? Skill(t[2], "0+0", 0).Replace("+dantidmg+", "+beidong+") : "", sp = t.Length > 4 && w[17] != "0" ? Skill(t[4], "2+120", 3).Replace("+dantidmg+", "+aoedmg+") : "";
             int[] v = new int[8];
             for (int i = 0; i < 8; i++)
             {
@@ -158,7 +160,7 @@ namespace Server
             }
             return "1+" + pos + "+0+normal+" + w[1] + "+" + w[5] + "+" + v[0] + "+" + v[1] + "+" + v[2] + "+" + v[2] + "+" + v[2] + "+"
                 + v[3] + "+" + v[4] + "+" + v[5] + "+" + v[6] + "+" + v[7] + "+" + w[32] + "+0+" + w[0] + "+" + w[37] + "+" + w[38] + "++|"
-                + s1 + "||" + s3 + "||";
+                + s1 + "|" + s2 + "|" + s3 + "|" + sp + "|";
         }
 
         private static string Skill(string template, string cpdmg, int cd)
