@@ -6,15 +6,16 @@ using Xunit;
 // The end of a map's battles: the result with its rating, exp per hero and loot (BR1), a looted soul (BR2), back (BR3).
 public class ZhandouResultTests
 {
-    // A new role takes the main story's third chapter (one city, its loot 经验x300,金币x3000,将魂,潘凤碎片) in auto battle.
-    static GameServer TakeQingzhou()
+    // A new role takes a stage of one city (the main story's third chapter: its loot 经验x300,金币x3000,将魂,潘凤碎片)
+    // with 赵云 and 曹操 in auto battle.
+    static GameServer Take(string mode = "UpdateZhangjie", int chapter = 2, string city = "青州")
     {
         GameServer server = Game.Serve();
         Game.Start(null);
         Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1");
-        Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#2 OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
+        Game.Do("click SGGameManager " + mode, "click ZhangjieClick#" + chapter + " OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
         Game.Do("click MyWujiangPref#0 OnClick", "click MyWujiangPref#1 OnClick", "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
-        ZhandouMapManager._instance.nodelist.Find(n => n.node.name == "青州").OnClick();
+        ZhandouMapManager._instance.nodelist.Find(n => n.node.name == city).OnClick();
         Game.Do("wait 0.6", "click ZhandouMapManager Tiaoguo", "wait 2.5", "click ZhandouManager SetZidong", "wait 10", "click ZhandouMapManager Tiaoguo", "wait 0.1");
         return server;
     }
@@ -22,7 +23,7 @@ public class ZhandouResultTests
     [Fact]
     public void BR1_BR2_BR3_TheResultShowsTheRatingExpPerHeroAndTheLootWhichTheAccountGets()
     {
-        GameServer server = TakeQingzhou();
+        GameServer server = Take();
         string[] zy = server.Accounts.Last().Data["ziyuan"].Split('_');
         string s = Game.Screen;
         Assert.Contains("zhandouresult/vicordef: 胜利", s);
@@ -42,5 +43,19 @@ public class ZhandouResultTests
         Game.Do("tap", "click ZhandouResultManager Fanhui");
         Assert.DoesNotContain("jianghuninfodesc", Game.Screen);
         Assert.True(SGManager._instance.sggame.activeInHierarchy && SGGameManager._instance.zhuxian.activeInHierarchy);
+    }
+
+    [Theory]
+    [InlineData("Qinglong", "青龙祠", "juexing", "青龙之心 ", 2)]
+    [InlineData("Zhurong", "火神殿", "jianghun", "魂石 50", 1)]
+    public void BR3_FromAShrineOrATempleTheResultGoesBackToItsLayers(string mode, string city, string panel, string loot, int layers)
+    {
+        Take(mode, 0, city);
+        Assert.Contains(loot, Regex.Matches(Game.Screen, "itemname: (.*)\n(?:.*itempref/num: (.*)\n)?").Select(m => m.Groups[1].Value + " " + m.Groups[2].Value));
+        Game.Do("click ZhandouResultManager Fanhui");
+        string s = Game.Screen;
+        Assert.DoesNotContain("zhandouresult", s);
+        Assert.Contains("sggame/" + panel + "/" + layers + "\n", s);
+        Assert.DoesNotContain("sggame/" + panel + "/" + (layers + 1) + "\n", s);
     }
 }
