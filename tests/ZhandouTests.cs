@@ -57,4 +57,44 @@ public class ZhandouTests
         Assert.Equal(1, z.actionlists.Last().aposcode);
         Assert.DoesNotContain(z.actionlists, a => a.aposcode == 6);
     }
+
+    [Theory]
+    [InlineData("jianshang", "", 480)]
+    [InlineData("tiandu", "", 300)]
+    [InlineData("", "huchi+50+5+huchi", 300)]
+    public void ATargetsPassiveOrGuardBuffReducesTheDamage(string passive, string buff, int dmg)
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 600, 0, 200), BattleRulesTests.Unit(10, 6, 100, 0, 100).Replace("||突刺", "|减伤+beidong+" + passive + "+0+20+x+0+0|突刺"));
+        if (buff != "")
+        {
+            z.GetWJByPoscode(6).buffs.Add(new Buff(buff));
+        }
+        z.SendExcute("1+猛击+6");
+        Assert.Equal(10000 - dmg, z.GetWJByPoscode(6).hpnow);
+    }
+
+    // A control lands with chance mz*(100+hit)/(100+resist) percent; 识破 (shipo) on the target turns it away.
+    [Theory]
+    [InlineData(50, 100, 0, "", 100)]
+    [InlineData(100, 0, 100, "", 50)]
+    [InlineData(60, 0, 200, "", 20)]
+    [InlineData(100, 0, 0, "shipo+1+1+shipo", 0)]
+    public void AControlLandsWithTheChanceOfHitAgainstResist(int mz, int hit, int resist, string buff, int percent)
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 100, 200), BattleRulesTests.Unit(10, 6, 100, 100, 100));
+        ZhandouWujiang me = z.GetWJByPoscode(1), enemy = z.GetWJByPoscode(6);
+        me.hit = hit;
+        enemy.resist = resist;
+        int landed = 0;
+        for (int i = 0; i < 400; i++)
+        {
+            if (buff != "")
+            {
+                enemy.buffs.Add(new Buff(buff));
+            }
+            landed += me.Xuanyun(mz, enemy) ? 1 : 0;
+        }
+        Assert.InRange(landed, percent * 4 - 40, percent * 4 + 40);
+        Assert.Equal(landed > 0, enemy.IsBeXuanyun());
+    }
 }
