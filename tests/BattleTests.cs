@@ -45,6 +45,9 @@ public class BattleTests
         Assert.False(SGManager._instance.zhandou.activeInHierarchy);
         Assert.True(SGManager._instance.zhandouresult.activeInHierarchy);
         Assert.Equal("def", ZhandouMapManager._instance.mapoverstr);
+        Assert.Contains("zhandouresult/vicordef: 失败\n", Game.Screen);
+        Assert.Contains("zhandouresult/pingjia: D\n", Game.Screen);
+        Assert.DoesNotContain("pingjiajc", Game.Screen);
         Assert.Equal("", server.Accounts.Last().Data["map"]);
     }
 

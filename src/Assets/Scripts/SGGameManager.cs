@@ -351,6 +351,7 @@ public class SGGameManager : MonoBehaviour
         if (testpa == "chuzheng")
         {
             sg.currentMap = new MapInfo(Str(r, "pstr"));
+            sg.zhandoupingjia = "D";  // rated when the map is taken; a retreat or a loss earns no bonus
             sg.OpenMap();
         }
         else if (testpa == "clicknode" || testpa == "checknode")
