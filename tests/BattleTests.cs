@@ -69,15 +69,20 @@ public class BattleTests
     }
 
     [Fact]
-    public void B6_TheEnemyInfoPanelShowsTheEnemysStatsAndSkillsAndCloses()
+    public void B6_TheEnemyInfoPanelShowsTheEnemysStatsBuffsAndSkillsAndCloses()
     {
         Encounter();
+        ZhandouManager._instance.GetZDWJMByPoscode(6).zdwj.buffs.Add(new Buff("destr+20+2+destr"));
         Game.Do("click ZhandouManager EnemyInfo");
         string s = Game.Screen;
         Assert.Contains("enemeyinfoDesc/wujiangName: 黄巾斥候", s);
         Assert.Contains("enemeyinfoDesc/hp: 300/300/300", s);
-        Assert.Contains("enemeyinfoDesc/strl: 60", s);
+        Assert.Contains("enemeyinfoDesc/strl: 48", s);
+        Assert.Contains("/huihe: 2\n", s);
+        Assert.Contains(": 减少20%攻击", s);
         Assert.Contains(": 猛击", s);
+        Game.Do("click EnemySkillPref#1 OnClick");
+        Assert.Contains("enemeyinfoDesc/desc: 对单体目标造成攻击150%的伤害", Game.Screen);
         Game.Do("click EnemyInfoDescManager Next");
         Assert.Contains("enemeyinfoDesc/wujiangName: 赵云", Game.Screen);
         Game.Do("click EnemyInfoDescManager Back");
