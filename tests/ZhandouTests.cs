@@ -35,16 +35,21 @@ public class ZhandouTests
     }
 
     [Theory]
-    [InlineData("黄天当立+beidong+huangtian+0+100+x+0+0", 7, 100000)]
-    [InlineData("真龙护体+beidong+zhenlong+0+100+x+0+0", 6, 100)]
-    public void APassivesCounterStrikeIsABattleSkillOfItsOwn(string passive, int holder, int str)
+    [InlineData("黄天当立+beidong+huangtian+0+100+x+0+0", 7, 8000, "猛击")]
+    [InlineData("真龙护体+beidong+zhenlong+0+100+x+0+0", 6, 100, "猛击")]
+    [InlineData("黄天当立+beidong+huangtian+0+100+x+0+0", 7, 8000, "横扫")]
+    [InlineData("真龙护体+beidong+zhenlong+0+100+x+0+0", 6, 100, "横扫")]
+    public void APassivesCounterStrikeIsABattleSkillOfItsOwn(string passive, int holder, int str, string skill)
     {
         string second = BattleRulesTests.Unit(10, 7, 100, 100, 100);
-        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, str, 0, 200), BattleRulesTests.Unit(10, 6, 100, 0, 1).Replace("||突刺", holder == 6 ? "|" + passive + "|突刺" : "||突刺"), holder == 7 ? second.Replace("||突刺", "|" + passive + "|突刺") : second);
+        string me = BattleRulesTests.Unit(1, 1, str, 0, 200).Replace("突刺+dantidmg", "横扫+aoedmg");
+        Zhandou z = BattleRulesTests.Battle(me, BattleRulesTests.Unit(10, 6, 100, 0, 1).Replace("||突刺", holder == 6 ? "|" + passive + "|突刺" : "||突刺"), holder == 7 ? second.Replace("||突刺", "|" + passive + "|突刺") : second);
         for (int i = 0; i < 40 && !z.actionlists.Any(a => a.skname == passive.Split('+')[0]); i++)
         {
             z.GetWJByPoscode(1).hpnow = 10000;
-            z.SendExcute("1+猛击+6");
+            z.GetWJByPoscode(1).cp = 3;
+            z.team1cp = 8;
+            z.SendExcute("1+" + skill + "+6");
         }
         Assert.Contains(z.actionlists, a => a.skname == passive.Split('+')[0] && a.aposcode == holder);
     }

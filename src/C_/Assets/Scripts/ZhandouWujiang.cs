@@ -998,7 +998,7 @@ public class ZhandouWujiang{
         if (zs.type == "beidong") {
             if (zs.smalltype == "zhenlong2" || zs.smalltype == "zhenlong" || zs.smalltype == "zhenlong3")
             {
-                ZhandouSkill zhenlongzhdj = new ZhandouSkill("真龙护体+aoedmg+"+zs.smalltype+"+0+"+zs.dmg+"++0+0");
+                ZhandouSkill zhenlongzhdj = new ZhandouSkill("真龙护体+aoedmg+"+zs.smalltype+"+0+"+zs.dmg+"++0");
                 SkillUse(zhenlongzhdj, null, false, true);
             }
         }
