@@ -89,6 +89,8 @@ public static class Program
             jhinfo.starlist.Add(Child(jhinfo.gameObject).GetComponent<UISprite>());
             jhinfo.starlist[i].spriteName = "star";
         }
+        jhinfo.btn1t = Child(jhinfo.b1, "btn1t").AddComponent<UILabel>();
+        jhinfo.btn2t = Child(jhinfo.b2, "btn2t").AddComponent<UILabel>();
         for (int i = 0; i < 4; i++)
         {
             jhinfo.pros.Add(Child(jhinfo.gameObject).GetComponent<UILabel>());

@@ -61,13 +61,13 @@ public class SoulTests
         Assert.Equal(SGManager._instance.Get2jiantao("白虎"), Label("SGManager/jianghuninfodesc/erjiantao"));
         Assert.Equal(SGManager._instance.Get4jiantao("白虎"), Label("SGManager/jianghuninfodesc/sijiantao"));
         Assert.Null(Label("SGManager/jianghuninfodesc/tx"));
-        Assert.Equal("强化", Label("SGManager/jianghuninfodesc/btn1t"));
-        Assert.Equal("装备", Label("SGManager/jianghuninfodesc/btn2t"));
+        Assert.Equal("强化", Label("SGManager/jianghuninfodesc/b1/btn1t"));
+        Assert.Equal("装备", Label("SGManager/jianghuninfodesc/b2/btn2t"));
         Game.Do("tap", "set jianghunInter off", "click MyWujiangsManager OpenWujiangInfo", "click JianghunEquipPref#0 OnClick");
         Assert.Equal("应龙+15", Label("SGManager/jianghuninfodesc/jhtypeandlevel"));
         Assert.Equal("特效  龙威", Label("SGManager/jianghuninfodesc/tx"));
-        Assert.Equal("分享", Label("SGManager/jianghuninfodesc/btn1t"));
-        Assert.Equal("卸下", Label("SGManager/jianghuninfodesc/btn2t"));
+        Assert.Equal("分享", Label("SGManager/jianghuninfodesc/b1/btn1t"));
+        Assert.Equal("卸下", Label("SGManager/jianghuninfodesc/b2/btn2t"));
     }
 
     [Fact]
@@ -75,7 +75,7 @@ public class SoulTests
     {
         EnterSoulView("equip");
         Game.Do("click JianghunEquipPref#3 OnClick", "click JianghunInfoManager EquipOrXiexia", "wait 0.1");
-        Assert.Equal("卸下", Label("SGManager/jianghuninfodesc/btn2t"));
+        Assert.Equal("卸下", Label("SGManager/jianghuninfodesc/b2/btn2t"));
         Assert.Equal(new[] { "一 +12 白虎", "四 +6 应龙", "四 +3 青龙", "二 伏龙", "五 朱雀", "六 玄武" }, Rows());
         Wujiang zhaoyun = SGManager._instance.GetWujiangById("w1");
         Assert.Equal("jh10", zhaoyun.jianghunlist[3].id);

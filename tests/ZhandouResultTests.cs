@@ -39,7 +39,7 @@ public class ZhandouResultTests
         Assert.Contains(SGManager._instance.jianghuns, j => j.id == soul.id);
         Game.Do("click ZhandouResultItem#3 OnClick");
         Assert.Contains("jianghuninfodesc/jhtypeandlevel: " + soul.type, Game.Screen);
-        Assert.False(JianghunInfoManager._instance.b1.activeInHierarchy || JianghunInfoManager._instance.b2.activeInHierarchy);
+        Assert.DoesNotContain("jianghuninfodesc/b", Game.Screen);
         Game.Do("tap", "click ZhandouResultManager Fanhui");
         Assert.DoesNotContain("jianghuninfodesc", Game.Screen);
         Assert.True(SGManager._instance.sggame.activeInHierarchy && SGGameManager._instance.zhuxian.activeInHierarchy);
