@@ -5,10 +5,10 @@ using Xunit;
 // The battle a map encounter opens, computed by the project's battle code in the game: B4, B5, B7.
 public class BattleTests
 {
-    static GameServer server;
+    internal static GameServer server;
 
     // A new role's first chapter with two heroes, its dialogue skipped, moved onto the scouts: their battle is on.
-    static void Encounter()
+    internal static void Encounter()
     {
         server = Game.Serve();
         Game.Start(null);
@@ -45,11 +45,14 @@ public class BattleTests
         Assert.False(SGManager._instance.zhandou.activeInHierarchy);
         Assert.True(SGManager._instance.zhandouresult.activeInHierarchy);
         Assert.Equal("def", ZhandouMapManager._instance.mapoverstr);
+        Assert.Contains("zhandouresult/vicordef: 失败\n", Game.Screen);
+        Assert.Contains("zhandouresult/pingjia: D\n", Game.Screen);
+        Assert.DoesNotContain("pingjiajc", Game.Screen);
         Assert.Equal("", server.Accounts.Last().Data["map"]);
     }
 
     [Fact]
-    public void B2_B3_ASkillOnCooldownSaysHowLongAnEmptyOneIsIgnoredAndAChosenTargetIsStruck()
+    public void B2_B3_ASkillOnCooldownSaysHowLongAPassiveIsRefusedAndAChosenTargetIsStruck()
     {
         Encounter();
         ZhandouManager zm = ZhandouManager._instance;
@@ -57,6 +60,7 @@ public class BattleTests
         Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
         Game.Do("click ZhandouSkillClick#1 OnPress true");
         Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
+        Assert.Contains("zhandou/skilldesc: 行动后提升自身速度10点", Game.Screen);
         ZhandouWujiangManager enemy = zm.targetlist.Single();
         Assert.True(enemy.teamcode >= 10);
         enemy.OnClickPerson();
@@ -65,15 +69,20 @@ public class BattleTests
     }
 
     [Fact]
-    public void B6_TheEnemyInfoPanelShowsTheEnemysStatsAndSkillsAndCloses()
+    public void B6_TheEnemyInfoPanelShowsTheEnemysStatsBuffsAndSkillsAndCloses()
     {
         Encounter();
+        ZhandouManager._instance.GetZDWJMByPoscode(6).zdwj.buffs.Add(new Buff("destr+20+2+destr"));
         Game.Do("click ZhandouManager EnemyInfo");
         string s = Game.Screen;
         Assert.Contains("enemeyinfoDesc/wujiangName: 黄巾斥候", s);
         Assert.Contains("enemeyinfoDesc/hp: 300/300/300", s);
-        Assert.Contains("enemeyinfoDesc/strl: 60", s);
+        Assert.Contains("enemeyinfoDesc/strl: 48", s);
+        Assert.Contains("/huihe: 2\n", s);
+        Assert.Contains(": 减少20%攻击", s);
         Assert.Contains(": 猛击", s);
+        Game.Do("click EnemySkillPref#1 OnClick");
+        Assert.Contains("enemeyinfoDesc/desc: 对单体目标造成攻击150%的伤害", Game.Screen);
         Game.Do("click EnemyInfoDescManager Next");
         Assert.Contains("enemeyinfoDesc/wujiangName: 赵云", Game.Screen);
         Game.Do("click EnemyInfoDescManager Back");

@@ -355,6 +355,7 @@ public class SGGameManager : MonoBehaviour
         if (testpa == "chuzheng")
         {
             sg.currentMap = new MapInfo(Str(r, "pstr"));
+            sg.zhandoupingjia = "D";  // rated when the map is taken; a retreat or a loss earns no bonus
             sg.OpenMap();
         }
         else if (testpa == "clicknode" || testpa == "checknode")
@@ -363,8 +364,11 @@ public class SGGameManager : MonoBehaviour
             {
                 m.mapoverstr = "vic";
                 sg.zhandoupingjia = Str(r, "pstr4");
+                sg.currentMap.items.AddRange(Records(Str(r, "pstr5")));
                 if (sg.zhandouresult.activeInHierarchy)
                 {
+                    // The result is open already (the battle took the map's last city): its rows show the heroes' new exp.
+                    sg.WujiangChanges(Str(r, "wjchanges"));
                     ZhandouResultManager._instance.UpdateShow(true);
                     return;
                 }
