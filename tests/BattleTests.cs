@@ -8,13 +8,13 @@ public class BattleTests
     internal static GameServer server;
 
     // A new role's first chapter with two heroes, its dialogue skipped, moved onto the scouts: their battle is on.
-    internal static void Encounter()
+    internal static void Encounter(string more = "")
     {
         server = Game.Serve();
         Game.Start(null);
         Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1");
         Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
-        Game.Do("click MyWujiangPref#0 OnClick", "click MyWujiangPref#1 OnClick", "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
+        Game.Do("click MyWujiangPref#0 OnClick", "click MyWujiangPref#1 OnClick", more, "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
         ZhandouMapManager._instance.nodelist.Find(n => n.node.name == "官道").OnClick();
         Game.Do("wait 0.6", "click ZhandouMapManager Tiaoguo", "wait 1");
     }

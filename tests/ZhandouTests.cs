@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -32,6 +33,33 @@ public class ZhandouTests
         zm.targetlist.Single().OnClickPerson();
         Assert.Contains(Zhandou._instance.actionlists, a => a.skname == zm.nwj.zdwj.skillsp.skillname && a.type.StartsWith("admg"));
         Assert.True(enemy.hpnow < hp);
+    }
+
+    [Fact]
+    public void B1_SkillsWhoseTextRaisesAttackOrHealsBuffTheTeamAndRestoreTroops()
+    {
+        BattleTests.Encounter("click MyWujiangPref#20 OnClick");
+        ZhandouManager zm = ZhandouManager._instance;
+        ZhandouWujiang enemy = Zhandou._instance.wujiangs.Find(w => w.teamcode >= 10);
+        enemy.hpmaxnow = enemy.hpnow = 100000;
+        HashSet<string> played = new HashSet<string>();
+        for (int i = 0; i < 40 && !(played.Contains("buff:天下归心") && played.Contains("huifudanti:仁德")); i++)
+        {
+            Game.Do("click ZhandouSkillClick#3 OnPress true");
+            if (zm.nowskill != zm.nwj.zdwj.skillsp)
+            {
+                Game.Do("click ZhandouSkillClick#0 OnPress true");
+            }
+            if (zm.targetlist.Count > 0)
+            {
+                zm.targetlist.Last().OnClickPerson();
+                played.UnionWith(Zhandou._instance.actionlists.Select(a => a.type + ":" + a.skname));
+                Game.Do("wait 3");
+            }
+        }
+        Assert.Contains("buff:天下归心", played);
+        Assert.Contains(Zhandou._instance.wujiangs.Find(w => w.name == "赵云").buffs, b => b.type == "str");
+        Assert.Contains("huifudanti:仁德", played);
     }
 
     [Theory]

@@ -1,6 +1,7 @@
 // Server stand-in: the sortie, the battle map and what is done on it, answered from the account's map (acc.Data["map"]).
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace Server
 {
@@ -151,8 +152,8 @@ namespace Server
         private string Unit(string[] w, int pos)
         {
             string[] t = (Skills.Find(s => s.Split(',')[0] == w[36]) ?? "," + w[14] + ",," + w[16]).Split(',');
-            string s1 = Skill(t[1], "0+100", 0), s3 = Skill(t[3], "1+150", 2);
-            string s2 = t.Length > 2 && w[15] != "0" ? Skill(t[2], "0+0", 0).Replace("+dantidmg+", "+beidong+") : "", sp = t.Length > 4 && w[17] != "0" ? Skill(t[4], "2+120", 3).Replace("+dantidmg+", "+aoedmg+") : "";
+            string s1 = Skill(t[1], "dantidmg", "0+100", 0), s3 = Skill(t[3], "dantidmg", "1+150", 2);
+            string s2 = t.Length > 2 && w[15] != "0" ? Skill(t[2], "beidong", "0+0", 0) : "", sp = t.Length > 4 && w[17] != "0" ? Skill(t[4], "aoedmg", "2+120", 3) : "";
             int[] v = new int[8];
             for (int i = 0; i < 8; i++)
             {
@@ -163,10 +164,14 @@ namespace Server
                 + s1 + "|" + s2 + "|" + s3 + "|" + sp + "|";
         }
 
-        private static string Skill(string template, string cpdmg, int cd)
+        // A skill whose text begins "回复…N%" heals and one that begins "提升…攻击N%" raises attack, by N per cent.
+        private static string Skill(string template, string type, string cpdmg, int cd)
         {
             string[] t = template.Split('=');
-            return t[0] == "" ? "" : t[0] + "+dantidmg+1duan+" + cpdmg + "+" + (t.Length > 2 ? t[2] : t[0]) + "+" + cd + "+0";
+            string desc = t.Length > 2 ? t[2] : t[0];
+            Match m = Regex.Match(desc, "^(回复|提升.*攻击)\\D*(\\d+)%");
+            string kind = type != "beidong" && m.Success ? (desc.StartsWith("回复") ? "huifu+danti+" : "buff+strup+") + cpdmg.Split('+')[0] + "+" + m.Groups[2].Value : type + "+1duan+" + cpdmg;
+            return t[0] == "" ? "" : t[0] + "+" + kind + "+" + desc + "+" + cd + "+0";
         }
 
         // Everything done on the map: the answer carries the new state the client mirrors; taking the city ends the map,
