@@ -200,14 +200,6 @@ public class SGGameManager : MonoBehaviour
         sg.dianjianglist = new List<string>(Records(Str(r, "dianjianglist")));
     }
 
-    static void Clear(GameObject go)
-    {
-        for (int i = go.transform.childCount - 1; i >= 0; i--)
-        {
-            Destroy(go.transform.GetChild(i).gameObject);
-        }
-    }
-
     // The answer to usejiangyin / usejiangyin10: the spent 将印 or gems, and the result cards shown one by one.
     void ZhaomuBack(ActionResult r)
     {
@@ -220,7 +212,7 @@ public class SGGameManager : MonoBehaviour
         SGManager sg = SGManager._instance;
         sg.GetMyWujiangs("", "", Str(r, "ziyuan"), "", Str(r, "dj"), "", "", "", "", "");
         sg.UpdateZhaomulist(Str(r, "pstr"), ZhaomuManager._instance.currenkachi == "fanhun");
-        Clear(zhaomuresult);
+        FriendsManager.ClearGrid(zhaomuresult);
         zhaomuresult.SetActive(true);
         zhaomucards.Clear();
         isUping = false;
@@ -247,7 +239,7 @@ public class SGGameManager : MonoBehaviour
     public void Huodong()
     {
         huodong.SetActive(true);
-        Clear(huodong);
+        FriendsManager.ClearGrid(huodong);
         foreach (Huodonginfo hd in SGManager._instance.huodonginfo)
         {
             if (hd.IsInTime())
@@ -261,7 +253,7 @@ public class SGGameManager : MonoBehaviour
     public void Dianjiang()
     {
         dianjiang.SetActive(true);
-        Clear(dianjiang);
+        FriendsManager.ClearGrid(dianjiang);
         dianjianglist.Clear();
         foreach (string s in SGManager._instance.dianjianglist)
         {
@@ -301,10 +293,7 @@ public class SGGameManager : MonoBehaviour
         }
         if (testpa != "checktimeoutdingdan")
         {
-            for (int i = shop.transform.childCount - 1; i >= 0; i--)
-            {
-                Destroy(shop.transform.GetChild(i).gameObject);
-            }
+            FriendsManager.ClearGrid(shop);
             foreach (string s in Records(Str(r, "pstr")))
             {
                 NGUITools.AddChild(shop, shopitempref).GetComponent<SGShopItem>().UpdateShow(new Task(s));
