@@ -12,7 +12,7 @@ public class BattleTests
     {
         server = Game.Serve();
         Game.Start(null);
-        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1");
+        Game.Do(Game.NewRole);
         Game.Do("click SGGameManager UpdateZhangjie", "click ZhangjieClick#0 OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
         Game.Do("click MyWujiangPref#0 OnClick", "click MyWujiangPref#1 OnClick", more, "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
         ZhandouMapManager._instance.nodelist.Find(n => n.node.name == "官道").OnClick();

@@ -16,7 +16,7 @@ public class FriendsTests
         server = Game.Serve();
         seed?.Invoke(server);
         Game.Start(null);
-        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1");
+        Game.Do(Game.NewRole);
         return server.Accounts.Last();
     }
 

@@ -21,6 +21,9 @@ static class Game
         Loop.Load(Program.BuildScene);
     }
 
+    // A new guest picks the start, takes a random name and enters the game.
+    public static readonly string[] NewRole = { "wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1" };
+
     public static string Do(params string[] commands)
     {
         StringBuilder sb = new StringBuilder();

@@ -14,7 +14,8 @@ public class HeroesTests
     {
         server = Game.Serve();
         Game.Start(null);
-        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1", "set mywujiangs on");
+        Game.Do(Game.NewRole);
+        Game.Do("set mywujiangs on");
     }
 
     // The names the list rows show, in order.

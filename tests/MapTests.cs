@@ -23,7 +23,7 @@ public class MapTests
     {
         server = Game.Serve();
         Game.Start(null);
-        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1");
+        Game.Do(Game.NewRole);
     }
 
     static string Data(string key)

@@ -20,7 +20,8 @@ public class ShopTests
     {
         server = Game.Serve();
         Game.Start(null);
-        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1", "click SGGameManager Shop", "wait 0.1");
+        Game.Do(Game.NewRole);
+        Game.Do("click SGGameManager Shop", "wait 0.1");
     }
 
     static List<SGShopItem> Rows()
@@ -213,7 +214,7 @@ public class ShopTests
         server = Game.Serve();
         Game.Start(null);
         PlayerPrefs.SetString("receiptlist", "receipt-a|receipt-b");
-        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1");
+        Game.Do(Game.NewRole);
         Assert.Contains("FriendsManager/checkInter", Game.Screen);
         Assert.Contains("AllSTipManager/bg/pref: 订单验证失败", Game.TipAfter("wait 0.2"));
         Assert.Empty(SGManager._instance.transactionreceiptList);

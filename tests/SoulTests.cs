@@ -13,7 +13,8 @@ public class SoulTests
     {
         server = Game.Serve();
         Game.Start(null);
-        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1", "set mywujiangs on", "click MyWujiangsManager OpenJianghun " + type);
+        Game.Do(Game.NewRole);
+        Game.Do("set mywujiangs on", "click MyWujiangsManager OpenJianghun " + type);
     }
 
     // Each soul row of the grid as "slot +level type".

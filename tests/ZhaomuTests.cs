@@ -16,7 +16,8 @@ public class ZhaomuTests
         server = Game.Serve();
         server.random = new System.Random(seed);
         Game.Start(null);
-        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager OnClickSuijiName", "click SGStartManager CreateSure", "wait 0.1", "click SGGameManager Zhaomu");
+        Game.Do(Game.NewRole);
+        Game.Do("click SGGameManager Zhaomu");
     }
 
     static string Date(long seconds)
