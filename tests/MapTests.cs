@@ -188,14 +188,15 @@ public class MapTests
     public void P4_TheDefenceLineupIsSavedAndShownNextTime()
     {
         EnterGame();
-        Game.Do("set sggame off", "set chuzhan on");
+        Sortie("赵云");
+        Game.Do("click ZhandouMapManager Chetui", "wait 0.1", "click ZhandouResultManager Fanhui", "set zhuxian off", "click SGGameManager OpenShoubei");
         Assert.Contains("chuzhan/shoubeibtn", Game.Screen);
         Assert.Matches("chuzhan/[0-9]+/wujiangname: 赵云", Game.Screen);
         Pick("张飞");
         Game.Do("click ChuzhanzhunbeiManager Shoubei", "wait 0.1");
         Assert.Equal("w1,w2,w5,w7", Sg.userziyuan.shoubei);
         Assert.Equal("w1,w2,w5,w7", Data("ziyuan").Split('_')[28]);
-        Game.Do("set chuzhan off", "set chuzhan on");
+        Game.Do("click ChuzhanzhunbeiManager Cancel", "click SGGameManager OpenShoubei");
         Assert.Matches("chuzhan/[0-9]+/wujiangname: 张飞", Game.Screen);
     }
 

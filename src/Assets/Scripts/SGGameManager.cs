@@ -493,6 +493,14 @@ public class SGGameManager : MonoBehaviour
     {
     }
 
+    // The defence lineup (守备): the prep screen in its defence mode, as SGManager.ZhuxianChuzhan opens it for a sortie.
+    public void OpenShoubei()
+    {
+        SGManager._instance.zhunbeiType = "shoubei";
+        SGManager._instance.sggame.SetActive(false);
+        SGManager._instance.chuzhan.SetActive(true);
+    }
+
     // The main story's chapters: those of the player's current part (篇), up to the chapter reached.
     public void UpdateZhangjie()
     {
