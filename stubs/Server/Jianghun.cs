@@ -74,6 +74,24 @@ namespace Server
             return r;
         }
 
+        // A new unequipped soul of that type, star and slot on the account: its main stat by slot (jianghunmain), the other
+        // four stats as sub-properties at 0.
+        private string NewJianghun(Account acc, string type, int star, int pos)
+        {
+            string[] main = Globals["jianghunmain"].Split('|')[pos - 1].Split('=');
+            List<string> subs = new List<string> { "攻击", "兵力", "防御", "速度", "暴击" };
+            subs.Remove(main[0]);
+            string jhs = Part(acc.Data, "jhs");
+            int id = 1;
+            while (("|" + jhs).Contains("|jh" + id + "_"))
+            {
+                id++;
+            }
+            string jh = "jh" + id + "_0__" + type + "_" + star + "_0_" + pos + "_" + main[0] + "_" + string.Join("_", subs.GetRange(0, 4)) + "_" + int.Parse(main[1]) * star + "_0_0_0_0__";
+            acc.Data["jhs"] = jhs == "" ? jh : jhs + "|" + jh;
+            return jh;
+        }
+
         // The account's list of records under key, each split into its '_' fields.
         private List<string[]> Fields(Account acc, string key)
         {

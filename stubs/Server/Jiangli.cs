@@ -36,17 +36,7 @@ namespace Server
                 else if (name == "将魂")
                 {
                     int star = random.Next(3, 6), pos = random.Next(1, 7);
-                    string[] main = Globals["jianghunmain"].Split('|')[pos - 1].Split('=');
-                    List<string> subs = new List<string> { "攻击", "兵力", "防御", "速度", "暴击" };
-                    subs.Remove(main[0]);
-                    string jhs = Part(acc.Data, "jhs");
-                    int id = 1;
-                    while (("|" + jhs).Contains("|jh" + id + "_"))
-                    {
-                        id++;
-                    }
-                    string jh = "jh" + id + "_0__" + Jianghuntypes[random.Next(Jianghuntypes.Length)] + "_" + star + "_0_" + pos + "_" + main[0] + "_" + string.Join("_", subs.GetRange(0, 4)) + "_" + int.Parse(main[1]) * star + "_0_0_0_0__";
-                    acc.Data["jhs"] = jhs == "" ? jh : jhs + "|" + jh;
+                    string jh = NewJianghun(acc, Jianghuntypes[random.Next(Jianghuntypes.Length)], star, pos);
                     jhadds.Add(jh);
                     kind = "jianghun," + jh;
                 }

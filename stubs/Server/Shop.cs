@@ -88,17 +88,7 @@ namespace Server
                 {
                     return Reply("buy", 0, "请选择将魂位置");
                 }
-                string[] main = Globals["jianghunmain"].Split('|')[pos - 1].Split('=');
-                List<string> subs = new List<string> { "攻击", "兵力", "防御", "速度", "暴击" };
-                subs.Remove(main[0]);
-                string jhs = Part(acc.Data, "jhs");
-                int id = 1;
-                while (("|" + jhs).Contains("|jh" + id + "_"))
-                {
-                    id++;
-                }
-                string jh = "jh" + id + "_0__" + a[1] + "_" + (t[1][0] - '0') + "_0_" + pos + "_" + main[0] + "_" + string.Join("_", subs.GetRange(0, 4)) + "_" + int.Parse(main[1]) * (t[1][0] - '0') + "_0_0_0_0__";
-                acc.Data["jhs"] = jhs == "" ? jh : jhs + "|" + jh;
+                string jh = NewJianghun(acc, a[1], t[1][0] - '0', pos);
                 r["jhadds"] = jh;
                 r["pstr2"] = "获得" + a[1] + "将魂(" + a[2] + ")";
             }

@@ -136,7 +136,7 @@ public class SGGameManager : MonoBehaviour
         }
         if (testpa == "taskget" || testpa == "achieveget")
         {
-            sg.GetMyWujiangs("", "", Str(result, "ziyuan"), "", "", "", Str(result, "tks"), Str(result, "acs"), "", "");
+            sg.GetMyWujiangs(string.Empty, string.Empty, Str(result, "ziyuan"), string.Empty, string.Empty, string.Empty, Str(result, "tks"), Str(result, "acs"), string.Empty, string.Empty);
             OpenTasks();
         }
         sg.JianghunAdds(Str(result, "jhadds"));
