@@ -19,6 +19,7 @@ namespace Server
         public long FrozenUntil;
         public string UserId = "";
         public Dictionary<string, string> Data = new Dictionary<string, string>();
+        public List<string> Outbox = new List<string>();
     }
 
     public partial class GameServer
@@ -201,12 +202,31 @@ namespace Server
         }
 
         // The in-game action (SGGameManager.SetAction2000); acc is the session's account (null without a session).
+        // Every answer hands on the messages that reached the player since its last one (msgs); init's msgs are the whole history.
         private Dictionary<string, object> Action2000(Account acc, string cmd, string args)
         {
             if (acc == null)
             {
                 return Reply(cmd, 0, "请先登录");
             }
+            Dictionary<string, object> r = Answer2000(acc, cmd, args);
+            if (cmd != "init")
+            {
+                r["msgs"] = string.Join("|", acc.Outbox);
+            }
+            acc.Outbox.Clear();
+            return r;
+        }
+
+        // A message to acc: kept in its history and handed on with its next answer.
+        public void Deliver(Account to, string msg)
+        {
+            to.Data["msgs"] = Part(to.Data, "msgs") == "" ? msg : to.Data["msgs"] + "|" + msg;
+            to.Outbox.Add(msg);
+        }
+
+        private Dictionary<string, object> Answer2000(Account acc, string cmd, string args)
+        {
             Dictionary<string, object> r = Reply(cmd, 1, "");
             switch (cmd)
             {
