@@ -141,7 +141,53 @@ public static class Program
         ZhandouResultManager result = sg.zhandouresult.AddComponent<ZhandouResultManager>();
         result.wjgrid.SetActive(true);
         result.itemgrid.SetActive(true);
+        Team(game.team.GetComponent<TeamManager>(), desc, battle);
         sg.startgame.SetActive(true);
+    }
+
+    // The team screen (组队): each panel's rows, grids and labels under it, the floors 1-10, the teammates' bubbles in battle.
+    static void Team(TeamManager tm, GuanqiaDescManager desc, ZhandouManager battle)
+    {
+        tm.leigrid = Child(tm.main, "leigrid");
+        tm.leigrid.SetActive(true);
+        tm.leipref.AddComponent<TeamLeiClick>();
+        for (int i = 1; i <= 10; i++)
+        {
+            tm.cengs.Add(Child(tm.main, i.ToString()));
+            tm.cengs[i - 1].AddComponent<TeamCengClick>();
+            Child(tm.cengs[i - 1]).AddComponent<UILabel>().text = "第" + desc.GetSTr(i) + "层";
+        }
+        tm.matchBtn = Child(tm.main, "matchBtn");
+        tm.buildBtn = Child(tm.main, "buildBtn");
+        tm.matchorno = Child(tm.matchBtn, "matchorno").AddComponent<UILabel>();
+        tm.matchorno.text = "匹配";
+        tm.tmtype.gameObject.SetActive(false);
+        tm.tmtype = Child(tm.buildteamInter, "tmtype").AddComponent<UIToggle>();
+        tm.tmtype.value = true;
+        tm.invitelist = Child(tm.teamInter, "invitelist");
+        tm.inviteGrid = Child(tm.invitelist, "inviteGrid");
+        tm.inviteGrid.SetActive(true);
+        tm.invitePref.AddComponent<InvitePref>();
+        tm.choosewjGrid = Child(tm.choosewj, "choosewjGrid");
+        tm.choosewjGrid.SetActive(true);
+        for (int i = 0; i < 5; i++)
+        {
+            tm.teamchuzhanlist.Add(Child(tm.choosewj, "teamchuzhan").AddComponent<TeamChuzhanShow>());
+        }
+        for (int i = 0; i < 3; i++)
+        {
+            tm.teamclicks.Add(Child(tm.teamInter, "teamclick").AddComponent<TeamClick>());
+            tm.choosewjplayers.Add(Child(tm.choosewj, "player").AddComponent<ChooseWjPlayer>());
+            battle.zhandoudias.Add(Child(battle.gameObject, "dia").AddComponent<ZhandouDiaFrame>());
+        }
+        foreach (string s in "currentmapL,matchl1,matchl2,liangcao:main|buildteammap:buildteamInter|teaminterMapl,teamType,zborstart,minutes,secondes:teamInter|cmini,csec:choosewj".Split('|'))
+        {
+            foreach (string f in s.Split(':')[0].Split(','))
+            {
+                GameObject panel = (GameObject)typeof(TeamManager).GetField(s.Split(':')[1]).GetValue(tm);
+                typeof(TeamManager).GetField(f).SetValue(tm, Child(panel, f).AddComponent<UILabel>());
+            }
+        }
     }
 
     // A new blank child of parent, as the prefab would have held it.

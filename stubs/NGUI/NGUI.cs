@@ -45,6 +45,12 @@ public class UISlider : MonoBehaviour
 public class UIToggle : MonoBehaviour
 {
     public bool value { get; set; }
+
+    // A click on the toggle turns it over, as NGUI's does.
+    public void OnClick()
+    {
+        value = !value;
+    }
 }
 
 public class UIFont

@@ -266,7 +266,11 @@ namespace Server
                 case "rest":
                 case "chetui":
                 case "usedaoju":
-                case "dropdaoju": return OnMap(acc, cmd, args);
+                case "dropdaoju": return TeamMap(acc, cmd, args);
+            }
+            if (cmd.StartsWith("team") || cmd == "getcaninvitelist" || cmd == "sendexcute")
+            {
+                return Team(acc, cmd, args);
             }
             return Reply(cmd, 0, "unknown command " + cmd);
         }

@@ -68,7 +68,7 @@ namespace Server
                 loot.Add(name + "," + num + "," + kind);
             }
             List<string> wjs = Part(acc.Data, "wjs").Split('|').ToList();
-            foreach (string u in map.Units)
+            foreach (string u in map.Units.Where(u => u.Split('+')[0] == Teamcode(acc)))
             {
                 int i = wjs.FindIndex(w => w.Split('_')[0] == u.Split('|')[0].Split('+')[18]);
                 string[] w = i < 0 ? null : wjs[i].Split('_');
@@ -88,6 +88,7 @@ namespace Server
             r["pstr5"] = string.Join("|", loot);
             r["wjchanges"] = string.Join("|", wjchanges);
             r["jhadds"] = string.Join("|", jhadds);
+            r["map"] = map.ToString();  // the map as it ended: a team member's game shows its exp and gold
             return r;
         }
     }

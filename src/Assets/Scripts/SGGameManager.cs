@@ -62,10 +62,12 @@ public class SGGameManager : MonoBehaviour
 
     public void SetAction2000(string testpa, string pa)
     {
-        if (testpa == "sendexcute")
+        if (testpa == "sendexcute" && (SGManager._instance.currenTeam == null || SGManager._instance.currenTeam.teamleaderUid == SGManager._instance.id))
         {
             // The battle runs in the game: the choice goes to the project's battle code, its actions come back as an answer.
             // Auto battle ("pos,,,") leaves the choice to the game: the unit's first skill on an enemy.
+            // In a team it runs in the leader's game, which hands each step's actions to the stand-in for the members;
+            // a member's choice goes to the stand-in for the leader's game.
             ZhandouWujiang z = Zhandou._instance.GetWJByPoscode(int.Parse(pa.Split(',')[0]));
             if (pa.Split(',')[1] == string.Empty)
             {
@@ -74,7 +76,11 @@ public class SGGameManager : MonoBehaviour
             Zhandou._instance.SendExcute(pa.Replace(',', '+'));
             ZhandouManager._instance.zdactionList = new List<ZhandouAction>();
             ZhandouManager._instance.GetActionList(Actions());
-            return;
+            if (SGManager._instance.currenTeam == null)
+            {
+                return;
+            }
+            pa = Actions();
         }
         isSending = true;
         ActionParam param = new ActionParam();
@@ -109,10 +115,15 @@ public class SGGameManager : MonoBehaviour
         {
             MapAnswer(testpa, actionstatus, result);
         }
+        if (testpa.StartsWith("team") || testpa == "getcaninvitelist" || testpa == "sendexcute")
+        {
+            TeamBack(testpa, actionstatus, result);
+        }
         SGManager sg = SGManager._instance;
         foreach (string s in Records(Str(result, "msgs")))
         {
             sg.userfriends.AddMessage(new Message(s));
+            TeamDia(new Message(s));
         }
         if (testpa == "agreeaddfriend" || testpa == "disagreeaddfriend")
         {
@@ -368,10 +379,16 @@ public class SGGameManager : MonoBehaviour
             m.GetCurrentNodePref().CheckFight();
             if (m.diastatus == "fight")
             {
-                // The encounter: the project's battle code starts from the string CheckFight built, in the game.
+                // The encounter: the project's battle code starts from the string CheckFight built, in the game
+                // (in a team, the leader's: its start and first actions go to the stand-in for the members).
+                ZhandouManager._instance.zhandoutype = Zhenying().Split('_')[1];
                 new Zhandou(m.delaypa);
                 m.delayaction = Actions();
-                m.delaypa = "1_pve_" + m.delaypa;
+                if (sg.currenTeam != null)
+                {
+                    SetAction2000("teamfight", m.delaypa + "$" + m.delayaction);
+                }
+                m.delaypa = Zhenying() + m.delaypa;
             }
         }
         else if (testpa == "rest")
@@ -404,6 +421,214 @@ public class SGGameManager : MonoBehaviour
     {
         List<string> list = Zhandou._instance.actionlists.ConvertAll(a => a.ToStr());
         return string.Join("$", list);
+    }
+
+    // The start of a battle string: my side's teamcode (my place in the team, 1 alone) and the battle's kind.
+    static string Zhenying()
+    {
+        Team t = SGManager._instance.currenTeam;
+        return t == null ? "1_pve_" : (System.Array.IndexOf(t.teammateUids, SGManager._instance.id) + 1) + "_tve_";
+    }
+
+    // The 组队 button: the team screen on the dungeon types open today.
+    public void OpenTeam()
+    {
+        TeamManager tm = team.GetComponent<TeamManager>();
+        team.SetActive(true);
+        tm.main.SetActive(true);
+        tm.UpdateShowLeis();
+    }
+
+    // The team's answers: the Team record (team, empty outside a team) is SGManager.currenTeam, with the stand-in's time
+    // (timechuo, ms) for the countdowns; the screen of the team's state shows and its poll goes on. On the map and in
+    // battle a member's polls bring what the leader did.
+    void TeamBack(string testpa, int status, ActionResult r)
+    {
+        SGManager sg = SGManager._instance;
+        TeamManager tm = TeamManager._instance;
+        if (testpa == "teamwaitfighting" || testpa == "teamwaitexcuting")
+        {
+            Follow(r);
+            return;
+        }
+        if (status != 1 || testpa == "teaminvite")
+        {
+            AllSTipManager._intance.Add(Str(r, "pstr"));
+        }
+        if (testpa == "sendexcute" || testpa == "teamfight")
+        {
+            return;
+        }
+        tm.CalChazhi(Str(r, "timechuo"));
+        Team old = sg.currenTeam;
+        Team t = sg.currenTeam = Str(r, "team") == string.Empty ? null : new Team(Str(r, "team"));
+        if (testpa == "getcaninvitelist")
+        {
+            List<Friend> list = new List<Friend>();
+            foreach (string s in Records(Str(r, "pstr").Replace('_', '|')))
+            {
+                list.Add(new Friend(s));
+            }
+            tm.UpdateShowInviteList(list);
+            tm.invitelist.SetActive(true);
+        }
+        if (t == null && status == 1 && (testpa == "teammatch" || testpa == "teammatching"))
+        {
+            tm.StartMatching();
+        }
+        else if (t == null && testpa != "teammatch")
+        {
+            tm.OverMatching();
+            tm.TeamInterBackMain();
+            tm.ChooseWjBackMain();
+        }
+        else if (t != null && t.teamstatus == "map" && (old == null || old.teamstatus != "map"))
+        {
+            // The team sets out: the map as a sortie opens it; a member's map then follows the leader's.
+            tm.ischoosing = false;
+            sg.sggame.SetActive(false);
+            MapAnswer("chuzheng", 1, r);
+            ZhandouMapManager._instance.isteamwaitfighting = t.teamleaderUid != sg.id;
+        }
+        else if (t != null && t.teamstatus == "choose")
+        {
+            if (!tm.choosewj.activeInHierarchy)
+            {
+                tm.OpenChooseWj();
+            }
+            foreach (Wujiang wj in sg.wujiangs)
+            {
+                wj.isSelect = false;
+            }
+            for (int k = 0; k < 5; k++)
+            {
+                if (t.wjuid[k] == sg.id)
+                {
+                    sg.GetWujiangById(t.wjids[k]).isSelect = true;
+                }
+            }
+            tm.UpdateShowChooseWj();
+            tm.UpdateShowChooseWjMp();
+            tm.ischoosing = true;
+        }
+        else if (t != null && t.teamstatus == "wait")
+        {
+            if (testpa == "teambuild")
+            {
+                tm.OpenTeamInter();
+            }
+            else if (!tm.teamInter.activeInHierarchy)
+            {
+                tm.OverMatching();
+                tm.OpenMatachTeamInter();
+            }
+            tm.UpdateShowTeamWait();
+            tm.iswaiting = true;
+        }
+    }
+
+    // A member's game plays what the leader did on the team's map (its teamwaitfighting, or the leader's retreat during a
+    // battle): the move, the battle the leader's game started, the rest, the retreat, the map's end; the map comes as the
+    // stand-in keeps it. In battle (teamwaitexcuting) the leader's game runs the choice handed on (a member's, or auto
+    // battle's when the turn's 40 seconds ran out) and a member's game plays the actions the leader's game computed;
+    // the poll goes on while nothing came and nothing is left to play.
+    void Follow(ActionResult r)
+    {
+        SGManager sg = SGManager._instance;
+        ZhandouMapManager m = ZhandouMapManager._instance;
+        ZhandouManager z = ZhandouManager._instance;
+        string e = Str(r, "event");
+        Vector2 from = sg.currentMap.zhujue;
+        if (Str(r, "map") != string.Empty)
+        {
+            sg.currentMap = new MapInfo(Str(r, "map"));
+        }
+        Vector2 to = sg.currentMap.zhujue;
+        if (Str(r, "testpa") == "teamwaitfighting")
+        {
+            m.isteamwaitfighting = sg.currenTeam != null && e != "fight" && e != "chetui" && Str(r, "pstr") != "vic";
+        }
+        if (e == "clicknode")
+        {
+            m.AddMsg("你的军队进入了" + sg.currentMap.GetCurrentNode().name, "w", 1, 1);
+            m.UpdateShow();
+            if (to.x < from.x)
+            {
+                m.Left();
+            }
+            else if (to.x > from.x)
+            {
+                m.Right();
+            }
+            else if (to.y > from.y)
+            {
+                m.Down();
+            }
+            else if (to.y < from.y)
+            {
+                m.Up();
+            }
+        }
+        else if (e == "fight")
+        {
+            m.Fight(sg.currentMap.GetFightEnmey().dia, Zhenying() + Str(r, "pstr"), Str(r, "actions"));
+        }
+        else if (e == "rest" || e == "chetui" || Str(r, "pstr") == "vic")
+        {
+            MapAnswer(e, 1, r);
+        }
+        if (Str(r, "testpa") != "teamwaitexcuting")
+        {
+            return;
+        }
+        if (Str(r, "jishi") != string.Empty)
+        {
+            z.SetJishiTime(Str(r, "jishi"));
+            z.CalChazhi((long.Parse(Str(r, "timechuo")) / 1000).ToString());
+            z.isjishiing = true;
+        }
+        if (Str(r, "excute") + Str(r, "actions") != string.Empty && z.nwj != null && z.nwj.isActioning)
+        {
+            // The turn's time ran out while its player had it open: the choice closes as auto battle closes it.
+            z.ClearTarget();
+            z.wujianginfoframe.alpha = 0;
+            z.nwj.isActioning = false;
+            z.nwj.sprite2.alpha = 0;
+        }
+        if (Str(r, "excute") != string.Empty)
+        {
+            SetAction2000("sendexcute", Str(r, "excute"));
+        }
+        else if (Str(r, "actions") != string.Empty)
+        {
+            z.GetActionList(Str(r, "actions"));
+            m.isteamwaitfighting = m.isteamwaitfighting || Str(r, "actions").Contains("#mapovervic#");
+        }
+        else
+        {
+            z.isWaitExcuting = sg.currenTeam != null && z.zdactionList.Count == 0;
+        }
+    }
+
+    // A teammate's message in its bubble on the screen shown: the room, the hero choice or the battle.
+    static void TeamDia(Message msg)
+    {
+        if (SGManager._instance.currenTeam == null)
+        {
+            return;
+        }
+        if (TeamManager._instance.teamInter.activeInHierarchy)
+        {
+            TeamManager._instance.ShowDiaTeamInter(msg);
+        }
+        else if (TeamManager._instance.choosewj.activeInHierarchy)
+        {
+            TeamManager._instance.ShowDiaChooseWj(msg);
+        }
+        else if (SGManager._instance.zhandou.activeInHierarchy)
+        {
+            ZhandouManager._instance.ShowDia(msg);
+        }
     }
 
     // A 点将 cell's bonus: n seconds more (A) or off (B).

@@ -327,6 +327,7 @@ public class ZhandouResultManager : MonoBehaviour
         }
         if(SGGameManager._instance.team.activeInHierarchy)
         {
+            SGManager._instance.currenTeam = null;
             TeamManager._instance.ChooseWjBackMain();
             return;
         }

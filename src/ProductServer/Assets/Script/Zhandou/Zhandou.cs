@@ -541,7 +541,7 @@ public class Zhandou  {
 						string strzj = string.Empty;
 			foreach (ZhandouWujiang item in wujiangs)
 			{
-				if(item.teamcode==1){
+				if(item.teamcode<10){
 					item.atbar = 0;
 					if(strzj==string.Empty){
 						strzj = item.ZdwjToString();
