@@ -177,7 +177,9 @@ public static class Program
         for (int i = 0; i < 3; i++)
         {
             tm.teamclicks.Add(Child(tm.teamInter, "teamclick").AddComponent<TeamClick>());
+            tm.teamclicks[i].dia = Child(tm.teamclicks[i].diaframe, "dia").AddComponent<UILabel>();
             tm.choosewjplayers.Add(Child(tm.choosewj, "player").AddComponent<ChooseWjPlayer>());
+            tm.choosewjplayers[i].dia = Child(tm.choosewjplayers[i].diaframe, "dia").AddComponent<UILabel>();
             battle.zhandoudias.Add(Child(battle.gameObject, "dia").AddComponent<ZhandouDiaFrame>());
         }
         foreach (string s in "currentmapL,matchl1,matchl2,liangcao:main|buildteammap:buildteamInter|teaminterMapl,teamType,zborstart,minutes,secondes:teamInter|cmini,csec:choosewj".Split('|'))

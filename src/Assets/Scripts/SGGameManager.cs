@@ -478,6 +478,7 @@ public class SGGameManager : MonoBehaviour
         }
         else if (t == null && testpa != "teammatch")
         {
+            tm.iswaiting = tm.ischoosing = false;
             tm.OverMatching();
             tm.TeamInterBackMain();
             tm.ChooseWjBackMain();
