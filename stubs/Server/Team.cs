@@ -85,10 +85,12 @@ namespace Server
         }
 
         // acc leaves its match and its team: its place empties, its heroes leave the slots, a leaving leader hands the
-        // team to the next member, and a team left empty ends.
+        // team to the next member, and a team left empty ends; what the leader did waits for acc no longer.
         private void Leave(Account acc)
         {
             pipei.Remove(acc);
+            shijian.Remove(acc);
+            buzhou.Remove(acc);
             Duiwu t = Of(acc);
             if (t == null)
             {
