@@ -117,6 +117,10 @@ namespace Server
                 return Reply("chuzheng", 0, "今日次数已用完");
             }
             Ditu map = new Ditu(tpl);
+            if (a[0] == "zd" && !ZhudiMap(acc, map, a[1]))
+            {
+                return Reply("chuzheng", 0, "无法攻打该驻地");
+            }
             List<string> wjs = new List<string>(Part(acc.Data, "wjs").Split('|'));
             for (int i = 2; i < a.Length; i++)
             {
@@ -269,6 +273,7 @@ namespace Server
         {
             if (stage[0] == "zd")
             {
+                ZhudiState(acc, stage[1], "1");
                 return;
             }
             string[] zy = acc.Data["ziyuan"].Split('_');

@@ -234,6 +234,7 @@ namespace Server
                 case "buy": return Buy(acc, args);
                 case "checktimeoutdingdan": return Dingdan();
                 case "init":
+                    Paiming();
                     foreach (string key in new string[] { "jhs", "wjs", "ziyuan", "map", "dj", "zhudi", "tks", "acs", "umail", "ufd", "uzdrk", "msgs" })
                     {
                         r[key] = Part(acc.Data, key);
@@ -261,6 +262,8 @@ namespace Server
                 case "usejiangyin10": return Zhaomu(acc, cmd, args);
                 case "chuzheng": return Chuzheng(acc, args);
                 case "shoubei": return Shoubei(acc, args);
+                case "zhudi": return Zhudi(acc, cmd);
+                case "zhudiover": return ZhudiOver(acc, args);
                 case "clicknode":
                 case "checknode":
                 case "rest":
