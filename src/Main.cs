@@ -65,6 +65,16 @@ public static class Program
         game.zhaomupref.AddComponent<ZhaomuPrefManager>();
         game.huodongpref.AddComponent<HuodongPref>();
         game.dianjiangpref.AddComponent<DianjiangPrefManager>();
+        game.gongdazhudi = Child(game.zhudimain, "gongdazhudi");
+        game.gongdazhudi.SetActive(false);
+        game.gongdazhudi.AddComponent<GongdazhudiManager>();
+        game.zhudipref.AddComponent<GongdazhudiPref>();
+        game.zhanbaoGrid = Child(game.zhudimain, "zhanbaoGrid");
+        game.zhanbaopref.AddComponent<ZhanbaoPref>();
+        game.paihangGrid = Child(game.zhudimain, "paihangGrid");
+        game.paihangpref.AddComponent<ZhudiPaihangPref>();
+        game.wujiangrankGrid = Child(game.zhudimain, "wujiangrankGrid");
+        game.wujiangrankpref.AddComponent<WujiangrankPref>();
         sg.register.AddComponent<RegisterTest>();
         MyWujiangsManager heroes = sg.mywujiangs.AddComponent<MyWujiangsManager>();
         for (int i = 0; i < 7; i++)

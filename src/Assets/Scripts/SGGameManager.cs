@@ -74,6 +74,7 @@ public class SGGameManager : MonoBehaviour
             Zhandou._instance.SendExcute(pa.Replace(',', '+'));
             ZhandouManager._instance.zdactionList = new List<ZhandouAction>();
             ZhandouManager._instance.GetActionList(Actions());
+            zdactions += "$" + Actions();
             return;
         }
         isSending = true;
@@ -108,6 +109,10 @@ public class SGGameManager : MonoBehaviour
         if (testpa == "chuzheng" || testpa == "clicknode" || testpa == "checknode" || testpa == "rest" || testpa == "chetui" || testpa == "usedaoju" || testpa == "dropdaoju" || testpa == "shoubei")
         {
             MapAnswer(testpa, actionstatus, result);
+        }
+        if (testpa == "zhudi" || testpa == "zhudiover")
+        {
+            ZhudiBack(actionstatus, result);
         }
         SGManager sg = SGManager._instance;
         foreach (string s in Records(Str(result, "msgs")))
@@ -345,6 +350,7 @@ public class SGGameManager : MonoBehaviour
         {
             sg.currentMap = new MapInfo(Str(r, "pstr"));
             sg.zhandoupingjia = "D";  // rated when the map is taken; a retreat or a loss earns no bonus
+            zdinit = zdactions = string.Empty;
             sg.OpenMap();
         }
         else if (testpa == "clicknode" || testpa == "checknode")
@@ -372,6 +378,8 @@ public class SGGameManager : MonoBehaviour
                 new Zhandou(m.delaypa);
                 m.delayaction = Actions();
                 m.delaypa = "1_pve_" + m.delaypa;
+                zdinit = m.delaypa;
+                zdactions = m.delayaction;
             }
         }
         else if (testpa == "rest")
@@ -485,12 +493,83 @@ public class SGGameManager : MonoBehaviour
         zm.UpdateShow();
     }
 
-    public void UpdateGongdazhudi()
+    public GameObject zhudipref;
+    public GameObject zhanbaoGrid;
+    public GameObject zhanbaopref;
+    public GameObject paihangGrid;
+    public GameObject paihangpref;
+    public GameObject wujiangrankGrid;
+    public GameObject wujiangrankpref;
+    // The base battle as played so far: its start string and its actions, for the defender's report.
+    string zdinit = string.Empty;
+    string zdactions = string.Empty;
+
+    // The 驻地 button: the base screen, whose sorties attack a base.
+    public void Zhudi()
     {
+        SGManager._instance.zhandoutype = "gongdazhudi";
+        zhudimain.SetActive(true);
+        gongdazhudi.SetActive(true);
+        UpdateGongdazhudi();
     }
 
+    // Asks the server for the bases to attack (a new list once all are done), the reports and the rankings.
+    public void UpdateGongdazhudi()
+    {
+        SetAction2000("zhudi", string.Empty);
+    }
+
+    // The bases to attack as GongdazhudiPref rows, the bases taken and the points, the player's 段位 and its rewards.
     public void UpdateShowGongdaZhudi()
     {
+        SGManager sg = SGManager._instance;
+        FriendsManager.ClearGrid(gongdazhudi);
+        foreach (string s in sg.userzhudi.zhudienemys)
+        {
+            NGUITools.AddChild(gongdazhudi, zhudipref).GetComponent<GongdazhudiPref>().UpdateShow(s);
+        }
+        gongdazhudi.GetComponent<UILabel>().text = "击破" + sg.userzhudi.jiponum + " 积分" + sg.userzhudi.point;
+        Userzhudirank rk = sg.uzdrk;
+        zhudimain.GetComponent<UILabel>().text = "段位" + rk.duanwei + " 排名" + rk.rank + "\n每日奖励 " + rk.Getmeirijiangli() + "\n每周奖励 " + rk.Getmeizhoujiangli();
+    }
+
+    // The map's end of a base attack: the battle as played goes to the server for the defender's report.
+    public void ZhudiOver()
+    {
+        if (SGManager._instance.zhandoutype == "gongdazhudi")
+        {
+            SetAction2000("zhudiover", zdinit + ":" + zdactions);
+        }
+    }
+
+    // The base's answers: pstr the bases (Userzhudi), pstr2 the defence reports ('='), pstr3 the ranking by base
+    // points, pstr4 the one by heroes' power, uzdrk the player's rank.
+    void ZhudiBack(int status, ActionResult r)
+    {
+        if (status != 1)
+        {
+            AllSTipManager._intance.Add(Str(r, "pstr"));
+            return;
+        }
+        SGManager sg = SGManager._instance;
+        sg.GetMyWujiangs(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, Str(r, "pstr"), string.Empty, string.Empty, string.Empty, string.Empty);
+        sg.uzdrk = new Userzhudirank(Str(r, "uzdrk"));
+        UpdateShowGongdaZhudi();
+        FriendsManager.ClearGrid(zhanbaoGrid);
+        foreach (string s in Str(r, "pstr2") == string.Empty ? new string[0] : Str(r, "pstr2").Split('='))
+        {
+            NGUITools.AddChild(zhanbaoGrid, zhanbaopref).GetComponent<ZhanbaoPref>().UpdateShow(new Zhanbao(s));
+        }
+        FriendsManager.ClearGrid(paihangGrid);
+        foreach (string s in Records(Str(r, "pstr3")))
+        {
+            NGUITools.AddChild(paihangGrid, paihangpref).GetComponent<ZhudiPaihangPref>().UpdateShow(new Paihang(s));
+        }
+        FriendsManager.ClearGrid(wujiangrankGrid);
+        foreach (string s in Records(Str(r, "pstr4")))
+        {
+            NGUITools.AddChild(wujiangrankGrid, wujiangrankpref).GetComponent<WujiangrankPref>().UpdateShow(new Paihang(s));
+        }
     }
 
     // The defence lineup (守备): the prep screen in its defence mode, as SGManager.ZhuxianChuzhan opens it for a sortie.

@@ -1787,6 +1787,7 @@ public class SGManager : MonoBehaviour {
     {
         zhandoumap.SetActive(false);
         zhandouresult.SetActive(true);
+        SGGameManager._instance.ZhudiOver();
     }
 
     public void OpenMap()
