@@ -35,6 +35,8 @@ public static class Program
         friends.pfonline = Child(friends.playerFrame, "pfonline").AddComponent<UILabel>();
         friends.mingpianGrid = Child(friends.playerFrame, "mingpianGrid");
         friends.mingpianPref.AddComponent<MingpianwujiangPref>();
+        Under(friends.requestInter, friends.requestcontent);
+        Under(friends.chatInter, friends.chatinput);
         new GameObject("AllSTipManager").AddComponent<AllSTipManager>().bg.SetActive(true);
         new GameObject("GameSTipManager").AddComponent<GameSTipManager>().bg.SetActive(true);
         new GameObject("FightTipManager").AddComponent<FightTipManager>();
@@ -47,6 +49,8 @@ public static class Program
         {
             Child(shopw.window2).AddComponent<Jianghuntypechoose>().jhtype.text = s;
         }
+        Under(shopw.window1, shopw.window1Name, shopw.window1Desc, shopw.window1Needzy, shopw.window1Zynum);
+        Under(shopw.window2, shopw.window2Name, shopw.window2Needzy, shopw.window2Zynum, shopw.window2Zhonglei, shopw.window2Weizhi);
         AppStore.receiver = game.AppStoreBack;
         game.mailGrid = Child(game.mailInter, "mailGrid");
         game.mailPref.AddComponent<MailPref>();
@@ -62,9 +66,12 @@ public static class Program
             zhaomu.kachiGs.Add(Child(zhaomu.main));
             zhaomu.mainxianshikachinames.Add(Child(zhaomu.kachiGs[i]).GetComponent<UILabel>());
         }
+        Under(zhaomu.buyjiangyinInter, zhaomu.buyjiangyinTip);
+        Under(zhaomu.jiangyinInter, zhaomu.jiangyinName, zhaomu.jiangyinTip1, zhaomu.jiangyinTip2, zhaomu.jiangyinTip3, zhaomu.jiangyinTip4);
         game.zhaomupref.AddComponent<ZhaomuPrefManager>();
         game.huodongpref.AddComponent<HuodongPref>();
         game.dianjiangpref.AddComponent<DianjiangPrefManager>();
+        game.dianjiangsuipianpref.AddComponent<DianjiangSuipianPref>();
         sg.register.AddComponent<RegisterTest>();
         MyWujiangsManager heroes = sg.mywujiangs.AddComponent<MyWujiangsManager>();
         for (int i = 0; i < 7; i++)
@@ -79,6 +86,7 @@ public static class Program
             zhengli.AddComponent<JianghunzhengliClick>();
             Child(zhengli).AddComponent<UILabel>().text = s;
         }
+        Under(heroes.jianghunInter, heroes.jhqhlv2);
         WujiangInfoManager info = sg.wujianginfodesc.AddComponent<WujiangInfoManager>();
         for (int i = 0; i < 6; i++)
         {
@@ -155,5 +163,14 @@ public static class Program
         GameObject child = Child(parent);
         child.name = name;
         return child;
+    }
+
+    // Widgets that the scene holds under a panel of their manager, so that they show only while it is open.
+    static void Under(GameObject panel, params Component[] widgets)
+    {
+        foreach (Component w in widgets)
+        {
+            w.transform.SetParent(panel.transform);
+        }
     }
 }

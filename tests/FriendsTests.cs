@@ -27,6 +27,13 @@ public class FriendsTests
         return me;
     }
 
+    // Another player's turn, played on the server stand-in with a session of its account.
+    static Dictionary<string, object> Play(Account acc, string testpa)
+    {
+        server.Sessions[acc.UserId] = acc;
+        return server.Handle(new Dictionary<string, string> { { "actionId", "2000" }, { "testpa", testpa }, { "Sid", acc.UserId } });
+    }
+
     static List<string> Rows(string grid, string label)
     {
         return Regex.Matches(Game.Screen, "/" + grid + "/[^/\n]+/" + label + ": (.*)").Select(m => m.Groups[1].Value).ToList();
@@ -44,6 +51,20 @@ public class FriendsTests
         Game.Do("click FriendlistPref#0 OnClick");
         Assert.DoesNotContain("newtip", Game.Screen);
         Assert.Equal(new[] { "好久不见", "明天一起打黄巾？" }, Rows("chatGrid", "content"));
+    }
+
+    [Fact]
+    public void F1_ASentMessageJoinsTheChatAndReachesTheFriendWhoseAnswerComesWithTheNextAnswer()
+    {
+        Account me = EnterFriends();
+        Account wangwu = server.Accounts.Find(a => a.Role == "王五");
+        Game.Do("click FriendlistPref#0 OnClick", "type chatinput 好, 明天见", "click FriendsManager SendChatMsg", "wait 0.1");
+        Assert.Equal(new[] { "好久不见", "明天一起打黄巾？", "好， 明天见" }, Rows("chatGrid", "content"));
+        Assert.Matches("^" + me.UserId + "," + me.Role + ",王五,10091,好， 明天见,tofriend,[0-9]+,15$", Play(wangwu, "tuijian")["msgs"].ToString());
+        Play(wangwu, "tofriend," + me.UserId + ",不见不散");
+        Game.Do("type chatinput 几时", "click FriendsManager SendChatMsg", "wait 0.1");
+        Assert.Equal(new[] { "好， 明天见", "几时", "不见不散" }, Rows("chatGrid", "content").Skip(2));
+        Assert.Equal("王五 Lv15", Rows("chatGrid", "fname").Last());
     }
 
     [Fact]
@@ -72,22 +93,32 @@ public class FriendsTests
     }
 
     [Fact]
-    public void F4_ARecommendedPlayersAddButtonOpensTheRequestWithItsDefaultText()
+    public void F4_AnAddOpensTheRequestWithTheGreetingItsSendDeliversTheTypedTextOrTheGreetingAndItsCancelCloses()
     {
-        EnterFriends();
+        Account me = EnterFriends();
+        Account zhangsan = server.Accounts.Find(a => a.Role == "张三"), lisi = server.Accounts.Find(a => a.Role == "李四");
         Assert.Equal(new[] { "张三 Lv.15", "李四 Lv.15" }, Rows("tuijianGrid", "fname"));
         Assert.Equal(new[] { "全服顶尖", "全服顶尖" }, Rows("tuijianGrid", "shili"));
         Game.Do("click TuijianOrSearchFirenPref#1 Add");
-        Assert.Contains("FriendsManager/requestInter\n", Game.Screen);
-        Assert.Equal("李四", FriendsManager._instance.clickFriend.friendName);
-        Assert.Equal("你好，我是主公", FriendsManager._instance.requestcontent.defaultText);
+        Assert.Contains("FriendsManager/requestInter/requestcontent: 你好，我是" + me.Role + "\n", Game.Screen);
+        Game.Do("click FriendsManager RequestSure", "wait 0.1");
+        Assert.DoesNotContain("requestInter", Game.Screen);
+        Assert.Matches("^" + me.UserId + "," + me.Role + ",李四,10002,你好，我是" + me.Role + ",addfriend,[0-9]+,15$", Play(lisi, "tuijian")["msgs"].ToString());
+        Game.Do("click TuijianOrSearchFirenPref#0 Add", "type requestcontent 同去, 打黄巾", "click FriendsManager RequestSure", "wait 0.1");
+        Assert.Contains(",同去， 打黄巾,addfriend,", Play(zhangsan, "tuijian")["msgs"].ToString());
+        Game.Do("click TuijianOrSearchFirenPref#0 Add", "click FriendsManager RequestCancel");
+        Assert.DoesNotContain("requestInter", Game.Screen);
+        Play(lisi, "addfriend," + me.UserId + ",我是李四");
+        Game.Do("click FriendsManager OpenFriendInter", "wait 0.1");
+        Assert.Equal(new[] { "张三Lv.15", "李四Lv.15" }, Rows("requestGrid", "fname"));
+        Assert.Equal("我是李四", Rows("requestGrid", "content")[1]);
     }
 
     [Theory]
     [InlineData("click FriendRequest PlayerFrame", "张三 Lv.15", 3)]
     [InlineData("click TuijianOrSearchFirenPref#1 PlayerFrame", "李四 Lv.15", 3)]
-    [InlineData("click FriendlistPref#1 PlayerFrame", "赵六 Lv.18", 0)]
-    [InlineData("click FriendlistPref#0 OnClick", "王五 Lv.12", 0, "click FriendChatMsg#1 PlayerFrame")]
+    [InlineData("click FriendlistPref#1 PlayerFrame", "赵六 Lv.18", 3)]
+    [InlineData("click FriendlistPref#0 OnClick", "王五 Lv.12", 3, "click FriendChatMsg#1 PlayerFrame")]
     public void F5MP1_EveryRowOpensThePlayerCardAndACardsHeroOpensItsDetails(string click, string name, int heroes, string then = "wait 0")
     {
         EnterFriends();

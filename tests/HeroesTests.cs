@@ -35,6 +35,18 @@ public class HeroesTests
     }
 
     [Fact]
+    public void M10_AHerosDetailsOpenItsMessageBoardAndAnUpvoteCounts()
+    {
+        EnterHeroesScreen();
+        Click("赵云");
+        Game.Do("click MyWujiangsManager OpenWujiangInfo", "click WujiangInfoManager OpenWujiangliuyan", "wait 0.1");
+        Assert.Contains("liuyanPref/fn: 赵六 Lv.18\nFriendsManager/liuyanInter/liuyanPref/agreenum: 0\n", Game.Screen);
+        Game.Do("click MapliuyanPref#1 Agree", "wait 0.1");
+        Assert.Contains("liuyanPref/agreenum: 1\n", Game.Screen);
+        Assert.Contains(",18,1,wly2", server.Globals["wjliuyan,4"]);
+    }
+
+    [Fact]
     public void G1_EnteringLoadsThePlayersDataAndTheHeroesScreenListsTheStartingHeroes()
     {
         EnterHeroesScreen();

@@ -112,22 +112,22 @@ public class ShopTests
         string screen = Game.Screen;
         Assert.Contains("shopWindow/window1\n", screen);
         Assert.DoesNotContain("shopWindow/window2\n", screen);
-        Assert.Contains("shopWindow/window1Name: 粮草x120", screen);
-        Assert.Contains("shopWindow/window1Desc: 补充粮草120", screen);
-        Assert.Contains("shopWindow/window1Needzy: 宝石", screen);
-        Assert.Contains("shopWindow/window1Zynum: 40", screen);
+        Assert.Contains("shopWindow/window1/window1Name: 粮草x120", screen);
+        Assert.Contains("shopWindow/window1/window1Desc: 补充粮草120", screen);
+        Assert.Contains("shopWindow/window1/window1Needzy: 宝石", screen);
+        Assert.Contains("shopWindow/window1/window1Zynum: 40", screen);
         Open(101);
-        Assert.Contains("shopWindow/window1Name: 粮草x120", Game.Screen);
+        Assert.Contains("shopWindow/window1/window1Name: 粮草x120", Game.Screen);
         Game.Do("click SGShopItemWindow Cancel");
         Assert.DoesNotContain("shopWindow", Game.Screen);
         Open(106);
         screen = Game.Screen;
         Assert.Contains("shopWindow/window2\n", screen);
         Assert.DoesNotContain("shopWindow/window1\n", screen);
-        Assert.Contains("shopWindow/window2Name: 5星将魂", screen);
-        Assert.Contains("shopWindow/window2Zynum: 600", screen);
-        Assert.Contains("shopWindow/window2Zhonglei: 应龙", screen);
-        Assert.Contains("shopWindow/window2Weizhi: 一", screen);
+        Assert.Contains("shopWindow/window2/window2Name: 5星将魂", screen);
+        Assert.Contains("shopWindow/window2/window2Zynum: 600", screen);
+        Assert.Contains("shopWindow/window2/window2Zhonglei: 应龙", screen);
+        Assert.Contains("shopWindow/window2/window2Weizhi: 一", screen);
         Game.Do("click SGShopItemWindow Cancel");
         Assert.DoesNotContain("shopWindow", Game.Screen);
     }
@@ -159,11 +159,11 @@ public class ShopTests
         EnterShop();
         Open(106);
         Game.Do("click SGShopItemWindow ZlAd", "click SGShopItemWindow ZlAd", "click SGShopItemWindow ZlDe", "click SGShopItemWindow WzDe");
-        Assert.Contains("shopWindow/window2Zhonglei: 白虎", Game.Screen);
-        Assert.Contains("shopWindow/window2Weizhi: 六", Game.Screen);
+        Assert.Contains("shopWindow/window2/window2Zhonglei: 白虎", Game.Screen);
+        Assert.Contains("shopWindow/window2/window2Weizhi: 六", Game.Screen);
         Game.Do("click Jianghuntypechoose#4 OnClick", "click Jianghuntypechoose#24 OnClick");
-        Assert.Contains("shopWindow/window2Zhonglei: 玄武", Game.Screen);
-        Assert.Contains("shopWindow/window2Weizhi: 五", Game.Screen);
+        Assert.Contains("shopWindow/window2/window2Zhonglei: 玄武", Game.Screen);
+        Assert.Contains("shopWindow/window2/window2Weizhi: 五", Game.Screen);
         int souls = SGManager._instance.jianghuns.Count;
         Assert.Contains("AllSTipManager/bg/pref: 获得玄武将魂(五)", Game.TipAfter("click SGShopItemWindow Buy"));
         Assert.DoesNotContain("shopWindow", Game.Screen);
@@ -172,8 +172,8 @@ public class ShopTests
         Assert.Equal(new object[] { "玄武", 5, 5, 0, "" }, new object[] { jh.type, jh.pos, jh.star, jh.level, jh.equipid });
         Assert.Equal(200, Ziyuan.hunshi);
         Open(106);
-        Assert.Contains("shopWindow/window2Zhonglei: 玄武", Game.Screen);
-        Assert.Contains("shopWindow/window2Weizhi: 五", Game.Screen);
+        Assert.Contains("shopWindow/window2/window2Zhonglei: 玄武", Game.Screen);
+        Assert.Contains("shopWindow/window2/window2Weizhi: 五", Game.Screen);
     }
 
     [Fact]
@@ -243,6 +243,7 @@ public class ShopTests
         Game.Do("click SGGameManager Shop", "wait 0.1");
         Assert.Equal(price + "", Row(id).zynum.text);
         Open(id);
+        Assert.Equal(price + "", SGShopItemWindow._instance.window1Zynum.text);
         Game.Do("click SGShopItemWindow Buy", "wait 0.1");
         Assert.Equal(1000 - price, Ziyuan.baoshi);
     }

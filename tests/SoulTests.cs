@@ -96,14 +96,14 @@ public class SoulTests
         Game.Do("click JianghunEquipPref#5 OnClick", "tap", "click MyWujiangsManager OpenJianghun qianghua");
         Assert.Equal(new[] { "一 +12 白虎", "四 +3 青龙", "二 伏龙", "四 青龙", "五 朱雀" }, Rows());
         Game.Do("click JianghunEquipPref#4 OnClick");
-        Assert.Equal("0", Label("SGManager/mywujiangs/jhqhlv2"));
+        Assert.Equal("0", Label("SGManager/mywujiangs/jianghunInter/jhqhlv2"));
         Game.Do("click JianghunEquipPref#2 OnClick");
-        Assert.Equal("1", Label("SGManager/mywujiangs/jhqhlv2"));
+        Assert.Equal("1", Label("SGManager/mywujiangs/jianghunInter/jhqhlv2"));
         Game.Do("click JianghunEquipPref#0 OnClick", "click JianghunEquipPref#1 OnClick");
-        Assert.Equal("15", Label("SGManager/mywujiangs/jhqhlv2"));
+        Assert.Equal("15", Label("SGManager/mywujiangs/jianghunInter/jhqhlv2"));
         Assert.Equal(3, MyWujiangsManager._instance.qianghualist.Count);
         Game.Do("click JianghunEquipPref#0 OnClick");
-        Assert.Equal("1", Label("SGManager/mywujiangs/jhqhlv2"));
+        Assert.Equal("1", Label("SGManager/mywujiangs/jianghunInter/jhqhlv2"));
     }
 
     [Fact]

@@ -40,11 +40,11 @@ public class ZhaomuTests
     {
         EnterGame();
         Game.Do("click ZhaomuManager Btn1kachiClick");
-        Assert.Contains("zhaomu/jiangyinName: 名将招募", Game.Screen);
-        Assert.Contains("zhaomu/jiangyinTip2: 卡池开启日期:" + Date(-86400) + "-" + Date(2592000), Game.Screen);
+        Assert.Contains("zhaomu/jiangyinInter/jiangyinName: 名将招募", Game.Screen);
+        Assert.Contains("zhaomu/jiangyinInter/jiangyinTip2: 卡池开启日期:" + Date(-86400) + "-" + Date(2592000), Game.Screen);
         Assert.Contains("SSR卡出现概率为2%", Game.Screen);
         Game.Do("click ZhaomuManager OnClickJiangyinFanhun");
-        Assert.Contains("zhaomu/jiangyinName: 将印返魂", Game.Screen);
+        Assert.Contains("zhaomu/jiangyinInter/jiangyinName: 将印返魂", Game.Screen);
         Assert.Contains("原魂x50出现几率为1%\\n金魂x50出现几率为5%\\n残魂x5出现几率为94%", Game.Screen);
     }
 
@@ -55,16 +55,16 @@ public class ZhaomuTests
         SGManager sg = SGManager._instance;
         Game.Do("click ZhaomuManager OnClickJiangyinZhaomu", "click SGGameManager Zhaohuan 10");
         Assert.Contains("zhaomu/buyjiangyinInter\n", Game.Screen);
-        Assert.Contains("zhaomu/buyjiangyinTip: 0", Game.Screen);
+        Assert.Contains("zhaomu/buyjiangyinInter/buyjiangyinTip: 0", Game.Screen);
         Game.Do("click ZhaomuManager Buyjiangyinzhaohuan", "wait 0.1");
         Assert.Equal(0, sg.userziyuan.jiangyin);
         Assert.Equal(300, sg.userziyuan.baoshi);
         Game.Do("click SGGameManager Zhaohuan 1");
-        Assert.Contains("zhaomu/buyjiangyinTip: 88", Game.Screen);
+        Assert.Contains("zhaomu/buyjiangyinInter/buyjiangyinTip: 88", Game.Screen);
         Game.Do("click ZhaomuManager Buyjiangyinzhaohuan", "wait 0.1");
         Assert.Equal(212, sg.userziyuan.baoshi);
         Game.Do("click SGGameManager Zhaohuan 10");
-        Assert.Contains("zhaomu/buyjiangyinTip: 880", Game.Screen);
+        Assert.Contains("zhaomu/buyjiangyinInter/buyjiangyinTip: 880", Game.Screen);
         Assert.Contains("bg/pref: 宝石不足", Game.TipAfter("click ZhaomuManager Buyjiangyinzhaohuan", "wait 0.1"));
         Assert.Equal(212, sg.userziyuan.baoshi);
     }
@@ -123,6 +123,16 @@ public class ZhaomuTests
         Assert.True(game.wTimer <= 0);
         Assert.DoesNotContain(game.dianjianglist, c => c.isfaguang);
         Assert.Equal(3, game.dianjianglist.Count(c => c.isSelect));
+        // The end: the taken cells' shards (an UP cell's tripled), A3's 粮草 and B2's 金币, one 点将 spent; none left refuses.
+        Assert.DoesNotContain("sggame/dianjiang/", Game.Screen);
+        Assert.Equal(new[] { "赵云 碎片x3", "关羽 碎片x2", "马超 碎片x3" }, Regex.Matches(Game.Screen, "/spname: (.*)\n.*/spnum: (.*)").Select(m => m.Groups[1] + " " + m.Groups[2]));
+        Userziyuan u = SGManager._instance.userziyuan;
+        Assert.Equal(new[] { 15, 62, 33, 150, 170000, 2 }, new[] { u.GetSuipianNumByWjid(4), u.GetSuipianNumByWjid(3), u.GetSuipianNumByWjid(9), u.junliang, u.gold, u.dianjiang });
+        string[] zy = server.Accounts.Last().Data["ziyuan"].Split('_');
+        zy[26] = "0";
+        server.Accounts.Last().Data["ziyuan"] = string.Join("_", zy);
+        Assert.Contains("bg/pref: 点将次数不足", Game.TipAfter("click SGGameManager Dianjiang", "click DianjiangPrefManager#6 Stop", "wait 1.1"));
+        Assert.Equal(26, SGManager._instance.userziyuan.GetSuipianNumByWjid(12));
     }
 
     [Fact]
@@ -171,6 +181,7 @@ public class ZhaomuTests
     [InlineData(10, 0, "880")]
     [InlineData(10, 3, "616")]
     [InlineData(10, 10, "0")]
+    [InlineData(10, 15, "0")]
     [InlineData(1, 0, "88")]
     public void TheConfirmPriceIs88GemsForEach将印Missing(int num, int jiangyin, string price)
     {

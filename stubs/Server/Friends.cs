@@ -29,6 +29,25 @@ namespace Server
             return Reply("disagreeaddfriend", TakeRequest(acc, uid) ? 1 : 0, "");
         }
 
+        // addfriend / tofriend <uid>,<content>: a friend request or a chat line (a Message of that type) reaches the
+        // player uid with its next answer; the sender's history keeps its chat line.
+        private Dictionary<string, object> ToPlayer(Account acc, string cmd, string args)
+        {
+            int comma = args.IndexOf(',');
+            Account to = Accounts.Find(x => x.UserId == args.Substring(0, Math.Max(comma, 0)) && x.Role != "");
+            if (to == null)
+            {
+                return Reply(cmd, 0, "该玩家不存在");
+            }
+            string msg = acc.UserId + "," + acc.Role + "," + to.Role + "," + to.UserId + "," + args.Substring(comma + 1) + "," + cmd + "," + DateTimeOffset.UtcNow.ToUnixTimeSeconds() + "," + Part(acc.Data, "ziyuan").Split('_')[32];
+            Deliver(to, msg);
+            if (cmd == "tofriend")
+            {
+                Keep(acc, msg);
+            }
+            return Reply(cmd, 1, cmd == "addfriend" ? "好友申请已发送" : "");
+        }
+
         // Removes the friend request from uid out of the account's messages.
         private bool TakeRequest(Account acc, string uid)
         {
@@ -152,13 +171,14 @@ namespace Server
         }
 
         // A map's message board (the data file's "liuyan,<zhangjieId>", 10-field Message records): mapliuyan
-        // <zhangjieId> lists it; mapliuyanagree <zhangjieId>,<msgid> upvotes one of its messages.
+        // <zhangjieId> lists it; mapliuyanagree <zhangjieId>,<msgid> upvotes one of its messages. A hero's board
+        // ("wjliuyan,<wujiangid>") is answered alike to wujiangliuyan and wujiangliuyanagree.
         private Dictionary<string, object> Liuyan(string cmd, string args)
         {
             string[] a = args.Split(',');
-            string key = "liuyan," + a[0];
+            string key = (cmd.StartsWith("wujiang") ? "wjliuyan," : "liuyan,") + a[0];
             string[] recs = Part(Globals, key).Split('|');
-            for (int i = 0; cmd == "mapliuyanagree" && i < recs.Length; i++)
+            for (int i = 0; cmd.EndsWith("agree") && i < recs.Length; i++)
             {
                 string[] f = recs[i].Split(',');
                 if (f.Length == 10 && f[9] == a[1])

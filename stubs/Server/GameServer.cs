@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -74,7 +75,7 @@ namespace Server
                     case "notice2": Notice2 = val; break;
                     case "skill": Skills.Add(val); break;
                     case "account":
-                        Accounts.Add(new Account { Id = f[0], Psw = f[1], Uuid = f[2], Role = f[3], FrozenUntil = long.Parse(f[4]) });
+                        Accounts.Add(new Account { Id = f[0], Psw = f[1], Uuid = f[2], Role = f[3], FrozenUntil = long.Parse(f[4]), UserId = f.Length > 5 ? f[5] : "" });
                         break;
                     case "start":
                         sp = val.IndexOf(' ');
@@ -89,12 +90,25 @@ namespace Server
             }
         }
 
-        // A new role starts with the data file's starting account.
+        // A new role starts with the data file's starting account (less the messages it would have sent itself); its
+        // own hero (45) carries the role's name.
         private void GiveRole(Account acc, string name)
         {
             acc.Role = name;
-            acc.UserId = (10000 + Accounts.IndexOf(acc) + 1).ToString();
+            acc.UserId = acc.UserId != "" ? acc.UserId : (10000 + Accounts.IndexOf(acc) + 1).ToString();
             acc.Data = new Dictionary<string, string>(StartData);
+            acc.Data["msgs"] = string.Join("|", Part(acc.Data, "msgs").Split('|').Where(m => m.Split(',')[0] != acc.UserId));
+            string[] wjs = Part(acc.Data, "wjs").Split('|');
+            for (int i = 0; i < wjs.Length; i++)
+            {
+                string[] f = wjs[i].Split('_');
+                if (f.Length > 36 && f[36] == "45")
+                {
+                    f[1] = name;
+                    wjs[i] = string.Join("_", f);
+                }
+            }
+            acc.Data["wjs"] = string.Join("|", wjs);
         }
 
         private string Part(Dictionary<string, string> d, string key)
@@ -221,8 +235,14 @@ namespace Server
         // A message to acc: kept in its history and handed on with its next answer.
         public void Deliver(Account to, string msg)
         {
-            to.Data["msgs"] = Part(to.Data, "msgs") == "" ? msg : to.Data["msgs"] + "|" + msg;
+            Keep(to, msg);
             to.Outbox.Add(msg);
+        }
+
+        // A message kept in acc's history only (init's msgs).
+        private void Keep(Account acc, string msg)
+        {
+            acc.Data["msgs"] = Part(acc.Data, "msgs") == "" ? msg : acc.Data["msgs"] + "|" + msg;
         }
 
         private Dictionary<string, object> Answer2000(Account acc, string cmd, string args)
@@ -253,7 +273,12 @@ namespace Server
                 case "disagreeaddfriend": return DisagreeAddFriend(acc, args);
                 case "tuijian": return Tuijian(acc);
                 case "mapliuyan":
-                case "mapliuyanagree": return Liuyan(cmd, args);
+                case "mapliuyanagree":
+                case "wujiangliuyan":
+                case "wujiangliuyanagree": return Liuyan(cmd, args);
+                case "addfriend":
+                case "tofriend": return ToPlayer(acc, cmd, args);
+                case "dianjiang": return Dianjiang(acc, args);
                 case "mingpian": return Mingpian(acc, args);
                 case "taskget": return Claim(acc, cmd, "tks", args);
                 case "achieveget": return Claim(acc, cmd, "acs", args);

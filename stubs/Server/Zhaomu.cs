@@ -1,4 +1,5 @@
-// Server stand-in for recruiting (将印招募, limited pools, 返魂): draws from the pools in data.txt at the screen's odds.
+// Server stand-in for recruiting (将印招募, limited pools, 返魂): draws from the pools in data.txt at the screen's odds;
+// the end of 点将.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,6 +117,43 @@ namespace Server
             f[3] = (int.Parse(f[3]) + num).ToString();
             list[i] = string.Join(",", f);
             return string.Join("|", list);
+        }
+
+        // dianjiang <taken cells' indices>: the end of 点将 spends one 点将 (Userziyuan field 26) and gives each taken cell
+        // of dianjianglist its hero's shards (SSR 1, SR 2, R 3, N 4, x3 for an UP cell) and its bonus: A<n>, the seconds
+        // it added, n*10 粮草 (the 行动力); B<n>, the seconds it took off, n*10000 金币. pstr the cells' shard rows.
+        private Dictionary<string, object> Dianjiang(Account acc, string args)
+        {
+            string[] zy = acc.Data["ziyuan"].Split('_');
+            if (int.Parse(zy[26]) <= 0)
+            {
+                return Reply("dianjiang", 0, "点将次数不足");
+            }
+            zy[26] = (int.Parse(zy[26]) - 1).ToString();
+            string[] cells = Part(Globals, "dianjianglist").Split('|');
+            List<string> rows = new List<string>();
+            foreach (int i in args.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).Distinct())
+            {
+                string[] c = cells[i].Split(',');
+                string bu = c.Length > 2 ? c[2] : "";
+                int num = Math.Max(1, Array.IndexOf(new string[] { "SSR", "SR", "R", "N" }, c[1]) + 1) * (bu == "UP" ? 3 : 1);
+                string[] sps = zy[40].Split('|');
+                int k = Array.FindIndex(sps, s => s.Split(',')[1] == c[0]);
+                string[] f = sps[k].Split(',');
+                f[3] = (int.Parse(f[3]) + num).ToString();
+                sps[k] = string.Join(",", f);
+                zy[40] = string.Join("|", sps);
+                int field = bu.StartsWith("A") ? 15 : bu.StartsWith("B") ? 2 : -1;
+                if (field >= 0)
+                {
+                    zy[field] = (int.Parse(zy[field]) + (bu[bu.Length - 1] - '0') * (field == 15 ? 10 : 10000)).ToString();
+                }
+                rows.Add(c[0] + "," + c[1] + (bu == "UP" ? ",UP" : ""));
+            }
+            acc.Data["ziyuan"] = string.Join("_", zy);
+            Dictionary<string, object> r = Reply("dianjiang", 1, string.Join("|", rows));
+            r["ziyuan"] = acc.Data["ziyuan"];
+            return r;
         }
 
         // n soul items: 原魂x50 1%, 金魂x50 5%, 残魂x5 94%, added to the items (dj) of that name.

@@ -159,8 +159,8 @@ namespace UnityEngine
             return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
         }
 
-        // What an object shows: its label's text, sprite's name or input's value (nothing while fully transparent);
-        // null where it has none of them.
+        // What an object shows: its label's text, sprite's name or input's value, an empty input's defaultText (nothing
+        // while fully transparent); null where it has none of them.
         static string Shown(GameObject go)
         {
             foreach (Component c in go.components)
@@ -171,7 +171,10 @@ namespace UnityEngine
                     PropertyInfo alpha = c.GetType().GetProperty("alpha");
                     if (p != null && p.PropertyType == typeof(string))
                     {
-                        return alpha != null && (float)alpha.GetValue(c) <= 0 ? string.Empty : (string)p.GetValue(c) ?? string.Empty;
+                        PropertyInfo def = c.GetType().GetProperty("defaultText");
+                        string shown = (string)p.GetValue(c) ?? string.Empty;
+                        shown = shown == string.Empty && def != null ? (string)def.GetValue(c) : shown;
+                        return alpha != null && (float)alpha.GetValue(c) <= 0 ? string.Empty : shown;
                     }
                 }
             }

@@ -214,7 +214,7 @@ namespace UnityEngine
             return children[index];
         }
 
-        internal void SetParent(Transform p)
+        public void SetParent(Transform p)
         {
             if (parent != null)
             {

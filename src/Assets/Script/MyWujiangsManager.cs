@@ -93,9 +93,9 @@ public class MyWujiangsManager : MonoBehaviour
     // The soul view: "equip" (equip and take off), "qianghua" (material for selectedJH) or "huishou" (recycle).
     public void OpenJianghun(string type)
     {
+        jianghunType = type;
         QianghuaAllCancel();
         HuishouAllCancel();
-        jianghunType = type;
         jianghunInter.SetActive(true);
         SGManager._instance.JianghunZhengli();
     }
@@ -137,7 +137,7 @@ public class MyWujiangsManager : MonoBehaviour
         UpdateQianghua();
     }
 
-    // The level selectedJH would reach with the chosen material.
+    // The level selectedJH would reach with the chosen material, shown in the upgrade view only.
     void UpdateQianghua()
     {
         if (selectedJH == null)
@@ -149,7 +149,7 @@ public class MyWujiangsManager : MonoBehaviour
         {
             exp += jh.GetQianghuExp();
         }
-        jhqhlv2.text = selectedJH.WillLvupNum(exp).ToString();
+        jhqhlv2.text = jianghunType == "qianghua" ? selectedJH.WillLvupNum(exp).ToString() : string.Empty;
     }
 
     public void HuishouClick(Jianghun jh)

@@ -42,6 +42,6 @@ public class DianjiangSuipianPref : MonoBehaviour
             iii *= 3;
         spnum.text = "碎片x"+iii;
 
-        SGManager.ChangeColor(spname, ss[1]);
+        SGManager.ChangeColor(spname, ss[1], false);
     }
 }

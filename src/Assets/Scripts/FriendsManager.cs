@@ -24,6 +24,7 @@ public class FriendsManager : MonoBehaviour
     public GameObject tuijianPref;
     public GameObject chatInter;
     public GameObject chatGrid;
+    public UIInput chatinput;
     public GameObject playerFrame;
     public UILabel pfname;
     public UILabel pfonline;
@@ -58,6 +59,13 @@ public class FriendsManager : MonoBehaviour
     public void OpenFriendInter()
     {
         friendInter.SetActive(true);
+        UpdateShowFriends();
+        SGGameManager._instance.SetAction2000("tuijian", string.Empty);
+    }
+
+    // The friend rows and the requests, from my friends and messages.
+    void UpdateShowFriends()
+    {
         UserFriends uf = SGManager._instance.userfriends;
         uf.SortFriends();
         ClearGrid(friendGrid);
@@ -73,7 +81,33 @@ public class FriendsManager : MonoBehaviour
                 NGUITools.AddChild(requestGrid, requestPref).GetComponent<FriendRequest>().UpdateShow(m);
             }
         }
-        SGGameManager._instance.SetAction2000("tuijian", string.Empty);
+    }
+
+    // Messages that came with an answer while the friend window or a chat is open show there.
+    public void UpdateShowNewMsgs()
+    {
+        if (friendInter.activeInHierarchy)
+        {
+            UpdateShowFriends();
+        }
+        if (chatInter.activeInHierarchy)
+        {
+            UpdateShowChatMsg(clickFriend, false);
+        }
+    }
+
+    // The add-friend dialog's send: the request with the typed text, or the greeting shown when none is typed.
+    public void RequestSure()
+    {
+        string content = requestcontent.value == string.Empty ? requestcontent.defaultText : requestcontent.value;
+        SGGameManager._instance.SetAction2000("addfriend", clickFriend.friendId + "," + SGManager.MsgStrReplace(content));
+        requestcontent.value = string.Empty;
+        RequestCancel();
+    }
+
+    public void RequestCancel()
+    {
+        requestInter.SetActive(false);
     }
 
     // The answer to tuijian: the players I may ask to be friends, a _-list of Friend.
@@ -121,8 +155,24 @@ public class FriendsManager : MonoBehaviour
     // The chat history with a friend, newest at the end.
     public void UpdateShowChatMsg(Friend fd, bool b)
     {
+        clickFriend = fd;
         chatInter.SetActive(true);
         SGManager._instance.JiazaiMsgStart(chatGrid, SGManager._instance.userfriends.messages, "tofriend", fd.friendId);
+    }
+
+    // The chat's send: the typed message (its record's separators made plain marks) joins the history and goes to the friend.
+    public void SendChatMsg()
+    {
+        SGManager sg = SGManager._instance;
+        string content = SGManager.MsgStrReplace(chatinput.value);
+        if (content == string.Empty)
+        {
+            return;
+        }
+        sg.userfriends.AddMessage(new Message(sg.id, sg.GetWujiangByWjId("45").name, clickFriend.friendId, clickFriend.friendName, content, "tofriend", sg.userziyuan.lv));
+        chatinput.value = string.Empty;
+        SGGameManager._instance.SetAction2000("tofriend", clickFriend.friendId + "," + content);
+        UpdateShowChatMsg(clickFriend, false);
     }
 
     // The message board (留言) of the current map; its messages come with the answer to mapliuyan.

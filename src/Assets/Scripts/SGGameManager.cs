@@ -27,6 +27,8 @@ public class SGGameManager : MonoBehaviour
     public GameObject huodongInter;
     public GameObject dianjiang;
     public GameObject dianjiangpref;
+    public GameObject dianjiangsuipian;
+    public GameObject dianjiangsuipianpref;
     List<ZhaomuPrefManager> zhaomucards = new List<ZhaomuPrefManager>();
     float djTimer;
     int djIndex;
@@ -47,6 +49,11 @@ public class SGGameManager : MonoBehaviour
         if (dianjiang.activeInHierarchy && wTimer > 0 && dianjianglist.Count > 0)
         {
             wTimer -= Time.deltaTime;
+            if (wTimer <= 0)
+            {
+                DianjiangOver();
+                return;
+            }
             djTimer += Time.deltaTime;
             if (djTimer >= 0.2f)
             {
@@ -105,6 +112,10 @@ public class SGGameManager : MonoBehaviour
         {
             ZhaomuBack(result);
         }
+        if (testpa == "dianjiang")
+        {
+            DianjiangBack(actionstatus, result);
+        }
         if (testpa == "chuzheng" || testpa == "clicknode" || testpa == "checknode" || testpa == "rest" || testpa == "chetui" || testpa == "usedaoju" || testpa == "dropdaoju" || testpa == "shoubei")
         {
             MapAnswer(testpa, actionstatus, result);
@@ -114,6 +125,14 @@ public class SGGameManager : MonoBehaviour
         {
             sg.userfriends.AddMessage(new Message(s));
         }
+        if (Str(result, "msgs") != string.Empty)
+        {
+            FriendsManager._instance.UpdateShowNewMsgs();
+        }
+        if (testpa == "addfriend" || (testpa == "tofriend" && actionstatus != 1))
+        {
+            AllSTipManager._intance.Add(Str(result, "pstr"));
+        }
         if (testpa == "agreeaddfriend" || testpa == "disagreeaddfriend")
         {
             if (actionstatus == 1 && Str(result, "pstr") != string.Empty)
@@ -122,7 +141,7 @@ public class SGGameManager : MonoBehaviour
             }
             FriendsManager._instance.OpenFriendInter();
         }
-        if (testpa == "mapliuyan" || testpa == "mapliuyanagree")
+        if (testpa == "mapliuyan" || testpa == "mapliuyanagree" || testpa == "wujiangliuyan" || testpa == "wujiangliuyanagree")
         {
             FriendsManager._instance.UpdateShowLiuyan(Str(result, "pstr"));
         }
@@ -252,6 +271,7 @@ public class SGGameManager : MonoBehaviour
     // The 点将 button: a cell for each of SGManager.dianjianglist, lit in turn while wTimer (seconds) lasts.
     public void Dianjiang()
     {
+        dianjiangsuipian.SetActive(false);
         dianjiang.SetActive(true);
         FriendsManager.ClearGrid(dianjiang);
         dianjianglist.Clear();
@@ -262,6 +282,40 @@ public class SGGameManager : MonoBehaviour
             dianjianglist.Add(dp);
         }
         wTimer = 10;
+    }
+
+    // The end of 点将 (wTimer ran out): the cells close and the taken ones go to the server.
+    void DianjiangOver()
+    {
+        List<string> taken = new List<string>();
+        for (int i = 0; i < dianjianglist.Count; i++)
+        {
+            dianjianglist[i].BuFaguang();
+            if (dianjianglist[i].isSelect)
+            {
+                taken.Add(i.ToString());
+            }
+        }
+        dianjiang.SetActive(false);
+        SetAction2000("dianjiang", string.Join(",", taken));
+    }
+
+    // The answer to dianjiang: the taken cells' shards as DianjiangSuipianPref rows, the resources with the shards and
+    // bonuses given; or the refusal.
+    void DianjiangBack(int actionstatus, ActionResult r)
+    {
+        if (actionstatus != 1)
+        {
+            AllSTipManager._intance.Add(Str(r, "pstr"));
+            return;
+        }
+        SGManager._instance.GetMyWujiangs(string.Empty, string.Empty, Str(r, "ziyuan"), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+        dianjiangsuipian.SetActive(true);
+        FriendsManager.ClearGrid(dianjiangsuipian);
+        foreach (string s in Records(Str(r, "pstr")))
+        {
+            NGUITools.AddChild(dianjiangsuipian, dianjiangsuipianpref).GetComponent<DianjiangSuipianPref>().Updateshow(s);
+        }
     }
 
     // Opens the shop: its items come with the answer to "shop".

@@ -79,6 +79,10 @@ public class SGShopItemWindow : MonoBehaviour {
             {
                 window1Zynum.text = GetNeedBaoshi(t.tasknum)+string.Empty;
             }
+            else if (window1Name.text == "粮仓扩建")
+            {
+                window1Zynum.text = ((t.tasknum+1)*150) + string.Empty;
+            }
             else
             {
                 window1Zynum.text = spstr[1];   

@@ -43,7 +43,7 @@ public class ZhaomuManager : MonoBehaviour
 		buyjiangyinInter.SetActive (true);
         
 		if (zhaohuannum == 10) {
-			buyjiangyinTip.text = string.Empty + (880-SGManager._instance.userziyuan.jiangyin*88);
+			buyjiangyinTip.text = string.Empty + (880-Math.Min(SGManager._instance.userziyuan.jiangyin,10)*88);
 		} else {
 			buyjiangyinTip.text = "88";
 		}

@@ -40,6 +40,13 @@ public class WujiangInfoManager : MonoBehaviour {
         UpdateShowWujiangJianghun(wj);
     }
 
+    //武将留言板: opened as FriendsManager.OpenMapliuyan opens the map's; its messages come with the answer to wujiangliuyan
+    public void OpenWujiangliuyan()
+    {
+        FriendsManager._instance.liuyanType = "wujiang";
+        SGGameManager._instance.SetAction2000("wujiangliuyan", wj.wujiangid.ToString());
+    }
+
     //武将情报页&更新
     public void UpdateShowWujiangQingbao(Wujiang wj) {
         wjqbname.text = wj.name;
