@@ -214,6 +214,13 @@ public class MapTests
         Assert.Contains("这里无法行走", Game.Screen);
         Assert.Contains("zuobiao: 0,2", Game.Screen);
         Assert.Equal("0,2", Data("map").Split('_')[14] + "," + Data("map").Split('_')[15]);
+        foreach (string node in new string[] { "密林", "大营", "密林", "田野", "密林" })
+        {
+            Go(node);
+        }
+        Assert.Contains("村庄被攻破强盗消灭了全村", Game.Screen);
+        Assert.Contains("zuobiao: 0,1", Game.Screen);
+        Assert.Contains("废弃村庄#废弃村庄#1#1", Data("map"));
     }
 
     [Fact]

@@ -58,7 +58,7 @@ namespace Server
             public void Round()
             {
                 Head[3] = Math.Max(0, H(3) - 1).ToString();
-                foreach (string[] n in Nodes)
+                foreach (string[] n in Nodes.ToArray())
                 {
                     if (n[1] == "村庄" && n.Length > 11 && int.Parse(n[8]) > 0)
                     {
