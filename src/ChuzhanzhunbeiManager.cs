@@ -55,7 +55,7 @@ public class ChuzhanzhunbeiManager : MonoBehaviour
             needjl.text = "20";
         if (SGManager._instance.zhandoutype == "jianghun")
         {
-            needjl.text = "20";
+            needjl.text = "30";
         }
         else if (SGManager._instance.zhandoutype == "gongdazhudi")
         {

@@ -110,6 +110,12 @@ public static class Program
                 Child(panel).AddComponent<ZhangjieClick>().name = i.ToString();
             }
         }
+        // The main story's chapter buttons carry their names on their second child (ZhangjieClick copies it).
+        string[] zhangjienames = "广宗之战,涿郡之战,青州之战,下曲阳之战,宛城之战,长社之战,颍川之战,冀州之战".Split(',');
+        for (int i = 0; i < 8; i++)
+        {
+            game.zhuxian.transform.GetChild(i).GetChild(1).GetComponent<UILabel>().text = zhangjienames[i];
+        }
         ChuzhanzhunbeiManager prep = sg.chuzhan.AddComponent<ChuzhanzhunbeiManager>();
         prep.grid.SetActive(true);
         for (int i = 0; i < 5; i++)

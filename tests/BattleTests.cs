@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Server;
 using Xunit;
@@ -30,6 +31,23 @@ public class BattleTests
         Game.Do("wait 6");
         Assert.True(SGManager._instance.zhandoumap.activeInHierarchy);
         Assert.Empty(SGManager._instance.currentMap.GetCurrentNode().enemylist);
+    }
+
+    [Fact]
+    public void B4_AutoBattleAimsAHealAtTheUnitsOwnSide()
+    {
+        Encounter("click MyWujiangPref#20 OnClick");
+        ZhandouWujiang enemy = Zhandou._instance.wujiangs.Find(w => w.teamcode >= 10);
+        enemy.hpmaxnow = enemy.hpnow = 100000;
+        Game.Do("click ZhandouManager SetZidong");
+        HashSet<string> healed = new HashSet<string>();
+        for (int i = 0; i < 100 && healed.Count < 2; i++)
+        {
+            healed.UnionWith(Zhandou._instance.actionlists.Where(a => a.skname == "仁德").Select(a => a.bposanddmgandres));
+            Game.Do("wait 0.1");
+        }
+        Assert.NotEmpty(healed);
+        Assert.All(healed, b => Assert.InRange(int.Parse(b.Split('+')[0]), 1, 5));
     }
 
     [Fact]

@@ -85,6 +85,7 @@ public class MapTests
         string s = Game.Screen;
         Assert.Contains("pianL: 黄巾篇", s);
         Assert.Contains("zhangjieIndex: 第二章", s);
+        Assert.Contains("zhangjiename: 涿郡之战", s);
         Assert.Contains("needlv: 5", s);
         Assert.Contains(": 廖化碎片", s);
         Assert.Contains("needliangcao: 20", s);
@@ -102,6 +103,7 @@ public class MapTests
         Assert.Contains("pianL: 上古之地", s);
         Assert.Contains("zhangjiename: 火神殿", s);
         Assert.Contains(": 魂石x50", s);
+        Assert.Contains("needliangcao: 30", s);
         Game.Do("click GuanqiaDescManager Back", "click SGGameManager Nvwa");
         Assert.DoesNotContain("jianghun/1\n", Game.Screen);
     }

@@ -80,6 +80,7 @@ public class MapInfo
 			{
 			Node temp = new Node(s);
 			nodes[temp.x,temp.y]=temp;
+			podiMax += temp.enemylist.Count;
 			}
 		}
 	}

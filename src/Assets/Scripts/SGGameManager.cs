@@ -65,11 +65,13 @@ public class SGGameManager : MonoBehaviour
         if (testpa == "sendexcute")
         {
             // The battle runs in the game: the choice goes to the project's battle code, its actions come back as an answer.
-            // Auto battle ("pos,,,") leaves the choice to the game: the unit's first skill on an enemy.
+            // Auto battle ("pos,,,") leaves the choice to the game: the unit's first skill aimed as Zhandou.Ai aims its kind
+            // (a heal at the weakest of its side, a buff at itself, else an enemy).
             ZhandouWujiang z = Zhandou._instance.GetWJByPoscode(int.Parse(pa.Split(',')[0]));
             if (pa.Split(',')[1] == string.Empty)
             {
-                pa = z.poscode + "," + z.skill1.skillname + "," + Zhandou._instance.GetARandomEnemy(z).poscode;
+                ZhandouWujiang t = z.skill1.type == "huifu" ? Zhandou._instance.GetHpminSelf(z) : z.skill1.type == "buff" ? z : Zhandou._instance.GetARandomEnemy(z);
+                pa = z.poscode + "," + z.skill1.skillname + "," + t.poscode;
             }
             Zhandou._instance.SendExcute(pa.Replace(',', '+'));
             ZhandouManager._instance.zdactionList = new List<ZhandouAction>();

@@ -111,7 +111,7 @@ public class GuanqiaDescManager : MonoBehaviour {
 				zhangjiename.text = "盘古庙";
 				youshipro.text = "骑";
 			}
-			needliangcao.text = "20";
+			needliangcao.text = "30";
 			meiricishu.text = SGManager._instance.GetDaojuNumByName("将魂每日")+string.Empty;
 		}
 	}
