@@ -72,13 +72,17 @@ public class BattleTests
     [Fact]
     public void B2_B3_ASkillOnCooldownSaysHowLongAPassiveIsRefusedAndAChosenTargetIsStruck()
     {
-        Encounter();
+        Encounter("click MyWujiangPref#3 OnClick");
         ZhandouManager zm = ZhandouManager._instance;
+        Assert.Equal(100, Zhandou._instance.wujiangs.Find(w => w.name == "刘备").skill2.dmg);
         Assert.Contains("还需要1回合才可使用", Game.TipAfter("click ZhandouSkillClick#2 OnPress true"));
         Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
         Game.Do("click ZhandouSkillClick#1 OnPress true");
         Assert.Equal(zm.nwj.zdwj.skill1, zm.nowskill);
-        Assert.Contains("zhandou/skilldesc: 行动后提升自身速度10点", Game.Screen);
+        Assert.Contains("zhandou/skilldesc: 行动后提升自身速度20点", Game.Screen);
+        Game.Do("click ZhandouSkillClick#0 OnPress true");
+        Assert.Contains("zhandou/skilldesc: 对单体目标造成攻击150%的伤害", Game.Screen);
+        Assert.Equal(150, zm.nowskill.dmg);
         ZhandouWujiangManager enemy = zm.targetlist.Single();
         Assert.True(enemy.teamcode >= 10);
         enemy.OnClickPerson();

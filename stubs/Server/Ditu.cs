@@ -147,13 +147,13 @@ namespace Server
         }
 
         // A hero (Wujiang record) as a battle unit of the player's side (ZhandouWujiang record), its skills from
-        // its skill templates: skill1 a plain hit, skill2 its passive (a text only here), skill3 a stronger hit that costs a
-        // strategy point and waits two turns, skillsp a hit on all enemies that costs two and waits three.
+        // its skill templates at its skill levels (Wujiang fields 14-17): skill1 a hit, skill2 its passive, skill3 a hit that
+        // costs a strategy point and waits two turns, skillsp a hit on all enemies that costs two and waits three.
         private string Unit(string[] w, int pos)
         {
             string[] t = (Skills.Find(s => s.Split(',')[0] == w[36]) ?? "," + w[14] + ",," + w[16]).Split(',');
-            string s1 = Skill(t[1], "dantidmg", "0+100", 0), s3 = Skill(t[3], "dantidmg", "1+150", 2);
-            string s2 = t.Length > 2 && w[15] != "0" ? Skill(t[2], "beidong", "0+0", 0) : "", sp = t.Length > 4 && w[17] != "0" ? Skill(t[4], "aoedmg", "2+120", 3) : "";
+            string s1 = Skill(t[1], w[14], "dantidmg", "0+100", 0), s3 = Skill(t[3], w[16], "dantidmg", "1+150", 2);
+            string s2 = t.Length > 2 && w[15] != "0" ? Skill(t[2], w[15], "beidong", "0+0", 0) : "", sp = t.Length > 4 && w[17] != "0" ? Skill(t[4], w[17], "aoedmg", "2+120", 3) : "";
             int[] v = new int[8];
             for (int i = 0; i < 8; i++)
             {
@@ -164,13 +164,16 @@ namespace Server
                 + s1 + "|" + s2 + "|" + s3 + "|" + sp + "|";
         }
 
-        // A skill whose text begins "回复…N%" heals and one that begins "提升…攻击N%" raises attack, by N per cent.
-        private static string Skill(string template, string type, string cpdmg, int cd)
+        // A skill at its level (name=level=text of level 1=text of level 2...), its figures from that text: one that begins
+        // "回复…N%" heals and one that begins "提升…攻击N%" raises attack, by N per cent; "攻击N%" is a hit's (or a passive's
+        // counter-strike's) damage; a text without a figure keeps the skill's usual one.
+        private static string Skill(string template, string level, string type, string cpdmg, int cd)
         {
             string[] t = template.Split('=');
-            string desc = t.Length > 2 ? t[2] : t[0];
-            Match m = Regex.Match(desc, "^(回复|提升.*攻击)\\D*(\\d+)%");
-            string kind = type != "beidong" && m.Success ? (desc.StartsWith("回复") ? "huifu+danti+" : "buff+strup+") + cpdmg.Split('+')[0] + "+" + m.Groups[2].Value : type + "+1duan+" + cpdmg;
+            string desc = t.Length > 2 ? t[Math.Min(t.Length - 1, 1 + int.Parse(level))] : t[0];
+            Match m = Regex.Match(desc, "^(回复|提升.*攻击)\\D*(\\d+)%"), d = Regex.Match(desc, "攻击(\\d+)%");
+            string cp = cpdmg.Split('+')[0];
+            string kind = type != "beidong" && m.Success ? (desc.StartsWith("回复") ? "huifu+danti+" : "buff+strup+") + cp + "+" + m.Groups[2].Value : type + "+1duan+" + cp + "+" + (d.Success ? d.Groups[1].Value : cpdmg.Split('+')[1]);
             return t[0] == "" ? "" : t[0] + "+" + kind + "+" + desc + "+" + cd + "+0";
         }
 
