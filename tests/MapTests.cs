@@ -338,8 +338,9 @@ public class MapTests
         Assert.Equal("vic", Map.mapoverstr);
         Assert.True(Sg.zhandouresult.activeInHierarchy);
         Assert.Contains("zhandouresult/vicordef: 胜利", Game.Screen);
-        Assert.Contains("zhandouresult/pingjia: S", Game.Screen);
-        Assert.Contains("经验和金币及将魂额外增加25%", Game.Screen);
+        Assert.Equal("20/30", Map.round.text);
+        Assert.Contains("zhandouresult/pingjia: A", Game.Screen);
+        Assert.Contains("经验和金币及将魂额外增加20%", Game.Screen);
         Assert.Equal(3, Regex.Matches(Game.Screen, "wjgrid/wjpref/addexp: EXP\\+1500").Count);
         Assert.Contains("itemgrid/itempref/num: 300", Game.Screen);
         Assert.Equal("", Data("map"));

@@ -8,13 +8,13 @@ public class ZhandouResultTests
 {
     // A new role takes a stage of one city (the main story's third chapter: its loot 经验x300,金币x3000,将魂,潘凤碎片)
     // with 赵云 and 曹操 in auto battle.
-    static GameServer Take(string mode = "UpdateZhangjie", int chapter = 2, string city = "青州")
+    static GameServer Take(string mode = "UpdateZhangjie", int chapter = 2, string city = "青州", string more = "")
     {
         GameServer server = Game.Serve();
         Game.Start(null);
         Game.Do(Game.NewRole);
         Game.Do("click SGGameManager " + mode, "click ZhangjieClick#" + chapter + " OnClick", "click GuanqiaDescManager Chuzheng", "click GuanqiaDescManager Back");
-        Game.Do("click MyWujiangPref#0 OnClick", "click MyWujiangPref#1 OnClick", "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
+        Game.Do("click MyWujiangPref#0 OnClick", "click MyWujiangPref#1 OnClick", more, "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo");
         ZhandouMapManager._instance.nodelist.Find(n => n.node.name == city).OnClick();
         Game.Do("wait 0.6", "click ZhandouMapManager Tiaoguo", "wait 2.5", "click ZhandouManager SetZidong", "wait 10", "click ZhandouMapManager Tiaoguo", "wait 0.1");
         return server;
@@ -23,7 +23,7 @@ public class ZhandouResultTests
     [Fact]
     public void BR1_BR2_BR3_TheResultShowsTheRatingExpPerHeroAndTheLootWhichTheAccountGets()
     {
-        GameServer server = Take();
+        GameServer server = Take(more: "click MyWujiangPref#20 OnClick");
         string[] zy = server.Accounts.Last().Data["ziyuan"].Split('_');
         string s = Game.Screen;
         Assert.Contains("zhandouresult/vicordef: 胜利", s);
@@ -32,6 +32,8 @@ public class ZhandouResultTests
         Assert.Contains("wjpref/wujiangname: 赵云\nSGManager/zhandouresult/wjgrid/wjpref/exp: -/-\nSGManager/zhandouresult/wjgrid/wjpref/addexp: EXP+500", s);
         Assert.Contains("wjpref/wujiangname: 曹操\nSGManager/zhandouresult/wjgrid/wjpref/exp: 925/137540\n", s);
         Assert.Equal("925", SGManager._instance.GetWujiangById("w2").exp.ToString());
+        Assert.Contains("wjpref/wujiangname: 主公\nSGManager/zhandouresult/wjgrid/wjpref/exp: 85/630\n", s);
+        Assert.Equal(4, SGManager._instance.GetWujiangById("w22").level);
         Assert.Equal(new[] { "金币 100", "经验 300", "金币 3000", "将魂 ", "潘凤碎片 " }, Regex.Matches(s, "itemname: (.*)\n(?:.*itempref/num: (.*)\n)?").Select(m => m.Groups[1].Value + " " + m.Groups[2].Value));
         Assert.Equal(150000 + 125 + 3000, int.Parse(zy[2]));
         Assert.Contains("13,潘凤,N,4", zy[40]);

@@ -178,7 +178,8 @@ namespace Server
         }
 
         // Everything done on the map: the answer carries the new state the client mirrors; taking the city ends the map,
-        // rated by the rounds left (S from four fifths of them, then A, B, C, D by fifths).
+        // rated by the rounds left as the game's map counts them (checknode hands them on; S from four fifths of them, then
+        // A, B, C, D by fifths).
         private Dictionary<string, object> OnMap(Account acc, string cmd, string args)
         {
             if (Part(acc.Data, "map") == "")
@@ -208,6 +209,7 @@ namespace Server
                     break;
                 }
                 case "checknode":
+                    map.Head[3] = args == "" ? map.Head[3] : args;
                     if (here.Length > 11)
                     {
                         map.Nodes[map.Nodes.IndexOf(here)] = here = Without(here, 11);

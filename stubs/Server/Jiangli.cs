@@ -1,5 +1,5 @@
 // Server stand-in: what a taken map gives, answered with the map's end: the map's gold and exp with the rating's bonus,
-// the exp to each hero on the map, and the stage's loot (its guanqialvchanchuinfo entry) as the result screen lists it.
+// the exp to each hero on the map (its level rising by the game's exp table), and the stage's loot (its guanqialvchanchuinfo entry) as the result screen lists it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,7 +74,14 @@ namespace Server
                 string[] w = i < 0 ? null : wjs[i].Split('_');
                 if (w != null && int.Parse(w[2]) < 40)
                 {
-                    w[4] = (int.Parse(w[4]) + exp).ToString();
+                    int lv = int.Parse(w[2]), e = int.Parse(w[4]) + exp, need;
+                    while (lv < 40 && e >= (need = int.Parse(Part(Globals, "expinfo").Split(',')[lv - 1]) / (w[1] == "精英校尉" ? 2 : 1)))
+                    {
+                        e -= need;
+                        lv++;
+                    }
+                    w[2] = lv.ToString();
+                    w[4] = e.ToString();
                     wjs[i] = string.Join("_", w);
                     wjchanges.Add(wjs[i]);
                 }

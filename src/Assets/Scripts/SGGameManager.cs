@@ -78,6 +78,10 @@ public class SGGameManager : MonoBehaviour
             ZhandouManager._instance.GetActionList(Actions());
             return;
         }
+        if (testpa == "checknode")
+        {
+            pa = SGManager._instance.currentMap.round.ToString();  // the rounds left as the map shows them (a battle's turns count too): the map is rated on them
+        }
         isSending = true;
         ActionParam param = new ActionParam();
         param["testpa"] = testpa + "," + pa;
