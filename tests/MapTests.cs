@@ -85,6 +85,7 @@ public class MapTests
         string s = Game.Screen;
         Assert.Contains("pianL: 黄巾篇", s);
         Assert.Contains("zhangjieIndex: 第二章", s);
+        Assert.Contains("zhangjiename: 涿郡之战", s);
         Assert.Contains("needlv: 5", s);
         Assert.Contains(": 廖化碎片", s);
         Assert.Contains("needliangcao: 20", s);
@@ -102,6 +103,7 @@ public class MapTests
         Assert.Contains("pianL: 上古之地", s);
         Assert.Contains("zhangjiename: 火神殿", s);
         Assert.Contains(": 魂石x50", s);
+        Assert.Contains("needliangcao: 30", s);
         Game.Do("click GuanqiaDescManager Back", "click SGGameManager Nvwa");
         Assert.DoesNotContain("jianghun/1\n", Game.Screen);
     }
@@ -214,6 +216,13 @@ public class MapTests
         Assert.Contains("这里无法行走", Game.Screen);
         Assert.Contains("zuobiao: 0,2", Game.Screen);
         Assert.Equal("0,2", Data("map").Split('_')[14] + "," + Data("map").Split('_')[15]);
+        foreach (string node in new string[] { "密林", "大营", "密林", "田野", "密林" })
+        {
+            Go(node);
+        }
+        Assert.Contains("村庄被攻破强盗消灭了全村", Game.Screen);
+        Assert.Contains("zuobiao: 0,1", Game.Screen);
+        Assert.Contains("废弃村庄#废弃村庄#1#1", Data("map"));
     }
 
     [Fact]
@@ -329,8 +338,9 @@ public class MapTests
         Assert.Equal("vic", Map.mapoverstr);
         Assert.True(Sg.zhandouresult.activeInHierarchy);
         Assert.Contains("zhandouresult/vicordef: 胜利", Game.Screen);
-        Assert.Contains("zhandouresult/pingjia: S", Game.Screen);
-        Assert.Contains("经验和金币及将魂额外增加25%", Game.Screen);
+        Assert.Equal("20/30", Map.round.text);
+        Assert.Contains("zhandouresult/pingjia: A", Game.Screen);
+        Assert.Contains("经验和金币及将魂额外增加20%", Game.Screen);
         Assert.Equal(3, Regex.Matches(Game.Screen, "wjgrid/wjpref/addexp: EXP\\+1500").Count);
         Assert.Contains("itemgrid/itempref/num: 300", Game.Screen);
         Assert.Equal("", Data("map"));
