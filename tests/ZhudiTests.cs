@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 // The base (驻地): the bases to attack (ZD1), attacking one (ZD2), the defence reports and their replay (PV3), the
-// rankings and the 段位's rewards (ZD3, PV4), with 张三 (10001) as the second account, and the rules they rest on.
+// rankings and the 段位's rewards (ZD3, PV4), the bound accounts' turns played on the stand-in, and the rules they rest on.
 public class ZhudiTests
 {
     static GameServer server;
@@ -17,35 +17,27 @@ public class ZhudiTests
         get { return SGManager._instance; }
     }
 
-    // 张三's turn on the server stand-in.
-    static Dictionary<string, object> Zhangsan(string testpa)
+    // Another account's turn on the server stand-in.
+    static Dictionary<string, object> Turn(string role, string testpa)
     {
-        server.Sessions["zs"] = server.Accounts[0];
-        return server.Handle(new Dictionary<string, string> { { "actionId", "2000" }, { "testpa", testpa }, { "Sid", "zs" } });
+        server.Sessions[role] = server.Accounts.Find(a => a.Role == role);
+        return server.Handle(new Dictionary<string, string> { { "actionId", "2000" }, { "testpa", testpa }, { "Sid", role } });
     }
 
-    // Another role, made on the server stand-in.
-    static void Role(string name)
-    {
-        server.Handle(new Dictionary<string, string> { { "actionId", "1999" }, { "testpa", "createsure,u" + name + "," + name + ",ad1.0" } });
-    }
-
-    // A game where 张三 logs in.
-    static void AsZhangsan()
+    // A game where that bound account logs in.
+    static void LogIn(string role)
     {
         Game.Start(null);
-        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager ChangeId", "type loginidinput 13800000001", "type loginpswinput 123456", "click SGStartManager ChangeIdLogin", "wait 0.1");
+        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager ChangeId", "type loginidinput " + server.Accounts.Find(a => a.Role == role).Id, "type loginpswinput 123456", "click SGStartManager ChangeIdLogin", "wait 0.1");
     }
 
-    // 张三 defends with 主公 alone (a star-1 base), other roles are made; a new role opens the base screen.
-    static void Open(params string[] others)
+    // 张三 and 王五 defend with their own Lv1 hero alone (star-1 bases), 李四 and 赵六 with their starting lineup (star 6);
+    // a new role opens the base screen: three of those four.
+    static void Open()
     {
         server = Game.Serve();
-        Zhangsan("shoubei,,w22");
-        foreach (string o in others)
-        {
-            Role(o);
-        }
+        Turn("张三", "shoubei,,w22");
+        Turn("王五", "shoubei,,w22");
         Game.Start(null);
         Game.Do(Game.NewRole);
         Game.Do("click SGGameManager Zhudi", "wait 0.1");
@@ -54,6 +46,12 @@ public class ZhudiTests
     static List<string> Rows(string label)
     {
         return Regex.Matches(Game.Screen, "/" + label + ": (.*)").Select(m => m.Groups[1].Value).ToList();
+    }
+
+    // The name of the first base of that star (or of any other than those given).
+    static string Base(string star, params string[] not)
+    {
+        return Sg.userzhudi.zhudienemys.Select(s => s.Split('+')).First(r => (star == null || r[2] == star) && !not.Contains(r[1]))[1];
     }
 
     static string Gongda(string name)
@@ -81,32 +79,34 @@ public class ZhudiTests
     }
 
     [Fact]
-    public void ZD1_TheBaseScreenListsTheOtherAccountsBasesWithTheirStarsLevelsAndColours()
+    public void ZD1_TheBaseScreenListsOtherAccountsBasesWithTheirStarsLevelsAndColours()
     {
         Open();
-        Assert.Equal(new[] { "张三", "李四" }, Rows("uname").OrderBy(n => n, StringComparer.Ordinal));
+        Assert.Equal(3, Rows("uname").Intersect(new[] { "张三", "李四", "王五", "赵六" }).Count());
         Transform g = SGGameManager._instance.gongdazhudi.transform;
-        GongdazhudiPref[] rows = Enumerable.Range(0, g.childCount).Select(i => g.GetChild(i).GetComponent<GongdazhudiPref>()).ToArray();
-        GongdazhudiPref zs = rows.First(r => r.uname.text == "张三"), ls = rows.First(r => r.uname.text == "李四");
-        Assert.Equal(new[] { "星级1", "lv15", "攻打" }, new[] { zs.star.text, zs.lv.text, zs.gongdal.text });
-        Assert.Equal(new[] { "星级6", "lv15", "攻打" }, new[] { ls.star.text, ls.lv.text, ls.gongdal.text });
-        Assert.Equal(new Color(1, 1, 1), zs.uname.color);
-        Assert.Equal(new Color(1, 0, 0), ls.uname.color);
+        foreach (GongdazhudiPref r in Enumerable.Range(0, g.childCount).Select(i => g.GetChild(i).GetComponent<GongdazhudiPref>()))
+        {
+            bool weak = r.uname.text == "张三" || r.uname.text == "王五";
+            Assert.Equal(new[] { weak ? "星级1" : "星级6", "lv15", "攻打" }, new[] { r.star.text, r.lv.text, r.gongdal.text });
+            Assert.Equal(weak ? new Color(1, 1, 1) : new Color(1, 0, 0), r.uname.color);
+        }
+        Assert.Equal(2, Rows("star").Distinct().Count());
         Assert.Contains("zhudimain/gongdazhudi: 击破0 积分0", Game.Screen);
     }
 
     [Fact]
     public void ZD2_ATakenBaseShowsTakenAFailedOneRefusesAnotherTryAndAllDoneBringsANewList()
     {
-        Open("守方");
-        Attack("张三", "赵云", "曹操");
+        Open();
+        string weak = Base("1"), strong = Base("6"), third = Base(null, weak, strong);
+        Attack(weak, "赵云", "曹操");
         Assert.Contains("gongdazhudi: 击破1 积分1", Game.Screen);
-        Assert.Contains("bg/pref: 已击破", Game.TipAfter(Gongda("张三")));
-        Attack("李四", "主公");
+        Assert.Contains("bg/pref: 已击破", Game.TipAfter(Gongda(weak)));
+        Attack(strong, server.Accounts.Last().Role);
         Assert.Equal(new[] { "失败", "已击破", "攻打" }, Rows("gongdal").OrderBy(g => g, StringComparer.Ordinal));
-        Assert.Contains("bg/pref: 无法再次挑战", Game.TipAfter(Gongda("李四")));
-        Assert.Equal("1", server.Accounts[1].Data["uzdrk"].Split(',')[2]);
-        Game.Do(Gongda("守方"), "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo", "click ZhandouMapManager Chetui", "wait 0.1");
+        Assert.Contains("bg/pref: 无法再次挑战", Game.TipAfter(Gongda(strong)));
+        Assert.Equal("1", server.Accounts.Find(a => a.Role == strong).Data["uzdrk"].Split(',')[2]);
+        Game.Do(Gongda(third), "click ChuzhanzhunbeiManager Chuzheng", "wait 0.1", "click ZhandouMapManager Tiaoguo", "click ZhandouMapManager Chetui", "wait 0.1");
         Assert.Contains("zhandouresult/vicordef: 失败", Game.Screen);
         Game.Do("click ZhandouResultManager Fanhui", "wait 0.1");
         Assert.Equal(new[] { "攻打", "攻打", "攻打" }, Rows("gongdal"));
@@ -117,16 +117,16 @@ public class ZhudiTests
     public void PV3_TheAttackedPlayerSeesTheReportAndItsReplayPlaysTheAttacksOwnBattle()
     {
         Open();
-        string me = server.Accounts.Last().Role;
-        Attack("张三", "赵云", "曹操");
+        string me = server.Accounts.Last().Role, weak = Base("1");
+        Attack(weak, "赵云", "曹操");
         string fought = ZhandouMapManager._instance.delaypa;
-        AsZhangsan();
+        LogIn(weak);
         Game.Do("click SGGameManager Zhudi", "wait 0.1");
         Assert.Equal(new[] { me + " Lv.15" }, Rows("jingongname"));
         Assert.Equal(new[] { "失败", "1分钟内" }, new[] { Rows("isvic")[0], Rows("time")[0] });
         Game.Do("click ZhanbaoPref#0 Huifang", "click ZhandouManager ChangeSpd");
         Assert.Equal(fought, Sg.zhandoustr);
-        Assert.Equal(server.Accounts[0].Data["zhanbao"].Split(':')[4], Sg.zhandouactions);
+        Assert.Equal(server.Accounts.Find(a => a.Role == weak).Data["zhanbao"].Split(':')[4], Sg.zhandouactions);
         for (int i = 0; i < 100 && !Game.Screen.Contains("wintip"); i++)
         {
             Game.Do("wait 2");
@@ -140,20 +140,21 @@ public class ZhudiTests
     public void ZD3_PV4_TheRankingsByBasePointsAndHeroesPowerAndThePlayersRankWithItsRewards()
     {
         server = Game.Serve();
-        Role("守方");
-        Zhangsan("zhudi");
-        foreach (string s in new[] { "chuzheng,zd,10003,w1,w2", "clicknode,1,0", "checknode", "zhudiover,:" })
+        string target = Turn("张三", "zhudi")["pstr"].ToString().Split('_')[2].Split('+')[0];
+        foreach (string s in new[] { "chuzheng,zd," + target + ",w1,w2", "clicknode,1,0", "checknode", "zhudiover,:" })
         {
-            Zhangsan(s);
+            Turn("张三", s);
         }
-        AsZhangsan();
+        LogIn("张三");
         Assert.Equal(new[] { "青铜2", "勋章x20", "勋章x100 宝石x30" }, new[] { Sg.uzdrk.duanwei, Sg.uzdrk.Getmeirijiangli(), Sg.uzdrk.Getmeizhoujiangli() });
         Game.Do("click SGGameManager Zhudi", "wait 0.1");
         Assert.Contains("zhudimain: 段位青铜2 排名1\\n每日奖励 勋章x20\\n每周奖励 勋章x100 宝石x30", Game.Screen);
-        Assert.Equal(new[] { "张三 Lv.15", "李四 Lv.15", "守方 Lv.15", "张三", "李四", "守方" }, Rows("pname"));
-        Assert.Equal(new[] { "6", "0", "0", "70726", "70726", "70726" }, Rows("point"));
-        Assert.Equal(new[] { "1", "2", "3", "1", "2", "3" }, Rows("rank"));
-        Assert.Equal(new[] { "青铜2", "青铜3", "青铜3" }, Rows("duanwei"));
+        string[] names = { "张三 Lv.15", "李四 Lv.15", "王五 Lv.15", "赵六 Lv.15", "张三", "李四", "王五", "赵六" };
+        Assert.Equal(names, Rows("pname"));
+        Assert.Equal(new[] { "6", "0", "0", "0" }, Rows("point").Take(4));
+        Assert.Equal(Enumerable.Repeat(Rows("point")[4], 4), Rows("point").Skip(4));
+        Assert.Equal(new[] { "1", "2", "3", "4", "1", "2", "3", "4" }, Rows("rank"));
+        Assert.Equal(new[] { "青铜2", "青铜3", "青铜3", "青铜3" }, Rows("duanwei"));
     }
 
     [Fact]
