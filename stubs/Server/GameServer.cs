@@ -261,6 +261,10 @@ namespace Server
                 case "usejiangyin10": return Zhaomu(acc, cmd, args);
                 case "chuzheng": return Chuzheng(acc, args);
                 case "shoubei": return Shoubei(acc, args);
+                case "pvpmatch":
+                case "pvpwaiting":
+                case "pvpban":
+                case "pvppick": return Pvp(acc, cmd, args);
                 case "clicknode":
                 case "checknode":
                 case "rest":
