@@ -41,7 +41,10 @@ public static class Program
         sg.startgame.AddComponent<SGStartManager>().serverGrid.SetActive(true);
         SGGameManager game = sg.sggame.AddComponent<SGGameManager>();
         game.team.AddComponent<TeamManager>();
-        game.pvpteam.AddComponent<PvpTeamManager>();
+        PvpTeamManager pvp = game.pvpteam.AddComponent<PvpTeamManager>();
+        pvp.wjGrid.SetActive(true);
+        pvp.zhanbaoGrid.SetActive(true);
+        pvp.zhanbaoPref.AddComponent<PvpZhanbaoPref>();
         SGShopItemWindow shopw = game.shopWindow.AddComponent<SGShopItemWindow>();
         foreach (string s in "应龙,白虎,青龙,朱雀,玄武,伏羲,女娲,神农,祝融,盘古,贪狼,伏龙,雏凤,幼麟,冢虎,麒麟,七杀,破军,共工,蚩尤,一,二,三,四,五,六".Split(','))
         {

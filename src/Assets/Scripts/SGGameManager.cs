@@ -109,6 +109,10 @@ public class SGGameManager : MonoBehaviour
         {
             MapAnswer(testpa, actionstatus, result);
         }
+        if (testpa == "pvpmatch" || testpa == "pvpwaiting" || testpa == "pvpban" || testpa == "pvppick")
+        {
+            PvpTeamManager._instance.PvpBack(Str(result, "pstr"), Str(result, "pstr2"), Str(result, "pstr3"), Str(result, "pstr4"));
+        }
         SGManager sg = SGManager._instance;
         foreach (string s in Records(Str(result, "msgs")))
         {
@@ -491,6 +495,13 @@ public class SGGameManager : MonoBehaviour
 
     public void UpdateShowGongdaZhudi()
     {
+    }
+
+    // The 对战 button: the PvP screen, which asks the server for a match.
+    public void OpenPvp()
+    {
+        pvpteam.SetActive(true);
+        PvpTeamManager._instance.Match();
     }
 
     // The defence lineup (守备): the prep screen in its defence mode, as SGManager.ZhuxianChuzhan opens it for a sortie.
