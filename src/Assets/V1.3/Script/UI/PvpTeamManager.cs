@@ -39,6 +39,7 @@ public class PvpTeamManager : MonoBehaviour
         {
             int se = Math.Max(0, (int)(pt.waitTime - SGManager.GetNowTime()).TotalSeconds);
             turn.text = "轮到" + pt.nicknames[pt.currentindex] + (pt.teamstatus == "ban" ? "禁将 " : "选将 ") + se + "秒";
+            iswaiting = iswaiting || se == 0;
         }
         if (iswaiting)
         {
@@ -98,7 +99,7 @@ public class PvpTeamManager : MonoBehaviour
             AddZB(pt.allinits[0], pt.allactions[0]);
             return;
         }
-        iswaiting = pt.teammateuids[pt.currentindex] != SGManager._instance.id || pt.waitTime <= SGManager.GetNowTime();
+        iswaiting = pt.teammateuids[pt.currentindex] != SGManager._instance.id;
     }
 
     // Both players, their bans and picks, and the heroes the player may ban or pick now.
