@@ -81,7 +81,7 @@ public class PvpTests
             Game.Do("wait 1.1", "click MyWujiangPref#0 OnClick");
         }
         Pvpteam pt = SGManager._instance.currentPvpteam;
-        Assert.Equal("第1场 主公 VS 诸葛亮", PvpTeamManager._instance.currenzhanbao.desc.text);
+        Assert.Equal("第1场 " + zhangsan.Role + " VS 诸葛亮", PvpTeamManager._instance.currenzhanbao.desc.text);
         string[] theirs = ((string)As(zhangsan, "pvpwaiting")["pstr3"]).Split('=');
         Assert.Equal(pt.allinits.Select(i => i.Substring(1)), theirs.Select(i => i.Substring(1)));
         Assert.All(theirs, i => Assert.StartsWith("1_pvp_", i));
@@ -91,7 +91,7 @@ public class PvpTests
         }
         Assert.Equal("胜利！" + me.Role + "赢得了对战", Shown("outcome"));
         Assert.Equal(pt.allinits.Count, Rows("result").Count);
-        Assert.Equal(new[] { "第1场 主公 VS 诸葛亮", "第2场 年迈校尉 VS 诸葛亮" }, Rows("desc").Take(2));
+        Assert.Equal(new[] { "第1场 " + zhangsan.Role + " VS 诸葛亮", "第2场 年迈校尉 VS 诸葛亮" }, Rows("desc").Take(2));
         Assert.All(Rows("result"), s => Assert.Equal(me.Role + "的诸葛亮胜", s));
         Game.Do("click PvpTeamManager Fanhui");
         Assert.DoesNotContain("pvpteam", Game.Screen);
