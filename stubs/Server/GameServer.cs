@@ -289,6 +289,10 @@ namespace Server
                 case "shoubei": return Shoubei(acc, args);
                 case "zhudi": return Zhudi(acc, cmd);
                 case "zhudiover": return ZhudiOver(acc, args);
+                case "pvpmatch":
+                case "pvpwaiting":
+                case "pvpban":
+                case "pvppick": return Pvp(acc, cmd, args);
                 case "clicknode":
                 case "checknode":
                 case "rest":
