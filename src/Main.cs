@@ -35,18 +35,25 @@ public static class Program
         friends.pfonline = Child(friends.playerFrame, "pfonline").AddComponent<UILabel>();
         friends.mingpianGrid = Child(friends.playerFrame, "mingpianGrid");
         friends.mingpianPref.AddComponent<MingpianwujiangPref>();
+        Under(friends.requestInter, friends.requestcontent);
+        Under(friends.chatInter, friends.chatinput);
         new GameObject("AllSTipManager").AddComponent<AllSTipManager>().bg.SetActive(true);
         new GameObject("GameSTipManager").AddComponent<GameSTipManager>().bg.SetActive(true);
         new GameObject("FightTipManager").AddComponent<FightTipManager>();
         sg.startgame.AddComponent<SGStartManager>().serverGrid.SetActive(true);
         SGGameManager game = sg.sggame.AddComponent<SGGameManager>();
         game.team.AddComponent<TeamManager>();
-        game.pvpteam.AddComponent<PvpTeamManager>();
+        PvpTeamManager pvp = game.pvpteam.AddComponent<PvpTeamManager>();
+        pvp.wjGrid.SetActive(true);
+        pvp.zhanbaoGrid.SetActive(true);
+        pvp.zhanbaoPref.AddComponent<PvpZhanbaoPref>();
         SGShopItemWindow shopw = game.shopWindow.AddComponent<SGShopItemWindow>();
         foreach (string s in "应龙,白虎,青龙,朱雀,玄武,伏羲,女娲,神农,祝融,盘古,贪狼,伏龙,雏凤,幼麟,冢虎,麒麟,七杀,破军,共工,蚩尤,一,二,三,四,五,六".Split(','))
         {
             Child(shopw.window2).AddComponent<Jianghuntypechoose>().jhtype.text = s;
         }
+        Under(shopw.window1, shopw.window1Name, shopw.window1Desc, shopw.window1Needzy, shopw.window1Zynum);
+        Under(shopw.window2, shopw.window2Name, shopw.window2Needzy, shopw.window2Zynum, shopw.window2Zhonglei, shopw.window2Weizhi);
         AppStore.receiver = game.AppStoreBack;
         game.mailGrid = Child(game.mailInter, "mailGrid");
         game.mailPref.AddComponent<MailPref>();
@@ -62,9 +69,22 @@ public static class Program
             zhaomu.kachiGs.Add(Child(zhaomu.main));
             zhaomu.mainxianshikachinames.Add(Child(zhaomu.kachiGs[i]).GetComponent<UILabel>());
         }
+        Under(zhaomu.buyjiangyinInter, zhaomu.buyjiangyinTip);
+        Under(zhaomu.jiangyinInter, zhaomu.jiangyinName, zhaomu.jiangyinTip1, zhaomu.jiangyinTip2, zhaomu.jiangyinTip3, zhaomu.jiangyinTip4);
         game.zhaomupref.AddComponent<ZhaomuPrefManager>();
         game.huodongpref.AddComponent<HuodongPref>();
         game.dianjiangpref.AddComponent<DianjiangPrefManager>();
+        game.gongdazhudi = Child(game.zhudimain, "gongdazhudi");
+        game.gongdazhudi.SetActive(false);
+        game.gongdazhudi.AddComponent<GongdazhudiManager>();
+        game.zhudipref.AddComponent<GongdazhudiPref>();
+        game.zhanbaoGrid = Child(game.zhudimain, "zhanbaoGrid");
+        game.zhanbaopref.AddComponent<ZhanbaoPref>();
+        game.paihangGrid = Child(game.zhudimain, "paihangGrid");
+        game.paihangpref.AddComponent<ZhudiPaihangPref>();
+        game.wujiangrankGrid = Child(game.zhudimain, "wujiangrankGrid");
+        game.wujiangrankpref.AddComponent<WujiangrankPref>();
+        game.dianjiangsuipianpref.AddComponent<DianjiangSuipianPref>();
         sg.register.AddComponent<RegisterTest>();
         MyWujiangsManager heroes = sg.mywujiangs.AddComponent<MyWujiangsManager>();
         for (int i = 0; i < 7; i++)
@@ -79,6 +99,7 @@ public static class Program
             zhengli.AddComponent<JianghunzhengliClick>();
             Child(zhengli).AddComponent<UILabel>().text = s;
         }
+        Under(heroes.jianghunInter, heroes.jhqhlv2);
         WujiangInfoManager info = sg.wujianginfodesc.AddComponent<WujiangInfoManager>();
         for (int i = 0; i < 6; i++)
         {
@@ -109,6 +130,12 @@ public static class Program
             {
                 Child(panel).AddComponent<ZhangjieClick>().name = i.ToString();
             }
+        }
+        // The main story's chapter buttons carry their names on their second child (ZhangjieClick copies it).
+        string[] zhangjienames = "广宗之战,涿郡之战,青州之战,下曲阳之战,宛城之战,长社之战,颍川之战,冀州之战".Split(',');
+        for (int i = 0; i < 8; i++)
+        {
+            game.zhuxian.transform.GetChild(i).GetChild(1).GetComponent<UILabel>().text = zhangjienames[i];
         }
         ChuzhanzhunbeiManager prep = sg.chuzhan.AddComponent<ChuzhanzhunbeiManager>();
         prep.grid.SetActive(true);
@@ -148,8 +175,6 @@ public static class Program
     // The team screen (组队): each panel's rows, grids and labels under it, the floors 1-10, the teammates' bubbles in battle.
     static void Team(TeamManager tm, GuanqiaDescManager desc, ZhandouManager battle)
     {
-        tm.leigrid = Child(tm.main, "leigrid");
-        tm.leigrid.SetActive(true);
         tm.leipref.AddComponent<TeamLeiClick>();
         for (int i = 1; i <= 10; i++)
         {
@@ -157,19 +182,6 @@ public static class Program
             tm.cengs[i - 1].AddComponent<TeamCengClick>();
             Child(tm.cengs[i - 1]).AddComponent<UILabel>().text = "第" + desc.GetSTr(i) + "层";
         }
-        tm.matchBtn = Child(tm.main, "matchBtn");
-        tm.buildBtn = Child(tm.main, "buildBtn");
-        tm.matchorno = Child(tm.matchBtn, "matchorno").AddComponent<UILabel>();
-        tm.matchorno.text = "匹配";
-        tm.tmtype.gameObject.SetActive(false);
-        tm.tmtype = Child(tm.buildteamInter, "tmtype").AddComponent<UIToggle>();
-        tm.tmtype.value = true;
-        tm.invitelist = Child(tm.teamInter, "invitelist");
-        tm.inviteGrid = Child(tm.invitelist, "inviteGrid");
-        tm.inviteGrid.SetActive(true);
-        tm.invitePref.AddComponent<InvitePref>();
-        tm.choosewjGrid = Child(tm.choosewj, "choosewjGrid");
-        tm.choosewjGrid.SetActive(true);
         for (int i = 0; i < 5; i++)
         {
             tm.teamchuzhanlist.Add(Child(tm.choosewj, "teamchuzhan").AddComponent<TeamChuzhanShow>());
@@ -177,19 +189,22 @@ public static class Program
         for (int i = 0; i < 3; i++)
         {
             tm.teamclicks.Add(Child(tm.teamInter, "teamclick").AddComponent<TeamClick>());
-            tm.teamclicks[i].dia = Child(tm.teamclicks[i].diaframe, "dia").AddComponent<UILabel>();
+            Under(tm.teamclicks[i].diaframe, tm.teamclicks[i].dia);
             tm.choosewjplayers.Add(Child(tm.choosewj, "player").AddComponent<ChooseWjPlayer>());
-            tm.choosewjplayers[i].dia = Child(tm.choosewjplayers[i].diaframe, "dia").AddComponent<UILabel>();
+            Under(tm.choosewjplayers[i].diaframe, tm.choosewjplayers[i].dia);
             battle.zhandoudias.Add(Child(battle.gameObject, "dia").AddComponent<ZhandouDiaFrame>());
         }
-        foreach (string s in "currentmapL,matchl1,matchl2,liangcao:main|buildteammap:buildteamInter|teaminterMapl,teamType,zborstart,minutes,secondes:teamInter|cmini,csec:choosewj".Split('|'))
-        {
-            foreach (string f in s.Split(':')[0].Split(','))
-            {
-                GameObject panel = (GameObject)typeof(TeamManager).GetField(s.Split(':')[1]).GetValue(tm);
-                typeof(TeamManager).GetField(f).SetValue(tm, Child(panel, f).AddComponent<UILabel>());
-            }
-        }
+        Under(tm.main, tm.leigrid.transform, tm.matchBtn.transform, tm.buildBtn.transform, tm.currentmapL, tm.matchl1, tm.matchl2, tm.liangcao);
+        Under(tm.matchBtn, tm.matchorno);
+        Under(tm.buildteamInter, tm.buildteammap, tm.tmtype);
+        Under(tm.teamInter, tm.invitelist.transform, tm.teaminterMapl, tm.teamType, tm.zborstart, tm.minutes, tm.secondes);
+        Under(tm.invitelist, tm.inviteGrid.transform);
+        Under(tm.choosewj, tm.choosewjGrid.transform, tm.cmini, tm.csec);
+        tm.leigrid.SetActive(true);
+        tm.inviteGrid.SetActive(true);
+        tm.choosewjGrid.SetActive(true);
+        tm.matchorno.text = "匹配";
+        tm.tmtype.value = true;
     }
 
     // A new blank child of parent, as the prefab would have held it.
@@ -203,5 +218,14 @@ public static class Program
         GameObject child = Child(parent);
         child.name = name;
         return child;
+    }
+
+    // Widgets that the scene holds under a panel of their manager, so that they show only while it is open.
+    static void Under(GameObject panel, params Component[] widgets)
+    {
+        foreach (Component w in widgets)
+        {
+            w.transform.SetParent(panel.transform);
+        }
     }
 }

@@ -27,6 +27,8 @@ public class SGGameManager : MonoBehaviour
     public GameObject huodongInter;
     public GameObject dianjiang;
     public GameObject dianjiangpref;
+    public GameObject dianjiangsuipian;
+    public GameObject dianjiangsuipianpref;
     List<ZhaomuPrefManager> zhaomucards = new List<ZhaomuPrefManager>();
     float djTimer;
     int djIndex;
@@ -47,6 +49,11 @@ public class SGGameManager : MonoBehaviour
         if (dianjiang.activeInHierarchy && wTimer > 0 && dianjianglist.Count > 0)
         {
             wTimer -= Time.deltaTime;
+            if (wTimer <= 0)
+            {
+                DianjiangOver();
+                return;
+            }
             djTimer += Time.deltaTime;
             if (djTimer >= 0.2f)
             {
@@ -65,22 +72,29 @@ public class SGGameManager : MonoBehaviour
         if (testpa == "sendexcute" && (SGManager._instance.currenTeam == null || SGManager._instance.currenTeam.teamleaderUid == SGManager._instance.id))
         {
             // The battle runs in the game: the choice goes to the project's battle code, its actions come back as an answer.
-            // Auto battle ("pos,,,") leaves the choice to the game: the unit's first skill on an enemy.
+            // Auto battle ("pos,,,") leaves the choice to the game: the unit's first skill aimed as Zhandou.Ai aims its kind
+            // (a heal at the weakest of its side, a buff at itself, else an enemy).
             // In a team it runs in the leader's game, which hands each step's actions to the stand-in for the members;
             // a member's choice goes to the stand-in for the leader's game.
             ZhandouWujiang z = Zhandou._instance.GetWJByPoscode(int.Parse(pa.Split(',')[0]));
             if (pa.Split(',')[1] == string.Empty)
             {
-                pa = z.poscode + "," + z.skill1.skillname + "," + Zhandou._instance.GetARandomEnemy(z).poscode;
+                ZhandouWujiang t = z.skill1.type == "huifu" ? Zhandou._instance.GetHpminSelf(z) : z.skill1.type == "buff" ? z : Zhandou._instance.GetARandomEnemy(z);
+                pa = z.poscode + "," + z.skill1.skillname + "," + t.poscode;
             }
             Zhandou._instance.SendExcute(pa.Replace(',', '+'));
             ZhandouManager._instance.zdactionList = new List<ZhandouAction>();
             ZhandouManager._instance.GetActionList(Actions());
+            zdactions += "$" + Actions();
             if (SGManager._instance.currenTeam == null)
             {
                 return;
             }
             pa = Actions();
+        }
+        if (testpa == "checknode")
+        {
+            pa = SGManager._instance.currentMap.round.ToString();  // the rounds left as the map shows them (a battle's turns count too): the map is rated on them
         }
         isSending = true;
         ActionParam param = new ActionParam();
@@ -111,6 +125,10 @@ public class SGGameManager : MonoBehaviour
         {
             ZhaomuBack(result);
         }
+        if (testpa == "dianjiang")
+        {
+            DianjiangBack(actionstatus, result);
+        }
         if (testpa == "chuzheng" || testpa == "clicknode" || testpa == "checknode" || testpa == "rest" || testpa == "chetui" || testpa == "usedaoju" || testpa == "dropdaoju" || testpa == "shoubei")
         {
             MapAnswer(testpa, actionstatus, result);
@@ -119,11 +137,27 @@ public class SGGameManager : MonoBehaviour
         {
             TeamBack(testpa, actionstatus, result);
         }
+        if (testpa == "zhudi" || testpa == "zhudiover")
+        {
+            ZhudiBack(actionstatus, result);
+        }
+        if (testpa == "pvpmatch" || testpa == "pvpwaiting" || testpa == "pvpban" || testpa == "pvppick")
+        {
+            PvpTeamManager._instance.PvpBack(Str(result, "pstr"), Str(result, "pstr2"), Str(result, "pstr3"), Str(result, "pstr4"));
+        }
         SGManager sg = SGManager._instance;
         foreach (string s in Records(Str(result, "msgs")))
         {
             sg.userfriends.AddMessage(new Message(s));
             TeamDia(new Message(s));
+        }
+        if (Str(result, "msgs") != string.Empty)
+        {
+            FriendsManager._instance.UpdateShowNewMsgs();
+        }
+        if (testpa == "addfriend" || (testpa == "tofriend" && actionstatus != 1))
+        {
+            AllSTipManager._intance.Add(Str(result, "pstr"));
         }
         if (testpa == "agreeaddfriend" || testpa == "disagreeaddfriend")
         {
@@ -133,7 +167,7 @@ public class SGGameManager : MonoBehaviour
             }
             FriendsManager._instance.OpenFriendInter();
         }
-        if (testpa == "mapliuyan" || testpa == "mapliuyanagree")
+        if (testpa == "mapliuyan" || testpa == "mapliuyanagree" || testpa == "wujiangliuyan" || testpa == "wujiangliuyanagree")
         {
             FriendsManager._instance.UpdateShowLiuyan(Str(result, "pstr"));
         }
@@ -263,6 +297,7 @@ public class SGGameManager : MonoBehaviour
     // The 点将 button: a cell for each of SGManager.dianjianglist, lit in turn while wTimer (seconds) lasts.
     public void Dianjiang()
     {
+        dianjiangsuipian.SetActive(false);
         dianjiang.SetActive(true);
         FriendsManager.ClearGrid(dianjiang);
         dianjianglist.Clear();
@@ -273,6 +308,40 @@ public class SGGameManager : MonoBehaviour
             dianjianglist.Add(dp);
         }
         wTimer = 10;
+    }
+
+    // The end of 点将 (wTimer ran out): the cells close and the taken ones go to the server.
+    void DianjiangOver()
+    {
+        List<string> taken = new List<string>();
+        for (int i = 0; i < dianjianglist.Count; i++)
+        {
+            dianjianglist[i].BuFaguang();
+            if (dianjianglist[i].isSelect)
+            {
+                taken.Add(i.ToString());
+            }
+        }
+        dianjiang.SetActive(false);
+        SetAction2000("dianjiang", string.Join(",", taken));
+    }
+
+    // The answer to dianjiang: the taken cells' shards as DianjiangSuipianPref rows, the resources with the shards and
+    // bonuses given; or the refusal.
+    void DianjiangBack(int actionstatus, ActionResult r)
+    {
+        if (actionstatus != 1)
+        {
+            AllSTipManager._intance.Add(Str(r, "pstr"));
+            return;
+        }
+        SGManager._instance.GetMyWujiangs(string.Empty, string.Empty, Str(r, "ziyuan"), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+        dianjiangsuipian.SetActive(true);
+        FriendsManager.ClearGrid(dianjiangsuipian);
+        foreach (string s in Records(Str(r, "pstr")))
+        {
+            NGUITools.AddChild(dianjiangsuipian, dianjiangsuipianpref).GetComponent<DianjiangSuipianPref>().Updateshow(s);
+        }
     }
 
     // Opens the shop: its items come with the answer to "shop".
@@ -356,6 +425,7 @@ public class SGGameManager : MonoBehaviour
         {
             sg.currentMap = new MapInfo(Str(r, "pstr"));
             sg.zhandoupingjia = "D";  // rated when the map is taken; a retreat or a loss earns no bonus
+            zdinit = zdactions = string.Empty;
             sg.OpenMap();
         }
         else if (testpa == "clicknode" || testpa == "checknode")
@@ -389,6 +459,8 @@ public class SGGameManager : MonoBehaviour
                     SetAction2000("teamfight", m.delaypa + "$" + m.delayaction);
                 }
                 m.delaypa = Zhenying() + m.delaypa;
+                zdinit = m.delaypa;
+                zdactions = m.delayaction;
             }
         }
         else if (testpa == "rest")
@@ -711,12 +783,90 @@ public class SGGameManager : MonoBehaviour
         zm.UpdateShow();
     }
 
-    public void UpdateGongdazhudi()
+    public GameObject zhudipref;
+    public GameObject zhanbaoGrid;
+    public GameObject zhanbaopref;
+    public GameObject paihangGrid;
+    public GameObject paihangpref;
+    public GameObject wujiangrankGrid;
+    public GameObject wujiangrankpref;
+    // The base battle as played so far: its start string and its actions, for the defender's report.
+    string zdinit = string.Empty;
+    string zdactions = string.Empty;
+
+    // The 驻地 button: the base screen, whose sorties attack a base.
+    public void Zhudi()
     {
+        SGManager._instance.zhandoutype = "gongdazhudi";
+        zhudimain.SetActive(true);
+        gongdazhudi.SetActive(true);
+        UpdateGongdazhudi();
     }
 
+    // Asks the server for the bases to attack (a new list once all are done), the reports and the rankings.
+    public void UpdateGongdazhudi()
+    {
+        SetAction2000("zhudi", string.Empty);
+    }
+
+    // The bases to attack as GongdazhudiPref rows, the bases taken and the points, the player's 段位 and its rewards.
     public void UpdateShowGongdaZhudi()
     {
+        SGManager sg = SGManager._instance;
+        FriendsManager.ClearGrid(gongdazhudi);
+        foreach (string s in sg.userzhudi.zhudienemys)
+        {
+            NGUITools.AddChild(gongdazhudi, zhudipref).GetComponent<GongdazhudiPref>().UpdateShow(s);
+        }
+        gongdazhudi.GetComponent<UILabel>().text = "击破" + sg.userzhudi.jiponum + " 积分" + sg.userzhudi.point;
+        Userzhudirank rk = sg.uzdrk;
+        zhudimain.GetComponent<UILabel>().text = "段位" + rk.duanwei + " 排名" + rk.rank + "\n每日奖励 " + rk.Getmeirijiangli() + "\n每周奖励 " + rk.Getmeizhoujiangli();
+    }
+
+    // The map's end of a base attack: the battle as played goes to the server for the defender's report.
+    public void ZhudiOver()
+    {
+        if (SGManager._instance.zhandoutype == "gongdazhudi")
+        {
+            SetAction2000("zhudiover", zdinit + ":" + zdactions);
+        }
+    }
+
+    // The base's answers: pstr the bases (Userzhudi), pstr2 the defence reports ('='), pstr3 the ranking by base
+    // points, pstr4 the one by heroes' power, uzdrk the player's rank.
+    void ZhudiBack(int status, ActionResult r)
+    {
+        if (status != 1)
+        {
+            AllSTipManager._intance.Add(Str(r, "pstr"));
+            return;
+        }
+        SGManager sg = SGManager._instance;
+        sg.GetMyWujiangs(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, Str(r, "pstr"), string.Empty, string.Empty, string.Empty, string.Empty);
+        sg.uzdrk = new Userzhudirank(Str(r, "uzdrk"));
+        UpdateShowGongdaZhudi();
+        FriendsManager.ClearGrid(zhanbaoGrid);
+        foreach (string s in Str(r, "pstr2") == string.Empty ? new string[0] : Str(r, "pstr2").Split('='))
+        {
+            NGUITools.AddChild(zhanbaoGrid, zhanbaopref).GetComponent<ZhanbaoPref>().UpdateShow(new Zhanbao(s));
+        }
+        FriendsManager.ClearGrid(paihangGrid);
+        foreach (string s in Records(Str(r, "pstr3")))
+        {
+            NGUITools.AddChild(paihangGrid, paihangpref).GetComponent<ZhudiPaihangPref>().UpdateShow(new Paihang(s));
+        }
+        FriendsManager.ClearGrid(wujiangrankGrid);
+        foreach (string s in Records(Str(r, "pstr4")))
+        {
+            NGUITools.AddChild(wujiangrankGrid, wujiangrankpref).GetComponent<WujiangrankPref>().UpdateShow(new Paihang(s));
+        }
+    }
+
+    // The 对战 button: the PvP screen, which asks the server for a match.
+    public void OpenPvp()
+    {
+        pvpteam.SetActive(true);
+        PvpTeamManager._instance.Match();
     }
 
     // The defence lineup (守备): the prep screen in its defence mode, as SGManager.ZhuxianChuzhan opens it for a sortie.
