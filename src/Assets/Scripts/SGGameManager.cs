@@ -590,7 +590,7 @@ public class SGGameManager : MonoBehaviour
             {
                 tm.OpenTeamInter();
             }
-            else if (!tm.teamInter.activeInHierarchy)
+            else if (testpa == "teammatch" || testpa == "teammatching")
             {
                 tm.OverMatching();
                 tm.OpenMatachTeamInter();
