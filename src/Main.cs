@@ -148,6 +148,8 @@ public static class Program
         ZhandouManager battle = ZhandouManager._instance = sg.zhandou.AddComponent<ZhandouManager>();
         battle.wjcontainer.SetActive(true);
         battle.atzero.SetActive(true);
+        Under(battle.wintip, battle.winl);
+        Under(battle.taopaotip, battle.taopaol);
         EnemyInfoDescManager enemyInfo = battle.enemeyinfoDesc.AddComponent<EnemyInfoDescManager>();
         enemyInfo.bufGrid.SetActive(true);
         enemyInfo.skillGrid.SetActive(true);

@@ -54,17 +54,26 @@ public class FriendsTests
     }
 
     [Fact]
-    public void F1_ASentMessageJoinsTheChatAndReachesTheFriendWhoseAnswerComesWithTheNextAnswer()
+    public void F1_ASentMessageJoinsTheChatAndReachesTheFriendWhoseAnswerComesWithTheNextAnswerInSendTimeOrder()
     {
         Account me = EnterFriends();
         Account wangwu = server.Accounts.Find(a => a.Role == "王五");
         Game.Do("click FriendlistPref#0 OnClick", "type chatinput 好, 明天见", "click FriendsManager SendChatMsg", "wait 0.1");
         Assert.Equal(new[] { "好久不见", "明天一起打黄巾？", "好， 明天见" }, Rows("chatGrid", "content"));
         Assert.Matches("^" + me.UserId + "," + me.Role + ",王五,10091,好， 明天见,tofriend,[0-9]+,15$", Play(wangwu, "tuijian")["msgs"].ToString());
-        Play(wangwu, "tofriend," + me.UserId + ",不见不散");
+        server.Deliver(me, "10091,王五,," + me.UserId + ",不见不散,tofriend," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 30) + ",12");
         Game.Do("type chatinput 几时", "click FriendsManager SendChatMsg", "wait 0.1");
-        Assert.Equal(new[] { "好， 明天见", "几时", "不见不散" }, Rows("chatGrid", "content").Skip(2));
-        Assert.Equal("王五 Lv15", Rows("chatGrid", "fname").Last());
+        Assert.Equal(new[] { "不见不散", "好， 明天见", "几时" }, Rows("chatGrid", "content").Skip(2));
+        Assert.Equal("王五 Lv12", Rows("chatGrid", "fname")[2]);
+    }
+
+    [Fact]
+    public void F1_ABoundAccountListsItsFriendsButNotItself()
+    {
+        server = Game.Serve();
+        Game.Start(null);
+        Game.Do("wait 0.1", "click SGStartManager OnClickStartGame", "wait 0.1", "click SGStartManager ChangeId", "type loginidinput 13800000003", "type loginpswinput 123456", "click SGStartManager ChangeIdLogin", "wait 0.1", "click FriendsManager OpenFriendInter", "wait 0.1");
+        Assert.Equal(new[] { "赵六 Lv.18" }, Rows("friendGrid", "fname"));
     }
 
     [Fact]

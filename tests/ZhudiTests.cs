@@ -114,7 +114,7 @@ public class ZhudiTests
     }
 
     [Fact]
-    public void PV3_TheAttackedPlayerSeesTheReportAndItsReplayPlaysTheAttacksOwnBattle()
+    public void PV3_TheAttackedPlayerSeesTheReportAndItsReplayPlaysTheAttacksOwnBattleWithoutTheLastReplaysWinner()
     {
         Open();
         string me = server.Accounts.Last().Role, weak = Base("1");
@@ -131,9 +131,11 @@ public class ZhudiTests
         {
             Game.Do("wait 2");
         }
-        Assert.Contains("zhandou/winl: " + me + "胜利了!", Game.Screen);
+        Assert.Contains("zhandou/wintip/winl: " + me + "胜利了!", Game.Screen);
         Game.Do("tap", "wait 0.1");
         Assert.Contains("zhudimain/zhanbaoGrid/zhanbaopref", Game.Screen);
+        Game.Do("click ZhanbaoPref#0 Huifang");
+        Assert.DoesNotContain("winl", Game.Screen);
     }
 
     [Fact]

@@ -90,14 +90,15 @@ namespace Server
             }
         }
 
-        // A new role starts with the data file's starting account (less the messages it would have sent itself); its
-        // own hero (45) carries the role's name.
+        // A new role starts with the data file's starting account (less the messages it would have sent itself and its own
+        // friend entries); its own hero (45) carries the role's name.
         private void GiveRole(Account acc, string name)
         {
             acc.Role = name;
             acc.UserId = acc.UserId != "" ? acc.UserId : (10000 + Accounts.IndexOf(acc) + 1).ToString();
             acc.Data = new Dictionary<string, string>(StartData);
             acc.Data["msgs"] = string.Join("|", Part(acc.Data, "msgs").Split('|').Where(m => m.Split(',')[0] != acc.UserId));
+            acc.Data["ufd"] = string.Join("|", Part(acc.Data, "ufd").Split('|').Select(l => string.Join("_", l.Split('_').Where(f => f.Split(',')[0] != acc.UserId))));
             string[] wjs = Part(acc.Data, "wjs").Split('|');
             for (int i = 0; i < wjs.Length; i++)
             {

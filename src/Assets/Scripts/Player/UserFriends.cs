@@ -48,7 +48,7 @@ public class UserFriends
 
     public void AddMessage(Message m)
     {
-        messages.Add(m);
+        messages.Insert(messages.FindLastIndex(x => x.sendTime <= m.sendTime) + 1, m);
         if (messages.Count > 10000)
         {
             while (messages.Count > 9000)
