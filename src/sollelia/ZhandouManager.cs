@@ -375,7 +375,7 @@ public class ZhandouManager : MonoBehaviour {
 
     public void UpdateShengyuTime()
     {
-        DateTime ch = DateTime.Now.Add(chazhi);
+        DateTime ch = DateTime.Now.Subtract(chazhi);
 
         double jiaquzhi = (ch - jishitime).TotalSeconds;
 

@@ -646,7 +646,7 @@ public class SGGameManager : MonoBehaviour
         {
             m.Fight(sg.currentMap.GetFightEnmey().dia, Zhenying() + Str(r, "pstr"), Str(r, "actions"));
         }
-        else if (e == "rest" || e == "chetui" || Str(r, "pstr") == "vic")
+        if (e == "rest" || e == "chetui" || Str(r, "pstr") == "vic")
         {
             MapAnswer(e, 1, r);
         }

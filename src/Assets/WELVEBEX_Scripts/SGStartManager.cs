@@ -157,6 +157,7 @@ public class SGStartManager : MonoBehaviour {
         if (bindbtn.activeInHierarchy)
         {
             changetip.SetActive(true);
+            isusetip = false;
         }
         else if (currentid != string.Empty)
         {
@@ -592,8 +593,6 @@ public class SGStartManager : MonoBehaviour {
                 AllSTipManager._intance.Add(pstr);
             }
         }
-
-        issending = false;
     }
 
 }

@@ -49,6 +49,7 @@ public class TeamClick : MonoBehaviour {
 			if (TeamManager._instance.teamclicks [TeamManager._instance.chooseIndex] == this) {
 				ChooseCancel ();
 			} else {
+				TeamManager._instance.teamclicks [TeamManager._instance.chooseIndex].ChooseCancel ();
 				Choose ();
 			}
 		} else {
