@@ -30,27 +30,27 @@ public class Dijun
         {
             if (ds[i] == "1")
             {
-                ZhandouWujiang ew = new ZhandouWujiang(ds[2]);
+                ZhandouWujiang ew = new ZhandouWujiang(ds[2], "1");
                 enemys.Add(ew);
             }
             else if (ds[i] == "2")
             {
-                ZhandouWujiang ew = new ZhandouWujiang(ds[3]);
+                ZhandouWujiang ew = new ZhandouWujiang(ds[3], "1");
                 enemys.Add(ew);
             }
             else if (ds[i] == "3")
             {
-                ZhandouWujiang ew = new ZhandouWujiang(ds[4]);
+                ZhandouWujiang ew = new ZhandouWujiang(ds[4], "1");
                 enemys.Add(ew);
             }
             else if (ds[i] == "4")
             {
-                ZhandouWujiang ew = new ZhandouWujiang(ds[5]);
+                ZhandouWujiang ew = new ZhandouWujiang(ds[5], "1");
                 enemys.Add(ew);
             }
             else if (ds[i].Split(',').Length >= 3)
             {
-                ZhandouWujiang ew = new ZhandouWujiang(ds[i]);
+                ZhandouWujiang ew = new ZhandouWujiang(ds[i], "1");
                 enemys.Add(ew);
             }
         }

@@ -73,10 +73,10 @@ public class Jianghun
         int rt = 0;
         pros.Clear();
         pros.Add(mpro, mpron);
-        pros.Add(pro1, pro1n);
-        pros.Add(pro2, pro2n);
-        pros.Add(pro3, pro3n);
-        pros.Add(pro4, pro4n);
+        pros[pro1] = pros.GetValueOrDefault(pro1) + pro1n;
+        pros[pro2] = pros.GetValueOrDefault(pro2) + pro2n;
+        pros[pro3] = pros.GetValueOrDefault(pro3) + pro3n;
+        pros[pro4] = pros.GetValueOrDefault(pro4) + pro4n;
         foreach (KeyValuePair<string, int> kv in pros)
         {
             if (kv.Key == "攻击")

@@ -88,6 +88,9 @@ public class HeroesTests
         Assert.Contains("mywujiangs/selectWjjie: 3阶", Game.Screen);
         Assert.Contains("mywujiangs/jinshengspnum: 碎片 160/150", Game.Screen);
         Assert.Contains("mywujiangs/jinshengorjiyilabel: 晋升", Game.Screen);
+        Hero("校尉").zhenying = "蜀";
+        Click("校尉");
+        Assert.Contains("mywujiangs/jinshengspnum: 碎片 0/0", Game.Screen);
     }
 
     [Fact]
@@ -118,6 +121,9 @@ public class HeroesTests
         Game.Do("click WujiangSuipianManager#2 OnClick");
         Assert.Contains("mywujiangs/selectedSPname: 诸葛亮碎片", Game.Screen);
         Assert.Contains("mywujiangs/spnum: 35/50", Game.Screen);
+        SGManager._instance.userziyuan.suipians.Clear();
+        Game.Do("click SGManager UpdateShowMysuipians");
+        Assert.DoesNotContain("mysuipiansGrid/", Game.Screen);
     }
 
     [Fact]

@@ -66,6 +66,9 @@ public class LoginTests
         Assert.Contains("startgame/gonggao1l: " + server.Notice1, Game.Screen);
         Game.Do("click SGStartManager GonggaoBack");
         Assert.Contains("startgame/bindbtn\n", Game.Screen);
+        server.Version = "ad2.0";
+        Game.Do("click SGStartManager OnClickLogin", "tap", "wait 0.1");
+        server.Version = "ad1.0";
         Game.Do("click SGStartManager OnClickLogin");
         Assert.Contains("startgame/changetip\n", Game.Screen);
         Game.Do("tap", "wait 0.1");
@@ -118,6 +121,9 @@ public class LoginTests
     [Fact]
     public void R1R3_RegisterTestRegistersLogsInCreatesARoleAndAsksTheRanking()
     {
+        Game.Start("127.0.0.1:" + Game.FreePort());
+        Game.Do("set register on", "wait 0.1");
+        Assert.DoesNotContain("SGManager/sggame\n", Game.Screen);
         GameServer server = Game.Serve();
         Launch();
         int before = server.Accounts.Count;

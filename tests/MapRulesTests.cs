@@ -33,6 +33,9 @@ public class MapRulesTests
         Assert.Equal("z:w", m.nodes[2, 1].enemylist[0].dia2);
         Assert.Equal(new[] { 6, 7 }, m.nodes[2, 1].enemylist[0].enemys.Select(e => e.poscode));
         Assert.True(m.nodes[1, 0].istansuo);
+        Assert.Equal(m.ToStr(), new MapInfo(m.ToStr()).ToStr());
+        m.Init();
+        Assert.Equal(("曹操", "曹操", 15), (m.nodes[1, 0].name, m.nodes[1, 0].enemylist[0].enemys[0].name, m.nodes.GetLength(1)));
     }
 
     [Theory]

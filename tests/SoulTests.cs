@@ -159,6 +159,8 @@ public class SoulTests
         Assert.Equal(200, jh.GetProByType("hp"));
         Assert.Equal(30000, jh.GetProByType("spd"));
         Assert.Equal(0, jh.GetProByType("def"));
+        jh.Init();
+        Assert.Equal(108 + 23 + 3 * 1000 / 1000000, jh.GetProByType("str"));
     }
 
     [Fact]

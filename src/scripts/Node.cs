@@ -60,11 +60,11 @@ public class Node   {
     {
 string info = string.Empty;
 
-        info += name + "_" + type + "_" + x + "_" + y + "_" + desc + "_" + (istansuo == true ? 1 : 0) + "_" + status + "_" + naijiu + "_" + naijiunow+"_";
-        info += dia+ "_" + item+"_";
+        info += name + "#" + type + "#" + x + "#" + y + "#" + desc + "#" + (istansuo == true ? 1 : 0) + "#" + status + "#" + naijiu + "#" + naijiunow+"#";
+        info += dia+ "#" + item+"#";
         foreach (Dijun d in enemylist)
         {
-            info += d.ToStr() + "+";
+            info += d.id + "_" + d.dia + "_" + d.dia2 + d.ToStr() + "#";
         }
 
         return info;

@@ -64,7 +64,7 @@ public class RegisterTest : MonoBehaviour
         {
             Debug.Log(actionResult.Get<string>("UserID"));
         }
-        else
+        else if (actionResult != null && actionResult.Get<int>("actionstatus") == 1)
         {
             SGManager._instance.sggame.SetActive(true);
             SGManager._instance.register.SetActive(false);

@@ -176,7 +176,7 @@ public class MyWujiangPref : MonoBehaviour {
 		juenumber = int.Parse(MyWujiangsManager._instance.selectedWJ.skillsp.Split(new char[]{'='})[1]);
 		MyWujiangsManager._instance.selectWjjie.text=juenumber+"阶";
 		}
-		if (MyWujiangsManager._instance.selectedWJ.zhenying != string.Empty) {
+		if (MyWujiangsManager._instance.selectedWJ.zhenying != string.Empty && MyWujiangsManager._instance.selectedWJ.skillsp != string.Empty) {
 			int jie=int.Parse (MyWujiangsManager._instance.selectedWJ.skillsp.Split (new char[]{'='}) [1]);
 			int num=jie==4?0:(jie*50);
 			MyWujiangsManager._instance.jinshengspnum.text = "碎片 " + SGManager._instance.GetSuipianById (wj.wujiangid.ToString ()).num+"/"+num;

@@ -309,7 +309,7 @@ public class SGManager : MonoBehaviour {
     {
         foreach (Wujiang wj in wujiangs)
         {
-            if (wj.zhenying != string.Empty && wj.skillsp.Split('=')[1] == "4")
+            if (wj.zhenying != string.Empty && wj.skillsp != string.Empty && wj.skillsp.Split('=')[1] == "4")
             {
                 return true;
             }
@@ -1363,6 +1363,10 @@ public class SGManager : MonoBehaviour {
             obj.GetComponent<WujiangSuipianManager>().Updateshow(sp);
         }
         mysuipiansGrid.GetComponent<UIGrid>().repositionNow = true;
+        if (userziyuan.suipians.Count == 0)
+        {
+            return;
+        }
         MyWujiangsManager._instance.seletedSP = userziyuan.suipians[0];
         MyWujiangsManager._instance.selectedSPname.text = userziyuan.suipians[0].name + "碎片";
         MyWujiangsManager._instance.spnum.text = userziyuan.suipians[0].num + "/" + userziyuan.suipians[0].neednum;
