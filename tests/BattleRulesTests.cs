@@ -66,6 +66,18 @@ public class BattleRulesTests
     }
 
     [Fact]
+    public void OutsideTheMapsBattleEachSidesHeroesPayFromTheirSidesPoints()
+    {
+        Zhandou z = Battle(Unit(1, 1, 100, 100, 200), Unit(10, 6, 100, 100, 100));
+        z.zhandoutype = "pvp";
+        ZhandouWujiang me = z.GetWJByPoscode(1), other = new ZhandouWujiang(Unit(2, 7, 100, 100, 100));
+        Assert.True(me.CanUseSkill(me.skill1));
+        z.team2cp = 3;
+        Assert.True(other.CanUseSkill(other.skill3));
+        Assert.Equal(1, z.team2cp);
+    }
+
+    [Fact]
     public void TimedBuffsRunOutAndLastingOnesStay()
     {
         ZhandouWujiang u = new ZhandouWujiang(Unit(1, 1, 100, 100, 100) + "destr+20+2+destr|dun+300+100+dun");

@@ -1087,13 +1087,18 @@ public class ZhandouWujiang{
                 flag = true;
             }
         }
-        else if (Zhandou._instance.zhandoutype == "pve")
+        else if (Zhandou._instance.zhandoutype == "pve" || teamcode == 1)
         {
             if (cp >= zk.needcd&&Zhandou._instance.team1cp>=zk.needcp) {
                 cp = cp - zk.needcd;
                 Zhandou._instance.team1cp = Zhandou._instance.team1cp - zk.needcp;
                 flag = true;
             }
+        }
+        else if (Zhandou._instance.team2cp >= zk.needcp)
+        {
+            Zhandou._instance.team2cp = Zhandou._instance.team2cp - zk.needcp;
+            flag = true;
         }
         return flag;
     }
