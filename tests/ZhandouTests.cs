@@ -82,6 +82,19 @@ public class ZhandouTests
         Assert.Contains(z.actionlists, a => a.skname == passive.Split('+')[0] && a.aposcode == holder);
     }
 
+    // Each side's first 善谋 (shanmou) holder and first 幼麟 and 女娲 soul get their start; the units after them are set up all the same.
+    [Theory]
+    [InlineData("shanmou,shanmou 幼麟,shanmou,shanmou 女娲,", "2+幼麟||7+女娲|")]
+    [InlineData(" 幼麟,, 幼麟, 幼麟, 女娲", "1+幼麟|6+幼麟|8+女娲|")]
+    [InlineData(" 女娲,, 女娲, 女娲, 幼麟", "8+幼麟||1+女娲|6+女娲")]
+    public void EveryUnitIsSetUpHoweverManyShareAPassiveOrASoul(string units, string start)
+    {
+        int[] pos = { 1, 2, 6, 7, 8 };
+        string[] u = units.Split(',');
+        Zhandou z = BattleRulesTests.Battle(pos.Select((p, i) => BattleRulesTests.Unit(p < 6 ? 1 : 10, p, 100, 100, p == 1 ? 300 : 100).Replace("+0+0++0+w", "+0+0+" + (u[i] + " ").Split(' ')[1] + "+0+w").Replace("||突刺", "|谋+beidong+" + u[i].Split(' ')[0] + "+0+0+x+0+0|突刺")).ToArray());
+        Assert.Equal(start, z.actionlists.First(a => a.type == "gamestart").bposanddmgandres);
+    }
+
     [Fact]
     public void AUnitFasterThanTheGapToTheActionBarsEndActsInsteadOfWaitingForever()
     {

@@ -235,14 +235,10 @@ public class Zhandou  {
 				if(i1==null){
 					i1 = wj;
 					wj.CPUp(3);
-				}else if(wj.IsTeamMate(i1)){
-					continue;
-				}else{
+				}else if(!wj.IsTeamMate(i1)){
 					if(j==null){
 						j = wj;
 						wj.CPUp(3);
-					}else{
-						break;
 					}
 				}
 			}
@@ -255,7 +251,7 @@ public class Zhandou  {
 						f = wj;
 						wj.CPUp(3);
 					}else{
-						break;
+						continue;
 					}
 				}
 			}else if(wj.jianghun=="女娲"){
@@ -277,7 +273,7 @@ public class Zhandou  {
 							}
 						}
 					}else{
-						break;
+						continue;
 					}
 				}
 			}
