@@ -108,9 +108,10 @@ public class ZhandouTests
     [InlineData("jianshang", "", 480)]
     [InlineData("tiandu", "", 300)]
     [InlineData("", "huchi+50+5+huchi", 300)]
-    public void ATargetsPassiveOrGuardBuffReducesTheDamage(string passive, string buff, int dmg)
+    [InlineData("tiandu", "", 0, 100)]
+    public void ATargetsPassiveOrGuardBuffReducesTheDamage(string passive, string buff, int dmg, int str = 600)
     {
-        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 600, 0, 200), BattleRulesTests.Unit(10, 6, 100, 0, 100).Replace("||突刺", "|减伤+beidong+" + passive + "+0+20+x+0+0|突刺"));
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, str, 0, 200), BattleRulesTests.Unit(10, 6, 100, 0, 100).Replace("||突刺", "|减伤+beidong+" + passive + "+0+20+x+0+0|突刺"));
         if (buff != "")
         {
             z.GetWJByPoscode(6).buffs.Add(new Buff(buff));
@@ -142,5 +143,15 @@ public class ZhandouTests
         }
         Assert.InRange(landed, percent * 4 - 40, percent * 4 + 40);
         Assert.Equal(landed > 0, enemy.IsBeXuanyun());
+    }
+
+    [Fact]
+    public void TheShipoShieldTurnsAwayOneControlAndIsSpent()
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 100, 200), BattleRulesTests.Unit(10, 6, 100, 100, 100));
+        ZhandouWujiang me = z.GetWJByPoscode(1), enemy = z.GetWJByPoscode(6);
+        enemy.buffs.Add(new Buff("shipo+1+100+dun"));
+        Assert.False(me.Xuanyun(100, enemy));
+        Assert.True(me.Xuanyun(100, enemy));
     }
 }

@@ -1043,7 +1043,7 @@ public class ZhandouWujiang{
         ishit = BeidongSkillXiaoguo(target);
         //天独
         if (target.skill2.smalltype == "tiandu") {
-            td -= target.hpmaxnow * 3 / 100;
+            td = Math.Max(0, td - target.hpmaxnow * 3 / 100);
         }
         if (target.skill2.smalltype == "jianshang") {
             td = td * (100 - target.skill2.dmg) / 100;
@@ -3402,7 +3402,7 @@ public class ZhandouWujiang{
             Buff fhg = target.GetBuffByType("shipo");
             if (fhg != null)
             {
-                RemoveBuff("shipo");
+                target.RemoveBuff("shipo");
                 ishit = false;
             }
         }
