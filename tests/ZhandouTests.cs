@@ -96,6 +96,14 @@ public class ZhandouTests
     }
 
     [Fact]
+    public void TheRescuersGuardIsOnEveryLivingTeammate()
+    {
+        string u = BattleRulesTests.Unit(1, 1, 100, 100, 300).Replace("||突刺", "|救主+beidong+jiuzhu+0+0+x+0+0|突刺");
+        Zhandou z = BattleRulesTests.Battle(u, BattleRulesTests.Unit(1, 2, 100, 100, 100), BattleRulesTests.Unit(1, 3, 100, 100, 100), BattleRulesTests.Unit(1, 4, 100, 100, 100), BattleRulesTests.Unit(10, 6, 100, 100, 100));
+        Assert.All(new[] { 2, 3, 4 }, p => Assert.Contains(z.GetWJByPoscode(p).buffs, b => b.type == "jiuzhu" && b.str == 1));
+    }
+
+    [Fact]
     public void AUnitFasterThanTheGapToTheActionBarsEndActsInsteadOfWaitingForever()
     {
         Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 100, 1500).Replace("+0+normal", "+998800+normal"), BattleRulesTests.Unit(10, 6, 100, 100, 100));

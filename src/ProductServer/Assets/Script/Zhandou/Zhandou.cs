@@ -144,7 +144,7 @@ public class Zhandou  {
 				hplist.Add(z);
 			}
 		}
-		while(r.Count<hplist.Count){
+		while(hplist.Count>0){
 			float min = 2;
 			int mindex = 0;
 			for (int i = 0; i < hplist.Count; i++)
