@@ -128,6 +128,14 @@ public class ZhandouTests
         Assert.Equal(10000 - dmg, z.GetWJByPoscode(6).hpnow);
     }
 
+    [Fact]
+    public void TheHuchiSkillSlowsItsUser()
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 100, 200), BattleRulesTests.Unit(10, 6, 100, 100, 100));
+        z.GetWJByPoscode(1).SkillUse(new ZhandouSkill("虎痴+chaofeng+huchi+0+50+x+0+0"), z.GetWJByPoscode(6));
+        Assert.Equal(120, z.GetWJByPoscode(1).GetSpd());
+    }
+
     // A control lands with chance mz*(100+hit)/(100+resist) percent; 识破 (shipo) on the target turns it away.
     [Theory]
     [InlineData(50, 100, 0, "", 100)]

@@ -3626,13 +3626,13 @@ public class ZhandouWujiang{
     {
         for (int i = 0; i < w.buffs.Count; i++)
         {
-            if (w.buffs[i].type == "despdhuchi")
+            if (w.buffs[i].type == "dehuchispd")
             {
                 w.buffs.Remove(w.buffs[i]);
                 break;
             }
         }
-        Buff b = new Buff("despdhuchi+" + dmg + "+" + huihe + "+despd");
+        Buff b = new Buff("dehuchispd+" + dmg + "+" + huihe + "+despd");
         if (w.poscode == poscode)
         {
             b.time += 1;
