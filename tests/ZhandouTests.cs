@@ -128,6 +128,20 @@ public class ZhandouTests
         Assert.Equal(10000 - dmg, z.GetWJByPoscode(6).hpnow);
     }
 
+    // An area strike's soul effects go by each struck enemy: 盘古's bonus on the healthy ones only, 雏凤's shield from and onto its holder.
+    [Fact]
+    public void AnAreaStrikesSoulEffectsGoByEachStruckEnemy()
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 0, 200, 100).Replace("+0+0++0+w", "+0+0+盘古+0+w"), BattleRulesTests.Unit(10, 6, 100, 0, 100), BattleRulesTests.Unit(10, 7, 100, 0, 100).Replace("+0+0++0+w", "+0+0+雏凤+0+w"));
+        ZhandouWujiang phoenix = z.GetWJByPoscode(7);
+        phoenix.hpmaxnow = 20000;
+        phoenix.hpnow = 5000;
+        z.GetWJByPoscode(1).SkillUse(new ZhandouSkill("横扫+aoedmg+1duan+0+100+x+0+0"), z.GetWJByPoscode(6));
+        Assert.Equal(10000 - 210, z.GetWJByPoscode(6).hpnow);
+        Assert.Equal(5000 - 150, phoenix.hpnow);
+        Assert.Equal(2000, phoenix.GetBuffByType("dun1")?.str);
+    }
+
     [Fact]
     public void TheHuchiSkillSlowsItsUser()
     {

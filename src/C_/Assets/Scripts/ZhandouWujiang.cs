@@ -2381,7 +2381,7 @@ public class ZhandouWujiang{
                                 {
                                     if (jianghun == "盘古")
                                     {
-                                        if (target.hpnow > target.hpmaxnow * 7 / 10)
+                                        if (en.hpnow > en.hpmaxnow * 7 / 10)
                                         {
                                             totd = totd * 14 / 10;
                                             isuh = true;
@@ -2389,7 +2389,7 @@ public class ZhandouWujiang{
                                     }
                                     else if (jianghun == "白虎")
                                     {
-                                        if (target.hpnow < target.hpmaxnow * 3 / 10)
+                                        if (en.hpnow < en.hpmaxnow * 3 / 10)
                                         {
                                             totd = totd * 15 / 10;
                                             isuh = true;
@@ -2399,7 +2399,7 @@ public class ZhandouWujiang{
                                     {
                                         if (ishit && UnityEngine.Random.Range(0, 100) < 40)
                                         {
-                                            ys = target.hpmaxnow / 10;
+                                            ys = en.hpmaxnow / 10;
                                             if (ys > GetStr() * 120 / 100)
                                             {
                                                 ys = GetStr() * 120 / 100;
@@ -2596,18 +2596,18 @@ public class ZhandouWujiang{
                                     }else if (en.jianghun == "雏凤" && ishit)
                                     {
                                         isuhwj = true;
-                                        target.DizangDun(target);
+                                        en.DizangDun(en);
                                         foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs)
                                         {
-                                            if (zw.teamcode == target.teamcode)
+                                            if (zw.teamcode == en.teamcode)
                                             {
-                                                if (zw.poscode != target.poscode)
+                                                if (zw.poscode != en.poscode)
                                                 {
                                                     if (zw.status == "normal")
                                                     {
                                                         if (UnityEngine.Random.Range(0, 100) < 30)
                                                         {
-                                                            target.DizangDun(zw);
+                                                            en.DizangDun(zw);
                                                         }
                                                     }
                                                 }
