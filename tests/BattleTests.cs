@@ -126,6 +126,16 @@ public class BattleTests
     }
 
     [Fact]
+    public void AFallenUnitAtPlace11Or12LeavesTheField()
+    {
+        Game.Start(null);
+        ZhandouWujiangManager unit = new UnityEngine.GameObject("summoned").AddComponent<ZhandouWujiangManager>();
+        unit.poscode = 11;
+        unit.Dead();
+        Assert.False(unit.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
     public void TP2_TheStrikesSkillNameAndItsDamageShowOverTheUnits()
     {
         Encounter();

@@ -859,7 +859,7 @@ public class ZhandouWujiangManager : MonoBehaviour {
 		{
 			Destroy(atnode);
 			ZhandouManager._instance.wujiangs.Remove(this);
-			Destroy(this);
+			Destroy(gameObject);
 		}
 		else
 		{
