@@ -143,6 +143,16 @@ public class ZhandouTests
     }
 
     [Fact]
+    public void AnAreaStrikeThatFellsAUnitAtPlace11StrikesTheOthersToo()
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 0, 200), BattleRulesTests.Unit(10, 6, 100, 0, 100), BattleRulesTests.Unit(10, 11, 100, 0, 100), BattleRulesTests.Unit(10, 7, 100, 0, 100));
+        z.GetWJByPoscode(11).hpnow = 50;
+        z.GetWJByPoscode(1).SkillUse(new ZhandouSkill("横扫+aoedmg+1duan+0+100+x+0+0"), z.GetWJByPoscode(6));
+        Assert.Null(z.GetWJByPoscode(11));
+        Assert.Equal(9900, z.GetWJByPoscode(7).hpnow);
+    }
+
+    [Fact]
     public void TheHuchiSkillSlowsItsUser()
     {
         Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 100, 200), BattleRulesTests.Unit(10, 6, 100, 100, 100));

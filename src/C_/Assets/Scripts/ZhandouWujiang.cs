@@ -1484,7 +1484,7 @@ public class ZhandouWujiang{
         {
             if (zs.skillname == skill1.skillname)
             {
-                foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs)
+                foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs.ToArray())
                 {
                     if (IsTeamMate(zw) && zw.status == "normal" && zw != this)
                     {
@@ -2248,7 +2248,7 @@ public class ZhandouWujiang{
                             }
                         }
                         int rer = UnityEngine.Random.Range(0, githers.Count);
-                        foreach (ZhandouWujiang en in Zhandou._instance.wujiangs)
+                        foreach (ZhandouWujiang en in Zhandou._instance.wujiangs.ToArray())
                         {
                             if (zs.skillname == "怒!血战" || zs.skillname == "血战")
                             {
@@ -3263,7 +3263,7 @@ public class ZhandouWujiang{
         {
             NormalAttack();
         }
-        foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs) {
+        foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs.ToArray()) {
             if (zw.status == "dead") {
                 if (zw.buffs.Count > 0)
                 {
