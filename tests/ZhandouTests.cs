@@ -82,6 +82,27 @@ public class ZhandouTests
         Assert.Contains(z.actionlists, a => a.skname == passive.Split('+')[0] && a.aposcode == holder);
     }
 
+    // Each side's first 善谋 (shanmou) holder and first 幼麟 and 女娲 soul get their start; the units after them are set up all the same.
+    [Theory]
+    [InlineData("shanmou,shanmou 幼麟,shanmou,shanmou 女娲,", "2+幼麟||7+女娲|")]
+    [InlineData(" 幼麟,, 幼麟, 幼麟, 女娲", "1+幼麟|6+幼麟|8+女娲|")]
+    [InlineData(" 女娲,, 女娲, 女娲, 幼麟", "8+幼麟||1+女娲|6+女娲")]
+    public void EveryUnitIsSetUpHoweverManyShareAPassiveOrASoul(string units, string start)
+    {
+        int[] pos = { 1, 2, 6, 7, 8 };
+        string[] u = units.Split(',');
+        Zhandou z = BattleRulesTests.Battle(pos.Select((p, i) => BattleRulesTests.Unit(p < 6 ? 1 : 10, p, 100, 100, p == 1 ? 300 : 100).Replace("+0+0++0+w", "+0+0+" + (u[i] + " ").Split(' ')[1] + "+0+w").Replace("||突刺", "|谋+beidong+" + u[i].Split(' ')[0] + "+0+0+x+0+0|突刺")).ToArray());
+        Assert.Equal(start, z.actionlists.First(a => a.type == "gamestart").bposanddmgandres);
+    }
+
+    [Fact]
+    public void TheRescuersGuardIsOnEveryLivingTeammate()
+    {
+        string u = BattleRulesTests.Unit(1, 1, 100, 100, 300).Replace("||突刺", "|救主+beidong+jiuzhu+0+0+x+0+0|突刺");
+        Zhandou z = BattleRulesTests.Battle(u, BattleRulesTests.Unit(1, 2, 100, 100, 100), BattleRulesTests.Unit(1, 3, 100, 100, 100), BattleRulesTests.Unit(1, 4, 100, 100, 100), BattleRulesTests.Unit(10, 6, 100, 100, 100));
+        Assert.All(new[] { 2, 3, 4 }, p => Assert.Contains(z.GetWJByPoscode(p).buffs, b => b.type == "jiuzhu" && b.str == 1));
+    }
+
     [Fact]
     public void AUnitFasterThanTheGapToTheActionBarsEndActsInsteadOfWaitingForever()
     {
@@ -95,15 +116,48 @@ public class ZhandouTests
     [InlineData("jianshang", "", 480)]
     [InlineData("tiandu", "", 300)]
     [InlineData("", "huchi+50+5+huchi", 300)]
-    public void ATargetsPassiveOrGuardBuffReducesTheDamage(string passive, string buff, int dmg)
+    [InlineData("tiandu", "", 0, 100)]
+    public void ATargetsPassiveOrGuardBuffReducesTheDamage(string passive, string buff, int dmg, int str = 600)
     {
-        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 600, 0, 200), BattleRulesTests.Unit(10, 6, 100, 0, 100).Replace("||突刺", "|减伤+beidong+" + passive + "+0+20+x+0+0|突刺"));
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, str, 0, 200), BattleRulesTests.Unit(10, 6, 100, 0, 100).Replace("||突刺", "|减伤+beidong+" + passive + "+0+20+x+0+0|突刺"));
         if (buff != "")
         {
             z.GetWJByPoscode(6).buffs.Add(new Buff(buff));
         }
         z.SendExcute("1+猛击+6");
         Assert.Equal(10000 - dmg, z.GetWJByPoscode(6).hpnow);
+    }
+
+    // An area strike's soul effects go by each struck enemy: 盘古's bonus on the healthy ones only, 雏凤's shield from and onto its holder.
+    [Fact]
+    public void AnAreaStrikesSoulEffectsGoByEachStruckEnemy()
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 0, 200, 100).Replace("+0+0++0+w", "+0+0+盘古+0+w"), BattleRulesTests.Unit(10, 6, 100, 0, 100), BattleRulesTests.Unit(10, 7, 100, 0, 100).Replace("+0+0++0+w", "+0+0+雏凤+0+w"));
+        ZhandouWujiang phoenix = z.GetWJByPoscode(7);
+        phoenix.hpmaxnow = 20000;
+        phoenix.hpnow = 5000;
+        z.GetWJByPoscode(1).SkillUse(new ZhandouSkill("横扫+aoedmg+1duan+0+100+x+0+0"), z.GetWJByPoscode(6));
+        Assert.Equal(10000 - 210, z.GetWJByPoscode(6).hpnow);
+        Assert.Equal(5000 - 150, phoenix.hpnow);
+        Assert.Equal(2000, phoenix.GetBuffByType("dun1")?.str);
+    }
+
+    [Fact]
+    public void AnAreaStrikeThatFellsAUnitAtPlace11StrikesTheOthersToo()
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 0, 200), BattleRulesTests.Unit(10, 6, 100, 0, 100), BattleRulesTests.Unit(10, 11, 100, 0, 100), BattleRulesTests.Unit(10, 7, 100, 0, 100));
+        z.GetWJByPoscode(11).hpnow = 50;
+        z.GetWJByPoscode(1).SkillUse(new ZhandouSkill("横扫+aoedmg+1duan+0+100+x+0+0"), z.GetWJByPoscode(6));
+        Assert.Null(z.GetWJByPoscode(11));
+        Assert.Equal(9900, z.GetWJByPoscode(7).hpnow);
+    }
+
+    [Fact]
+    public void TheHuchiSkillSlowsItsUser()
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 100, 200), BattleRulesTests.Unit(10, 6, 100, 100, 100));
+        z.GetWJByPoscode(1).SkillUse(new ZhandouSkill("虎痴+chaofeng+huchi+0+50+x+0+0"), z.GetWJByPoscode(6));
+        Assert.Equal(120, z.GetWJByPoscode(1).GetSpd());
     }
 
     // A control lands with chance mz*(100+hit)/(100+resist) percent; 识破 (shipo) on the target turns it away.
@@ -129,5 +183,15 @@ public class ZhandouTests
         }
         Assert.InRange(landed, percent * 4 - 40, percent * 4 + 40);
         Assert.Equal(landed > 0, enemy.IsBeXuanyun());
+    }
+
+    [Fact]
+    public void TheShipoShieldTurnsAwayOneControlAndIsSpent()
+    {
+        Zhandou z = BattleRulesTests.Battle(BattleRulesTests.Unit(1, 1, 100, 100, 200), BattleRulesTests.Unit(10, 6, 100, 100, 100));
+        ZhandouWujiang me = z.GetWJByPoscode(1), enemy = z.GetWJByPoscode(6);
+        enemy.buffs.Add(new Buff("shipo+1+100+dun"));
+        Assert.False(me.Xuanyun(100, enemy));
+        Assert.True(me.Xuanyun(100, enemy));
     }
 }

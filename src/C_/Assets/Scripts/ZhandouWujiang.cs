@@ -1043,7 +1043,7 @@ public class ZhandouWujiang{
         ishit = BeidongSkillXiaoguo(target);
         //天独
         if (target.skill2.smalltype == "tiandu") {
-            td -= target.hpmaxnow * 3 / 100;
+            td = Math.Max(0, td - target.hpmaxnow * 3 / 100);
         }
         if (target.skill2.smalltype == "jianshang") {
             td = td * (100 - target.skill2.dmg) / 100;
@@ -1087,13 +1087,18 @@ public class ZhandouWujiang{
                 flag = true;
             }
         }
-        else if (Zhandou._instance.zhandoutype == "pve")
+        else if (Zhandou._instance.zhandoutype == "pve" || teamcode == 1)
         {
             if (cp >= zk.needcd&&Zhandou._instance.team1cp>=zk.needcp) {
                 cp = cp - zk.needcd;
                 Zhandou._instance.team1cp = Zhandou._instance.team1cp - zk.needcp;
                 flag = true;
             }
+        }
+        else if (Zhandou._instance.team2cp >= zk.needcp)
+        {
+            Zhandou._instance.team2cp = Zhandou._instance.team2cp - zk.needcp;
+            flag = true;
         }
         return flag;
     }
@@ -1479,7 +1484,7 @@ public class ZhandouWujiang{
         {
             if (zs.skillname == skill1.skillname)
             {
-                foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs)
+                foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs.ToArray())
                 {
                     if (IsTeamMate(zw) && zw.status == "normal" && zw != this)
                     {
@@ -2243,7 +2248,7 @@ public class ZhandouWujiang{
                             }
                         }
                         int rer = UnityEngine.Random.Range(0, githers.Count);
-                        foreach (ZhandouWujiang en in Zhandou._instance.wujiangs)
+                        foreach (ZhandouWujiang en in Zhandou._instance.wujiangs.ToArray())
                         {
                             if (zs.skillname == "怒!血战" || zs.skillname == "血战")
                             {
@@ -2376,7 +2381,7 @@ public class ZhandouWujiang{
                                 {
                                     if (jianghun == "盘古")
                                     {
-                                        if (target.hpnow > target.hpmaxnow * 7 / 10)
+                                        if (en.hpnow > en.hpmaxnow * 7 / 10)
                                         {
                                             totd = totd * 14 / 10;
                                             isuh = true;
@@ -2384,7 +2389,7 @@ public class ZhandouWujiang{
                                     }
                                     else if (jianghun == "白虎")
                                     {
-                                        if (target.hpnow < target.hpmaxnow * 3 / 10)
+                                        if (en.hpnow < en.hpmaxnow * 3 / 10)
                                         {
                                             totd = totd * 15 / 10;
                                             isuh = true;
@@ -2394,7 +2399,7 @@ public class ZhandouWujiang{
                                     {
                                         if (ishit && UnityEngine.Random.Range(0, 100) < 40)
                                         {
-                                            ys = target.hpmaxnow / 10;
+                                            ys = en.hpmaxnow / 10;
                                             if (ys > GetStr() * 120 / 100)
                                             {
                                                 ys = GetStr() * 120 / 100;
@@ -2591,18 +2596,18 @@ public class ZhandouWujiang{
                                     }else if (en.jianghun == "雏凤" && ishit)
                                     {
                                         isuhwj = true;
-                                        target.DizangDun(target);
+                                        en.DizangDun(en);
                                         foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs)
                                         {
-                                            if (zw.teamcode == target.teamcode)
+                                            if (zw.teamcode == en.teamcode)
                                             {
-                                                if (zw.poscode != target.poscode)
+                                                if (zw.poscode != en.poscode)
                                                 {
                                                     if (zw.status == "normal")
                                                     {
                                                         if (UnityEngine.Random.Range(0, 100) < 30)
                                                         {
-                                                            target.DizangDun(zw);
+                                                            en.DizangDun(zw);
                                                         }
                                                     }
                                                 }
@@ -3258,7 +3263,7 @@ public class ZhandouWujiang{
         {
             NormalAttack();
         }
-        foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs) {
+        foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs.ToArray()) {
             if (zw.status == "dead") {
                 if (zw.buffs.Count > 0)
                 {
@@ -3397,7 +3402,7 @@ public class ZhandouWujiang{
             Buff fhg = target.GetBuffByType("shipo");
             if (fhg != null)
             {
-                RemoveBuff("shipo");
+                target.RemoveBuff("shipo");
                 ishit = false;
             }
         }
@@ -3621,13 +3626,13 @@ public class ZhandouWujiang{
     {
         for (int i = 0; i < w.buffs.Count; i++)
         {
-            if (w.buffs[i].type == "despdhuchi")
+            if (w.buffs[i].type == "dehuchispd")
             {
                 w.buffs.Remove(w.buffs[i]);
                 break;
             }
         }
-        Buff b = new Buff("despdhuchi+" + dmg + "+" + huihe + "+despd");
+        Buff b = new Buff("dehuchispd+" + dmg + "+" + huihe + "+despd");
         if (w.poscode == poscode)
         {
             b.time += 1;
