@@ -593,6 +593,7 @@ public class SGStartManager : MonoBehaviour {
                 AllSTipManager._intance.Add(pstr);
             }
         }
+
     }
 
 }
