@@ -84,7 +84,7 @@ public class Buff
             s = "无法行动";
         else if (type == "shuimian")
             s = "无法行动,受到伤害会立刻解除";
-        else if (type == "shuimian")
+        else if (type == "chaofeng")
             s = "无法控制并强制攻击嘲讽目标";
         else if (type == "huchi")
             s = "受到伤害减少"+str+"%";

@@ -772,7 +772,7 @@ public class ZhandouWujiang{
     public int GetDanqiNum() {
         int i = 0;
         foreach (Buff bf in buffs) {
-            if (bf.type == "nuqi") {
+            if (bf.type == "danqi") {
                 i++;
             }
         }

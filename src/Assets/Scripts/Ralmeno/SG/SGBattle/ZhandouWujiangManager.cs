@@ -367,7 +367,7 @@ public class ZhandouWujiangManager : MonoBehaviour {
 		//变化血量的进度
 		if(Mathf.Abs(hpvalue - hpSlider.value) > 0.01f)
 		{
-			hpSlider.value += (hpvalue - hpSlider.value)/Mathf.Abs(hpvalue - hpSlider.value) * Time.deltaTime;
+			hpSlider.value += (hpvalue - hpSlider.value)/Mathf.Abs(hpvalue - hpSlider.value) * Mathf.Min(Time.deltaTime, Mathf.Abs(hpvalue - hpSlider.value));
 			if(poscode == 6)
 			{
 				ZhandouManager._instance.booshpslider.value = hpSlider.value;
