@@ -74,8 +74,8 @@ public class SGGameManager : MonoBehaviour
             // The battle runs in the game: the choice goes to the project's battle code, its actions come back as an answer.
             // Auto battle ("pos,,,") leaves the choice to the game: the unit's first skill aimed as Zhandou.Ai aims its kind
             // (a heal at the weakest of its side, a buff at itself, else an enemy).
-            // In a team it runs in the leader's game, which hands each step's actions to the stand-in for the members;
-            // a member's choice goes to the stand-in for the leader's game.
+            // In a team it runs in the leader's game, which hands each step's actions to the server for the members;
+            // a member's choice goes to the server for the leader's game.
             ZhandouWujiang z = Zhandou._instance.GetWJByPoscode(int.Parse(pa.Split(',')[0]));
             if (pa.Split(',')[1] == string.Empty)
             {
@@ -450,7 +450,7 @@ public class SGGameManager : MonoBehaviour
             if (m.diastatus == "fight")
             {
                 // The encounter: the project's battle code starts from the string CheckFight built, in the game
-                // (in a team, the leader's: its start and first actions go to the stand-in for the members).
+                // (in a team, the leader's: its start and first actions go to the server for the members).
                 ZhandouManager._instance.zhandoutype = Zhenying().Split('_')[1];
                 new Zhandou(m.delaypa);
                 m.delayaction = Actions();
@@ -511,7 +511,7 @@ public class SGGameManager : MonoBehaviour
         tm.UpdateShowLeis();
     }
 
-    // The team's answers: the Team record (team, empty outside a team) is SGManager.currenTeam, with the stand-in's time
+    // The team's answers: the Team record (team, empty outside a team) is SGManager.currenTeam, with the server's time
     // (timechuo, ms) for the countdowns; the screen of the team's state shows and its poll goes on. On the map and in
     // battle a member's polls bring what the leader did.
     void TeamBack(string testpa, int status, ActionResult r)
@@ -602,7 +602,7 @@ public class SGGameManager : MonoBehaviour
 
     // A member's game plays what the leader did on the team's map (its teamwaitfighting, or the leader's retreat during a
     // battle): the move, the battle the leader's game started, the rest, the retreat, the map's end; the map comes as the
-    // stand-in keeps it. In battle (teamwaitexcuting) the leader's game runs the choice handed on (a member's, or auto
+    // server keeps it. In battle (teamwaitexcuting) the leader's game runs the choice handed on (a member's, or auto
     // battle's when the turn's 40 seconds ran out) and a member's game plays the actions the leader's game computed;
     // the poll goes on while nothing came and nothing is left to play.
     void Follow(ActionResult r)
