@@ -29,7 +29,7 @@ public class ZhandouWujiang{
     public ZhandouSkill skillsp;
     public int qinglongnum=2;
     public int hunshennum=2;
-    public string pro;//武将头像
+    public string pro;//职业
     public string zhenying;
     public string jianghuntexiao;
     public string zhuanjingtexiao;
@@ -538,7 +538,6 @@ public class ZhandouWujiang{
         }
     }
     public void AtBeforeBuffDetime() {
-        bool istongxinxiaoshi = false;
         for (int i = buffs.Count - 1; i >= 0; i--) {
             if (buffs[i].type == "援军") {
                 HuifuAction(this, buffs[i].str,buffs[i].type);
@@ -563,9 +562,7 @@ public class ZhandouWujiang{
     }
     public string ToString()
     {
-        string Str = string.Empty;
-        Str = JsonMapper.ToJson(this);
-        return Str;
+        return JsonMapper.ToJson(this);
     }
     public bool IsBeChaofeng() {
         foreach (Buff bf in buffs) {
@@ -691,12 +688,12 @@ public class ZhandouWujiang{
             }
         }
         status = "dead";
-        int numbereed = 0;
+        int bujie = 0;
         if (GetBuganNum() == 4) {
-            numbereed = 1;
+            bujie = 1;
         }
         buffs.Clear();
-        if (numbereed == 1) {//不竭
+        if (bujie == 1) {//不竭
             Buff b = new Buff("fuhuo+1+1+def");
             buffs.Add(b);
         }
@@ -714,18 +711,18 @@ public class ZhandouWujiang{
         return BeAttackBeidongSkillAction(skill2,target);
     }
     public bool BeidongSkillAction(ZhandouSkill zs,ZhandouWujiang target) {
-        bool ishit = false;
+        bool isdikang = false;
         if (zs.type == "beidong") {
             if (zs.smalltype == "xuanyun")
             {
-                ishit = !Xuanyun(zs.dmg, target, 1);
+                isdikang = !Xuanyun(zs.dmg, target, 1);
             }
             else if (zs.smalltype == "zhidi") {
-                ishit = !DeCrt(100, zs.dmg, 1, target);
+                isdikang = !DeCrt(100, zs.dmg, 1, target);
                 AdCrt(zs.dmg, 1, this);
             }
             else if (zs.smalltype == "weizhenhuairu") {
-                ishit = !Chaofeng(30, target);
+                isdikang = !Chaofeng(30, target);
             }
             else if (zs.smalltype == "zuiwo")
             {
@@ -733,7 +730,6 @@ public class ZhandouWujiang{
             }
             else if (zs.smalltype == "tuitiao")
             {
-                int i = zs.dmg;
                 if (UnityEngine.Random.Range(0, 100) < zs.dmg)
                 {
                     target.AtDe(300000);
@@ -767,7 +763,7 @@ public class ZhandouWujiang{
                 DeDef(zs.dmg, 2, target);
             }
         }
-        return ishit;
+        return isdikang;
     }
     public int GetDanqiNum() {
         int i = 0;
@@ -1039,8 +1035,8 @@ public class ZhandouWujiang{
         if (skill2.smalltype == "zaiqi" && iscrit) {
             AdZaiqi(1,0);
         }
-        bool ishit = false;
-        ishit = BeidongSkillXiaoguo(target);
+        bool isdikang = false;
+        isdikang = BeidongSkillXiaoguo(target);
         //天独
         if (target.skill2.smalltype == "tiandu") {
             td = Math.Max(0, td - target.hpmaxnow * 3 / 100);
@@ -1075,7 +1071,7 @@ public class ZhandouWujiang{
             target.AdBugan(1,0);
         }
         _td = td;
-        return ishit;
+        return isdikang;
     }
     public bool CanUseSkill(ZhandouSkill zk) {
         bool flag = false;
@@ -1245,7 +1241,7 @@ public class ZhandouWujiang{
                 end = end * 55 / 100;
                 isuh = true;
             }
-            bool isiscrit = false;
+            bool iscrit = false;
             int td = dhp;
             FentanDamageTo(dhp, en, out jiuzhupos);
             while (td > 0 && en.GetDun() != null)
@@ -1274,7 +1270,7 @@ public class ZhandouWujiang{
                 }
             }
             int otd = 0;
-            int str = 0;
+            int xixue = 0;
             if (canuseuh) {
                 if (td > 0) {
                     if (jianghun == "盘古")
@@ -1295,8 +1291,8 @@ public class ZhandouWujiang{
                     }
                     else if (jianghun == "贪狼")
                     {
-                        str = td * 2 / 10;
-                        AdHp(str);
+                        xixue = td * 2 / 10;
+                        AdHp(xixue);
                         isuh = true;
                     }
                 }
@@ -1425,8 +1421,8 @@ public class ZhandouWujiang{
                     }
                 }
             }
-            string js2 = dd + "+" + en.poscode + "+" + td + (isiscrit ? ",c" : string.Empty) + (otd > 0 ? "-" + otd : string.Empty) + (js > 0 ? "+" + js : "+") + (isuhwj ? "+" + en.jianghun : "+");
-            js2 += (js > 0 || isuh || str > 0 ? "|" + ts + "+" + poscode + "+" + (js > 0 ? js + string.Empty : string.Empty) + "+" + (str > 0 ? str + string.Empty : string.Empty) + "+" + (isuh ? jianghun : string.Empty) : string.Empty);
+            string js2 = dd + "+" + en.poscode + "+" + td + (iscrit ? ",c" : string.Empty) + (otd > 0 ? "-" + otd : string.Empty) + (js > 0 ? "+" + js : "+") + (isuhwj ? "+" + en.jianghun : "+");
+            js2 += (js > 0 || isuh || xixue > 0 ? "|" + ts + "+" + poscode + "+" + (js > 0 ? js + string.Empty : string.Empty) + "+" + (xixue > 0 ? xixue + string.Empty : string.Empty) + "+" + (isuh ? jianghun : string.Empty) : string.Empty);
             mainstrs.Add(js2);
             if (en.status == "dead")
             {
@@ -1451,8 +1447,8 @@ public class ZhandouWujiang{
             }
         }
 
-        ZhandouAction zaa = new ZhandouAction("admg1duan", "1", string.Empty, poscode, mm);
-        Zhandou._instance.AddZhandouAction(zaa);
+        ZhandouAction za = new ZhandouAction("admg1duan", "1", string.Empty, poscode, mm);
+        Zhandou._instance.AddZhandouAction(za);
 
         //先判断死亡
         if (Zhandou._instance.isOver()) {
@@ -1623,7 +1619,7 @@ public class ZhandouWujiang{
                         }
                         if (ddh == "ddmg3duan" || ddh == "ddmg3duan0" || ddh == "ddmg3duan01" || ddh == "ddmg2duan")
                         {
-                            ddh = ddh + string.Empty + i;
+                            ddh = ddh + i;
                         }
                         bool isuh = false;//此局结束对这个武将再出uh
                         bool isuhwj = false;//对此武将uh
@@ -1634,7 +1630,7 @@ public class ZhandouWujiang{
                             isuh = true;
                         }
                         int td = zs.dmg * GetStr() / 100;
-                        bool ishit = false;
+                        bool iscrit = false;
                         if (zs.skillname == "怒!斩杀")
                         {
                             end = 60 * end / 100;
@@ -1692,15 +1688,15 @@ public class ZhandouWujiang{
                         {
                             DeDef(40,2,target);
                         }
-                        if (DamageTo(td, target, out ishit, out otd, end, out jiuzhupos))
+                        if (DamageTo(td, target, out iscrit, out otd, end, out jiuzhupos))
                         {
                             danti4v.Add(target);
                         }
-                        if (zs.skillname == "急袭" && ishit)
+                        if (zs.skillname == "急袭" && iscrit)
                         {
                             target.CPDown(1);
                         }
-                        if (skill2.smalltype == "yingzi" && ishit)
+                        if (skill2.smalltype == "yingzi" && iscrit)
                         {
                             otd = otd * 12 / 10;
                         }
@@ -1733,7 +1729,7 @@ public class ZhandouWujiang{
                                 if (df.type == "bawang")
                                 {
                                     otd = 0;
-                                    ishit = false;
+                                    iscrit = false;
                                     target.buffs.Remove(df);
                                 }
                                 else
@@ -1783,7 +1779,7 @@ public class ZhandouWujiang{
                         }
                         int ys = 0;
                         //对单体目标真实伤害
-                        int str = 0;
+                        int xixue = 0;
                         if (otd > 0)
                         {
                             if (jianghun == "盘古")
@@ -1804,7 +1800,7 @@ public class ZhandouWujiang{
                             }
                             else if (jianghun == "应龙")
                             {
-                                if (ishit && UnityEngine.Random.Range(0, 100) < 40)
+                                if (iscrit && UnityEngine.Random.Range(0, 100) < 40)
                                 {
                                     ys = target.hpmaxnow / 10;
                                     if (ys > GetStr() * 120 / 100)
@@ -1816,8 +1812,8 @@ public class ZhandouWujiang{
                             }
                             else if (jianghun == "贪狼")
                             {
-                                str = otd * 2 / 10;
-                                AdHp(str);
+                                xixue = otd * 2 / 10;
+                                AdHp(xixue);
                                 isuh = true;
                             }
                         }
@@ -1861,14 +1857,13 @@ public class ZhandouWujiang{
                         }
                         if (skill2.smalltype == "zhengfu")
                         {
-                            ZhandouWujiang zzz = Zhandou._instance.GetHpminSelf(this);
-                            HuifuAction(zzz, (otd + ys) * 6 / 10, string.Empty);
+                            HuifuAction(Zhandou._instance.GetHpminSelf(this), (otd + ys) * 6 / 10, string.Empty);
                         }
                         //AI特有的攻击时减30%兵力上限
                         if (teamcode >= 10) {
                             target.DeHpmax((otd + ys) * 30/100);
                         }
-                        bool isdeed = false;
+                        bool isdead = false;
                         int lot = 0;
                         Buff tx = target.GetBuffByType("tongxin");
                         if (tx != null) {
@@ -1885,16 +1880,16 @@ public class ZhandouWujiang{
                             lot = lot / Math.Max(1, tongxinzw.Count);
                             otdems.Add(lot);
                             spos = lot - target.hpnow;
-                            isdeed = target.DeHp(lot);
+                            isdead = target.DeHp(lot);
                             otd = lot;
                             ys = ys / Math.Max(1, tongxinzw.Count);
                         }
                         else {
                             spos = otd+ys - target.hpnow;
-                            isdeed = target.DeHp(otd+ys);
+                            isdead = target.DeHp(otd+ys);
                         }
                         string ts2 = string.Empty;
-                        if (isdeed)
+                        if (isdead)
                         {
                             if (skill2.smalltype == "chongzhi" || skill2.smalltype=="jiang")
                             {
@@ -1934,7 +1929,7 @@ public class ZhandouWujiang{
                                         isuhwj = true;
                                     }
                                 }
-                                else if (target.jianghun == "雏凤" && ishit)
+                                else if (target.jianghun == "雏凤" && iscrit)
                                 {
                                     isuhwj = true;
                                     target.DizangDun(target);
@@ -1993,15 +1988,15 @@ public class ZhandouWujiang{
                             }
                         }
                         int hps = 0;
-                        string js2 = ts2 + "+" + target.poscode + "+"+ otd + (ishit ? ",c" : string.Empty) + (ys>0 ? "-"+ ys :string.Empty) + (hps > 0 ? "+"+ hps:"+")+ (isuhwj ? "+" + target.jianghun : "+");
-                        js2 += (js > 0 || isuh ||str>0 ? "|" + ts1 + "+" + poscode + "+"+(js>0? js +string.Empty:string.Empty)+"+" + (str > 0 ? str + string.Empty : string.Empty) + "+" + (isuh ? jianghun : string.Empty) : string.Empty);
+                        string js2 = ts2 + "+" + target.poscode + "+"+ otd + (iscrit ? ",c" : string.Empty) + (ys>0 ? "-"+ ys :string.Empty) + (hps > 0 ? "+"+ hps:"+")+ (isuhwj ? "+" + target.jianghun : "+");
+                        js2 += (js > 0 || isuh ||xixue>0 ? "|" + ts1 + "+" + poscode + "+"+(js>0? js +string.Empty:string.Empty)+"+" + (xixue > 0 ? xixue + string.Empty : string.Empty) + "+" + (isuh ? jianghun : string.Empty) : string.Empty);
                         if (!iscounter && i == ts - 1)
                         {
                             BuffDeTime();
                         }
                         ZhandouAction za = new ZhandouAction(ddh, "1", zs.skillname, poscode, js2);
                         Zhandou._instance.AddZhandouAction(za);
-                        if (!isdeed)
+                        if (!isdead)
                         {
                             if (otd > 0)
                             {
@@ -2223,31 +2218,29 @@ public class ZhandouWujiang{
                     List<ZhandouWujiang> dqs = new List<ZhandouWujiang>();
                     List<ZhandouWujiang> qinglongs = new List<ZhandouWujiang>();
                     List<ZhandouWujiang> zhenlongs = new List<ZhandouWujiang>();//真龙
-                    int otdams = 0;
                     List<ZhandouWujiang> danti4v = new List<ZhandouWujiang>();
                     List<ZhandouWujiang> huangtians = new List<ZhandouWujiang>();
-                    List<List<ZhandouWujiang>> otdsemss = new List<List<ZhandouWujiang>>();
-                    List<int> otdsms = new List<int>();
+                    List<List<ZhandouWujiang>> otdsems = new List<List<ZhandouWujiang>>();
+                    List<int> otdems = new List<int>();
                     for (int j = 0; j < ts; j++)
                     {
                         if (ddh == "admg3duan" || ddh == "admg3duan0" || ddh == "admg3duan01")
                         {
-                            ddh = ddh + string.Empty + j;
+                            ddh = ddh + j;
                         }
                         int td = zs.dmg * GetStr() / 100;
                         List<string> mainstrs = new List<string>();
-                        List<ZhandouWujiang> githers = new List<ZhandouWujiang>();
+                        List<ZhandouWujiang> elaiwjs = new List<ZhandouWujiang>();
                         if (zs.skillname == "古之恶来" || zs.skillname == "恶来")
                         {
-                            githers.Clear();
                             foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs) {
                                 if (target.IsTeamMate(zw) && zw.status == "normal")
                                 {
-                                    githers.Add(zw);
+                                    elaiwjs.Add(zw);
                                 }
                             }
                         }
-                        int rer = UnityEngine.Random.Range(0, githers.Count);
+                        int elaiindex = UnityEngine.Random.Range(0, elaiwjs.Count);
                         foreach (ZhandouWujiang en in Zhandou._instance.wujiangs.ToArray())
                         {
                             if (zs.skillname == "怒!血战" || zs.skillname == "血战")
@@ -2258,7 +2251,7 @@ public class ZhandouWujiang{
                             }
                             if (zs.skillname == "古之恶来" || zs.skillname == "恶来")
                             {
-                                if (en != githers[rer])
+                                if (en != elaiwjs[elaiindex])
                                 {
                                     continue;
                                 }
@@ -2272,7 +2265,7 @@ public class ZhandouWujiang{
                                     end = end * 55 / 100;
                                     isuh = true;
                                 }
-                                bool ishit = false;
+                                bool iscrit = false;
                                 int otd = td;
                                 if (zs.smalltype == "1duanda" || zs.smalltype == "1duandax")
                                 {
@@ -2313,7 +2306,7 @@ public class ZhandouWujiang{
                                         }
                                     }
                                 }
-                                if (DamageTo(otd, en, out ishit, out int totd, end, out jiuzhupos))
+                                if (DamageTo(otd, en, out iscrit, out int totd, end, out jiuzhupos))
                                 {
                                     danti4v.Add(en);
                                 }
@@ -2356,7 +2349,7 @@ public class ZhandouWujiang{
                                         {
                                             en.buffs.Remove(df);
                                             totd = 0;
-                                            ishit = false;
+                                            iscrit = false;
                                         }
                                         else
                                         {
@@ -2376,7 +2369,7 @@ public class ZhandouWujiang{
 
                                 int ys = 0;
                                 //对单体目标真实伤害
-                                int str = 0;
+                                int xixue = 0;
                                 if (totd > 0)
                                 {
                                     if (jianghun == "盘古")
@@ -2397,7 +2390,7 @@ public class ZhandouWujiang{
                                     }
                                     else if (jianghun == "应龙")
                                     {
-                                        if (ishit && UnityEngine.Random.Range(0, 100) < 40)
+                                        if (iscrit && UnityEngine.Random.Range(0, 100) < 40)
                                         {
                                             ys = en.hpmaxnow / 10;
                                             if (ys > GetStr() * 120 / 100)
@@ -2409,8 +2402,8 @@ public class ZhandouWujiang{
                                     }
                                     else if (jianghun == "贪狼")
                                     {
-                                        str = totd * 2 / 10;
-                                        AdHp(str);
+                                        xixue = totd * 2 / 10;
+                                        AdHp(xixue);
                                         isuh = true;
                                     }
                                 }
@@ -2473,22 +2466,20 @@ public class ZhandouWujiang{
                                 if (skill2.smalltype == "zhengfu")
                                 {
                                     Debug.Log(name+skill2.smalltype);
-                                    ZhandouWujiang zzz = Zhandou._instance.GetHpminSelf(this);
-                                    HuifuAction(zzz,(totd+ys)*6/10, string.Empty);
+                                    HuifuAction(Zhandou._instance.GetHpminSelf(this),(totd+ys)*6/10, string.Empty);
                                 }
                                 //AI特有的攻击时减30%兵力上限
                                 if (teamcode >= 10)
                                 {
                                     en.DeHpmax((totd + ys) * 30 / 100);
                                 }
-                                bool isdeed = false;
+                                bool isdead = false;
                                 int lot = 0;
                                 Buff tx = en.GetBuffByType("tongxin");
                                 if (tx != null)
                                 {
                                     lot = totd + ys;
                                     List<ZhandouWujiang> tongxinzw = new List<ZhandouWujiang>();
-                                    tongxinzw.Clear();
                                     foreach (ZhandouWujiang zw in Zhandou._instance.wujiangs)
                                     {
                                         if (en.IsTeamMate(zw) && zw.status == "normal" && en.poscode != zw.poscode && zw.GetBuffByType("tongxin") != null)
@@ -2497,18 +2488,18 @@ public class ZhandouWujiang{
                                         }
                                     }
                                     lot = lot / Math.Max(1, tongxinzw.Count);
-                                    isdeed = en.DeHp(lot);
-                                    otdsemss.Add(tongxinzw);
-                                    otdsms.Add(lot);
+                                    isdead = en.DeHp(lot);
+                                    otdsems.Add(tongxinzw);
+                                    otdems.Add(lot);
                                     totd = lot;
                                     ys = ys / Math.Max(1, tongxinzw.Count);
                                 }
                                 else
                                 {
-                                    isdeed = en.DeHp(totd + ys);
+                                    isdead = en.DeHp(totd + ys);
                                 }
                                 string ts2 = string.Empty;
-                                if (isdeed)
+                                if (isdead)
                                 {
                                     if (zs.smalltype == "1duandax")
                                     {
@@ -2590,10 +2581,9 @@ public class ZhandouWujiang{
                                         if (UnityEngine.Random.Range(0, 100) < 35)
                                         {
                                             qinglongs.Add(en);
-                                            otdams++;
                                             isuhwj = true;
                                         }
-                                    }else if (en.jianghun == "雏凤" && ishit)
+                                    }else if (en.jianghun == "雏凤" && iscrit)
                                     {
                                         isuhwj = true;
                                         en.DizangDun(en);
@@ -2652,8 +2642,8 @@ public class ZhandouWujiang{
                                     }
                                 }
                                 int haof = 0;
-                                string js2 = ts2 + "+" + en.poscode + "+" + totd + (ishit ? ",c" : string.Empty) + (ys > 0 ? "-" + ys : string.Empty) + (haof > 0 ? "+" + haof : "+") + (isuhwj ? "+" + en.jianghun : "+");
-                                js2 += (js > 0 || isuh || str > 0 ? "|" + ts1 + "+" + poscode + "+" + (js > 0 ? js + string.Empty : string.Empty) + "+" + (str > 0 ? str + string.Empty : string.Empty) + "+" + (isuh ? jianghun : string.Empty) : string.Empty);
+                                string js2 = ts2 + "+" + en.poscode + "+" + totd + (iscrit ? ",c" : string.Empty) + (ys > 0 ? "-" + ys : string.Empty) + (haof > 0 ? "+" + haof : "+") + (isuhwj ? "+" + en.jianghun : "+");
+                                js2 += (js > 0 || isuh || xixue > 0 ? "|" + ts1 + "+" + poscode + "+" + (js > 0 ? js + string.Empty : string.Empty) + "+" + (xixue > 0 ? xixue + string.Empty : string.Empty) + "+" + (isuh ? jianghun : string.Empty) : string.Empty);
                                 mainstrs.Add(js2);
                                 if (en.status == "dead")
                                 {
@@ -2709,11 +2699,11 @@ public class ZhandouWujiang{
                         Zhandou._instance.AtafterAction(this);
                     }
 
-                    for (int i = 0; i < otdsemss.Count; i++)
+                    for (int i = 0; i < otdsems.Count; i++)
                     {
-                        if (otdsms[i] > 0)
+                        if (otdems[i] > 0)
                         {
-                            Aoediaoxue(otdsemss[i], otdsms[i], danti4v, dqs, qinglongs, zhenlongs, huangtians, ref jiuzhupos);
+                            Aoediaoxue(otdsems[i], otdems[i], danti4v, dqs, qinglongs, zhenlongs, huangtians, ref jiuzhupos);
                         }
                     }
                     //救主
@@ -3073,8 +3063,7 @@ public class ZhandouWujiang{
                 if (zs.smalltype == "normal")
                 {
                     Latiao();
-                    int lh = zs.dmg;
-                    AdStr(lh, 2);
+                    AdStr(zs.dmg, 2);
                     ZhandouAction za = new ZhandouAction("latiaonormal", "1", zs.skillname, poscode, string.Empty);
                     Zhandou._instance.AddZhandouAction(za);
                 }
@@ -3087,8 +3076,7 @@ public class ZhandouWujiang{
             else if (zs.type == "actionnow") {
                 if (zs.smalltype == "str" || zs.smalltype == "strover") {
                     Zhandou._instance.AtToFirst(target);
-                    int dsf = zs.dmg;
-                    AdStr(dsf, 1,target);
+                    AdStr(zs.dmg, 1,target);
                     ZhandouAction za = new ZhandouAction("actionnow", "1", zs.skillname, poscode, string.Empty);
                     Zhandou._instance.AddZhandouAction(za);
                 }
@@ -3102,14 +3090,13 @@ public class ZhandouWujiang{
             {
                 if (zs.smalltype == "strup" || zs.smalltype == "strup2")
                 {
-                    int gsds = zs.dmg;
                     int hh = 2;
                     if (zs.smalltype == "strup2")
                     {
                         hh = 3;
                     }
                     Zhandou._instance.AtToFirst(this);
-                    AdStr(gsds, hh);
+                    AdStr(zs.dmg, hh);
                     ZhandouAction za = new ZhandouAction("buff", "1", zs.skillname, poscode, string.Empty);
                     Zhandou._instance.AddZhandouAction(za);
                 }
