@@ -18,9 +18,7 @@ public class Buff
 
     public string BuffToString()
     {
-        string bs = string.Empty;
-        bs += type + "+" + str + "+" + time + "+" + icon;
-        return bs;
+        return type + "+" + str + "+" + time + "+" + icon;
     }
 
     public string GetDesc()

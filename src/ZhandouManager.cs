@@ -169,8 +169,8 @@ public class ZhandouManager : MonoBehaviour {
                 {
                     if(zhandoutype=="pvp")
                     {
-                        string nameofteam=string.Empty;
-                        int teamcodefx=0;
+                        string winname=string.Empty;
+                        int winteamcode=0;
                         if(zaa.status=="vic")
                         {
                             
@@ -178,8 +178,8 @@ public class ZhandouManager : MonoBehaviour {
                             {
                                 if(wj.teamcode==1)
                                 {
-                                    nameofteam=wj.zdwj.name;
-                                    teamcodefx=wj.teamcode;
+                                    winname=wj.zdwj.name;
+                                    winteamcode=wj.teamcode;
                                 }
                             }
                         }else
@@ -188,8 +188,8 @@ public class ZhandouManager : MonoBehaviour {
                             {
                                 if(wj.teamcode==2)
                                 {
-                                    nameofteam=wj.zdwj.name;
-                                    teamcodefx=wj.teamcode;
+                                    winname=wj.zdwj.name;
+                                    winteamcode=wj.teamcode;
                                 }
                             }
                         }
@@ -198,7 +198,7 @@ public class ZhandouManager : MonoBehaviour {
 
                         SGManager._instance.zhandou.SetActive(false);
 			            SGManager._instance.sggame.SetActive(true);
-                        PvpTeamManager._instance.currenzhanbao.UpdateShow(nameofteam,teamcodefx);
+                        PvpTeamManager._instance.currenzhanbao.UpdateShow(winname,winteamcode);
 
                         Pvpteam pt=SGManager._instance.currentPvpteam;
                         if(pt.index<(pt.allinits.Count-1))
@@ -756,12 +756,10 @@ public class ZhandouManager : MonoBehaviour {
         foreach(string sss in ss)
         {
             string[] sss0 = sss.Split('+');
-            ZhandouWujiangManager zw = GetZDWJMByPoscode(int.Parse(sss0[0]));
             int q = int.Parse(sss0[1]);
             int to = int.Parse(sss0[2]);
             int om = int.Parse(sss0[3]);
-            float percnt1 = (float)q / (float)om;
-            float percnt = (float)to / (float)om;
+            float percnt = (float)to / om;
 
 
             if (_instance.booshpslider.gameObject.activeInHierarchy && int.Parse(sss0[0])==6)
@@ -783,8 +781,8 @@ public class ZhandouManager : MonoBehaviour {
 			int q = int.Parse(sss0[1]);
 			int to = int.Parse(sss0[2]);
 			int om = int.Parse(sss0[3]);
-			float percnt1= (float)q/(float)om;
-			float percnt= (float)to/(float)om;
+			float percnt1= (float)q/om;
+			float percnt= (float)to/om;
 
             zw.zdwj.hpmaxnow = q;
             

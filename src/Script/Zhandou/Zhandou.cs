@@ -149,7 +149,7 @@ public class Zhandou  {
 			int mindex = 0;
 			for (int i = 0; i < hplist.Count; i++)
 			{
-				float tmphp = (float)hplist[i].hpnow/(float)hplist[i].hp;
+				float tmphp = (float)hplist[i].hpnow/hplist[i].hp;
 				if(tmphp<min){
 					min = tmphp;
 					mindex = i;
@@ -191,12 +191,12 @@ public class Zhandou  {
 			wj.cp=0;
 			wujiangs.Add(wj);
 		}
-		ZhandouWujiang d = null;
-		ZhandouWujiang f = null;
-		ZhandouWujiang g = null;
-		ZhandouWujiang h = null;
-		ZhandouWujiang i1 = null;
-		ZhandouWujiang j = null;
+		ZhandouWujiang youlin1 = null;
+		ZhandouWujiang youlin2 = null;
+		ZhandouWujiang nvwa1 = null;
+		ZhandouWujiang nvwa2 = null;
+		ZhandouWujiang shanmou1 = null;
+		ZhandouWujiang shanmou2 = null;
 		bool jj = false;
 		bool jj1 = false;
 		foreach (ZhandouWujiang wj in wujiangs)
@@ -232,40 +232,40 @@ public class Zhandou  {
 				wj.cp=3;
 			}
 			if(wj.skill2.smalltype == "shanmou"){
-				if(i1==null){
-					i1 = wj;
+				if(shanmou1==null){
+					shanmou1 = wj;
 					wj.CPUp(3);
-				}else if(!wj.IsTeamMate(i1)){
-					if(j==null){
-						j = wj;
+				}else if(!wj.IsTeamMate(shanmou1)){
+					if(shanmou2==null){
+						shanmou2 = wj;
 						wj.CPUp(3);
 					}
 				}
 			}
 			if(wj.jianghun=="幼麟"){
-				if(d==null){
-					d = wj;
+				if(youlin1==null){
+					youlin1 = wj;
 					wj.CPUp(3);
-				}else if(!wj.IsTeamMate(d)){
-					if(f==null){
-						f = wj;
+				}else if(!wj.IsTeamMate(youlin1)){
+					if(youlin2==null){
+						youlin2 = wj;
 						wj.CPUp(3);
 					}else{
 						continue;
 					}
 				}
 			}else if(wj.jianghun=="女娲"){
-				if(g==null){
-					g = wj;
+				if(nvwa1==null){
+					nvwa1 = wj;
 					foreach (ZhandouWujiang w in wujiangs)
 					{
 						if(w.IsTeamMate(wj)&&w.status=="normal"){
 							wj.DizangDun(w);
 						}
 					}
-				}else if(!wj.IsTeamMate(g)){
-					if(h==null){
-						h = wj;
+				}else if(!wj.IsTeamMate(nvwa1)){
+					if(nvwa2==null){
+						nvwa2 = wj;
 						foreach (ZhandouWujiang w in wujiangs)
 						{
 							if(w.IsTeamMate(wj)&&w.status=="normal"){
@@ -279,7 +279,7 @@ public class Zhandou  {
 			}
 		}
 		ZhandouAction za = new ZhandouAction("gamestart","1","1");
-		za.bposanddmgandres=(d==null?string.Empty:d.poscode.ToString()+"+"+d.jianghun)+"|"+(f==null?string.Empty:f.poscode+"+"+f.jianghun)+"|"+(g==null?string.Empty:g.poscode+"+"+g.jianghun)+"|"+(h==null?string.Empty:h.poscode+"+"+h.jianghun);
+		za.bposanddmgandres=(youlin1==null?string.Empty:youlin1.poscode.ToString()+"+"+youlin1.jianghun)+"|"+(youlin2==null?string.Empty:youlin2.poscode+"+"+youlin2.jianghun)+"|"+(nvwa1==null?string.Empty:nvwa1.poscode+"+"+nvwa1.jianghun)+"|"+(nvwa2==null?string.Empty:nvwa2.poscode+"+"+nvwa2.jianghun);
 		AddZhandouAction(za);
 		ZhandouContinue();
 	}
@@ -299,18 +299,18 @@ public class Zhandou  {
 			}
 			if(zdwj.IsTeamMate(z)){
 				if(z.skill2.smalltype=="fubing"){
-					int addhpdada = (int)(z.skill2.dmg*z.hpmaxnow/100);
+					int addhp = z.skill2.dmg*z.hpmaxnow/100;
 					bool iscd = false;
 					if(UnityEngine.Random.Range(0,100)<z.GetCrt()){
-						addhpdada = (int)(addhpdada*z.GetCrd()/100);
+						addhp = addhp*z.GetCrd()/100;
                         iscd = true;
 					}
 					if(z.jianghun=="神农"){
-						addhpdada = addhpdada * 12 / 10;
+						addhp = addhp * 12 / 10;
 					}
-					addhpdada = z.GetHuifu(addhpdada, zdwj);
-					z.Huifu(addhpdada,zdwj);
-					string r = zdwj.poscode + "+" + addhpdada;
+					addhp = z.GetHuifu(addhp, zdwj);
+					z.Huifu(addhp,zdwj);
+					string r = zdwj.poscode + "+" + addhp;
 					ZhandouAction za = new ZhandouAction("huifudanti", "1", z.skill2.skillname, z.poscode, r, "1");
 					_instance.AddZhandouAction(za);
 				}
@@ -331,16 +331,16 @@ public class Zhandou  {
 			}
 		}
 
-		bool tmpjjj = false;
+		bool isfulong = false;
 		if(zdwj.jianghun=="伏龙"){
 			if(UnityEngine.Random.Range(0,100)<50){
-				tmpjjj = true;
+				isfulong = true;
 				zdwj.CPUp(2);
 			}
 		}
 
 		ZhandouAction tmpza = new ZhandouAction("atbefore","1","1",zdwj.poscode);
-		if(tmpjjj){
+		if(isfulong){
 			tmpza.bposanddmgandres=zdwj.jianghun;
 		}
 		AddZhandouAction(tmpza);
@@ -522,7 +522,7 @@ public class Zhandou  {
 				if(nd.name=="村庄"){
 					if(nd.type=="村庄"){
 						nd.type="被拯救的村庄";
-						SGManager._instance.currentMap.zhengjiucnuzhuangnum++;
+						SGManager._instance.currentMap.zhengjiucunzhuangnum++;
 					}
 				}else if(nd.type=="城池"){
 					if(SGManager._instance.currentMap.zhangjieId==5){
@@ -694,12 +694,12 @@ public class Zhandou  {
 						zdwj.SkillUse(zdwj.skill3.skillname,hpminm);
 					}else if(zdwj.skill3.type=="fuhuo"){
 						if(zdwj.skill3.smalltype=="taiping"){
-							ZhandouWujiang hpminm = GetDeadSelf(zdwj);
-							if(hpminm!=null){
-							zdwj.SkillUse(zdwj.skill3.skillname,hpminm);
+							ZhandouWujiang target = GetDeadSelf(zdwj);
+							if(target!=null){
+							zdwj.SkillUse(zdwj.skill3.skillname,target);
 							}else{
-								hpminm = GetARandomEnemy(zdwj);
-								zdwj.SkillUse(zdwj.skill1.skillname,hpminm);
+								target = GetARandomEnemy(zdwj);
+								zdwj.SkillUse(zdwj.skill1.skillname,target);
 							}
 						}
 					}else if(zdwj.skill3.type=="latiao"){
@@ -736,12 +736,12 @@ public class Zhandou  {
 						}
 					}else if(zdwj.skill3.type=="fuhuo"){
 						if(zdwj.skill3.smalltype=="taiping"){
-							ZhandouWujiang hpminm = GetDeadSelf(zdwj);
-							if(hpminm!=null){
-							zdwj.SkillUse(zdwj.skill3.skillname,hpminm);
+							ZhandouWujiang target = GetDeadSelf(zdwj);
+							if(target!=null){
+							zdwj.SkillUse(zdwj.skill3.skillname,target);
 							}else{
-								hpminm = GetARandomEnemy(zdwj);
-								zdwj.SkillUse(zdwj.skill1.skillname,hpminm);
+								target = GetARandomEnemy(zdwj);
+								zdwj.SkillUse(zdwj.skill1.skillname,target);
 							}
 						}
 					}else if(zdwj.skill3.type=="latiao"){
@@ -769,7 +769,7 @@ public class Zhandou  {
 			float tmphp = 1;
 			foreach (ZhandouWujiang hpwj in hpwjlist)
 			{
-				float tmphp2 = (float)(hpwj.hpnow)/(float)(hpwj.hpmaxnow);
+				float tmphp2 = (float)hpwj.hpnow/hpwj.hpmaxnow;
 				if(tmphp2<tmphp){
 					tmphp = tmphp2;
 					wj =hpwj;
@@ -791,7 +791,7 @@ public class Zhandou  {
 			float tmphp = 1;
 			foreach (ZhandouWujiang hpwj in hpwjlist)
 			{
-				float tmphp2 = (float)(hpwj.hpnow)/(float)(hpwj.hpmaxnow);
+				float tmphp2 = (float)hpwj.hpnow/hpwj.hpmaxnow;
 				if(tmphp2<tmphp){
 					tmphp = tmphp2;
 					wj =hpwj;
@@ -813,7 +813,7 @@ public class Zhandou  {
 			float tmphp = 2;
 			foreach (ZhandouWujiang hpwj in hpwjlist)
 			{
-				float tmphp2 = (float)(hpwj.hpnow)/(float)(hpwj.hpmaxnow);
+				float tmphp2 = (float)hpwj.hpnow/hpwj.hpmaxnow;
 				if(tmphp2<tmphp){
 					tmphp = tmphp2;
 					wj =hpwj;
@@ -835,7 +835,7 @@ public class Zhandou  {
 			float tmphp = 2;
 			foreach (ZhandouWujiang hpwj in hpwjlist)
 			{
-				float tmphp2 = (float)(hpwj.hpnow)/(float)(hpwj.hpmaxnow);
+				float tmphp2 = (float)hpwj.hpnow/hpwj.hpmaxnow;
 				if(tmphp2<tmphp){
 					tmphp = tmphp2;
 					wj =hpwj;
@@ -873,70 +873,70 @@ public class Zhandou  {
 	}
 	public ZhandouWujiang GetARandomSelf(ZhandouWujiang z,bool containself=false){
 		if(z.teamcode>=10){
-			List<ZhandouWujiang> ezwjs = new List<ZhandouWujiang>();
+			List<ZhandouWujiang> selfwjs = new List<ZhandouWujiang>();
 			foreach (ZhandouWujiang zd in wujiangs)
 			{
 				if(zd.status=="normal"&&zd.teamcode>=10){
 				if(containself){
-				ezwjs.Add(zd);
+				selfwjs.Add(zd);
 				}else if(zd.poscode!=z.poscode){
-				ezwjs.Add(zd);
+				selfwjs.Add(zd);
 
 				}
 				}
 			}
-			return ezwjs.Count>0?ezwjs[UnityEngine.Random.Range(0,ezwjs.Count)]:null;
+			return selfwjs.Count>0?selfwjs[UnityEngine.Random.Range(0,selfwjs.Count)]:null;
 		}else{
-			List<ZhandouWujiang> ezwjs = new List<ZhandouWujiang>();
+			List<ZhandouWujiang> selfwjs = new List<ZhandouWujiang>();
 			foreach (ZhandouWujiang zd in wujiangs)
 			{
 				if(zhandoutype=="pve"){
 				if(zd.status=="normal"&&zd.teamcode<10){
 					if(containself){
-				ezwjs.Add(zd);
+				selfwjs.Add(zd);
 				}else if(zd.poscode!=z.poscode){
-				ezwjs.Add(zd);
+				selfwjs.Add(zd);
 
 				}
 				}}else{
 					if(zd.status=="normal"&&zd.teamcode==z.teamcode){
 						if(containself){
-				ezwjs.Add(zd);
+				selfwjs.Add(zd);
 				}else if(zd.poscode!=z.poscode){
-				ezwjs.Add(zd);
+				selfwjs.Add(zd);
 
 				}
 					}
 				}
 			}
-			return ezwjs.Count>0?ezwjs[UnityEngine.Random.Range(0,ezwjs.Count)]:null;
+			return selfwjs.Count>0?selfwjs[UnityEngine.Random.Range(0,selfwjs.Count)]:null;
 		}
 	}
 		public ZhandouWujiang GetARandomDeadSelf(ZhandouWujiang z){
 		if(z.teamcode>=10){
-			List<ZhandouWujiang> ezwjs = new List<ZhandouWujiang>();
+			List<ZhandouWujiang> selfwjs = new List<ZhandouWujiang>();
 			foreach (ZhandouWujiang zd in wujiangs)
 			{
 				if(zd.status=="dead"&&zd.teamcode>=10&&zd.poscode!=z.poscode){
-				ezwjs.Add(zd);
+				selfwjs.Add(zd);
 				}
 			}
-			return ezwjs.Count>0?ezwjs[UnityEngine.Random.Range(0,ezwjs.Count)]:null;
+			return selfwjs.Count>0?selfwjs[UnityEngine.Random.Range(0,selfwjs.Count)]:null;
 		}else{
-			List<ZhandouWujiang> ezwjs = new List<ZhandouWujiang>();
+			List<ZhandouWujiang> selfwjs = new List<ZhandouWujiang>();
 			foreach (ZhandouWujiang zd in wujiangs)
 			{
 				if(zhandoutype=="pve"){
 				if(zd.status=="dead"&&zd.teamcode<10&&zd.poscode!=z.poscode){
-					ezwjs.Add(zd);
+					selfwjs.Add(zd);
 				}
 				}else{
 					if(zd.status=="dead"&&zd.teamcode==z.teamcode&&zd.poscode!=z.poscode){
-					ezwjs.Add(zd);
+					selfwjs.Add(zd);
 					}
 				}
 			}
-			return ezwjs.Count>0?ezwjs[UnityEngine.Random.Range(0,ezwjs.Count)]:null;
+			return selfwjs.Count>0?selfwjs[UnityEngine.Random.Range(0,selfwjs.Count)]:null;
 		}
 	}
 

@@ -63,8 +63,6 @@ public ZhandouAction(string t,string stas,string a,int apos){
 }
 
 public string ToStr(){
-string s=string.Empty;
-    s = skname+"#"+type+"#"+aposcode+"#"+bposanddmgandres+"#"+at+"#"+status;
-return s;
+    return skname+"#"+type+"#"+aposcode+"#"+bposanddmgandres+"#"+at+"#"+status;
 }
 }

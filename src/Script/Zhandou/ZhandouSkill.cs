@@ -18,8 +18,6 @@ public ZhandouSkill(string info){
     }
 }
 public string SkillToString(){
-		string s = string.Empty;
-	s =skillname+"+"+type+"+"+smalltype+"+"+needcp+"+"+dmg+"+"+desc+"+"+needcd+"+"+nowcd;
-	return s;
+	return skillname+"+"+type+"+"+smalltype+"+"+needcp+"+"+dmg+"+"+desc+"+"+needcd+"+"+nowcd;
 }
 };

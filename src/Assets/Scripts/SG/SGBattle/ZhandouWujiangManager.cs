@@ -73,7 +73,7 @@ public class ZhandouWujiangManager : MonoBehaviour {
 	public UISprite energy2;
 	public UISprite energy3;
 
-    public UILabel pro;//等级
+    public UILabel pro;//职业
 	
 	void Start () 
 	{
@@ -239,21 +239,20 @@ public class ZhandouWujiangManager : MonoBehaviour {
 					if(dis > 0)
 					{
 						float yxdis = dis * 4 / (hitdis/2);
-						int temp1 = 0;
-						temp1 = (int)yxdis + 1;
+						int frame = (int)yxdis + 1;
 						
-						if(temp1 < 1)
+						if(frame < 1)
 						{
-							temp1 = 1;
+							frame = 1;
 						}
-						if(temp1 > 4)
+						if(frame > 4)
 						{
-							temp1 = 4;
+							frame = 4;
 						}
 						
 						if(zdwj.teamcode == 1)
 						{
-							man.spriteName = (zdwj.IsSp()?zdwj.name:zdwj.GetIcon()) + "_melee_" + (temp1 + 12);
+							man.spriteName = (zdwj.IsSp()?zdwj.name:zdwj.GetIcon()) + "_melee_" + (frame + 12);
 						}
 						else
 						{
@@ -261,16 +260,16 @@ public class ZhandouWujiangManager : MonoBehaviour {
 							{
 								if(teamcode >= 10)
 								{
-									man.spriteName = (zdwj.IsSp()?zdwj.name:zdwj.GetIcon()) + "_melee_0" + temp1;
+									man.spriteName = (zdwj.IsSp()?zdwj.name:zdwj.GetIcon()) + "_melee_0" + frame;
 								}
 								else
 								{
-									man.spriteName = (zdwj.IsSp()?zdwj.name:zdwj.GetIcon()) + "_melee_" + (temp1 + 12);
+									man.spriteName = (zdwj.IsSp()?zdwj.name:zdwj.GetIcon()) + "_melee_" + (frame + 12);
 								}
 							}
 							else
 							{
-								man.spriteName = (zdwj.IsSp()?zdwj.name:zdwj.GetIcon()) + "_melee_0" + temp1;
+								man.spriteName = (zdwj.IsSp()?zdwj.name:zdwj.GetIcon()) + "_melee_0" + frame;
 							}
 						}
 						
@@ -389,9 +388,7 @@ public class ZhandouWujiangManager : MonoBehaviour {
     /// </summary>
     public void UpdateEnergy()
 	{
-        int cp = zdwj.cp;
-
-        switch (cp)
+        switch (zdwj.cp)
         {
             case 0:
                 {
@@ -684,7 +681,7 @@ public class ZhandouWujiangManager : MonoBehaviour {
 			
 			ZhandouManager._instance.NoAnimparse(1);
 		}
-		//吵风
+		//嘲讽
 		else if(za.type == "chaofengaoe")
 		{
 			SkillTipAnim(za.skname);
@@ -812,7 +809,7 @@ public class ZhandouWujiangManager : MonoBehaviour {
 				Buff bf = new Buff(buffsarr[i]);
 				zdwj.buffs.Add(bf);
 				
-				// hpmod,icon,amount,times
+				// type+str+time+icon
 				GameObject bufficon = NGUITools.AddChild(gameObject,buffpref);
 				bufficon.GetComponent<UISprite>().spriteName = bf.icon;
 				if(bf.time >= 100)
