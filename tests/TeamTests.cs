@@ -289,7 +289,7 @@ public class TeamTests
         Assert.Equal(new[] { "1,0" }, Labels("zuobiao"));
         Assert.Contains("msggrid/msgpref: 你的军队进入了青龙祠", Game.Screen);
         // The leader's game hands on the battle's start and first actions: my unit (place 2) is to act.
-        Dijun d = Sg.currentMap.GetFightEnmey();
+        Dijun d = Sg.currentMap.GetFightEnemy();
         string start = "tansuo_" + d.id + "_" + Sg.currentMap.ZhujuetoStr() + d.ToStr();
         Act(l, "teamfight," + start + "$#gamestart#0#|||##1$#atbefore#2##1+0|2+0|6+0#0_0|0|0|0");
         Game.Do("wait 4");

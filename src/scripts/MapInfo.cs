@@ -21,7 +21,7 @@ public class MapInfo
     public int exp=0;
     public int gold=0;
     public int id;
-    public int zhengjiucnuzhuangnum=0;
+    public int zhengjiucunzhuangnum=0;
 
     public List<string> items = new  List <string>();
 
@@ -38,25 +38,25 @@ public class MapInfo
 	{
 
 	string[] strs1 = info.Split('=');
-	string[] sss = strs1[0].Split('_');
-	zhangjieId = int.Parse(sss[0]);
+	string[] header = strs1[0].Split('_');
+	zhangjieId = int.Parse(header[0]);
 
-		hang = int.Parse(sss[1]);
-		lie = int.Parse(sss[2]);
-        round = int.Parse(sss[3]);
-        roundMax= int.Parse(sss[4]);
-         viccon = sss[5];
-         defcon = sss[6];
-         zhandoutypeinfo = sss[7];
-        exp= int.Parse(sss[8]);
-        gold = int.Parse(sss[9]);
-        id = int.Parse(sss[10]);
-        zhengjiucnuzhuangnum=int.Parse(sss[11]);
-         startdia = sss[12];
-         enddia=sss[13];
-        zhujue.x = int.Parse(sss[14]);
-        zhujue.y = int.Parse(sss[15]);
-        needjl = int.Parse(sss[16]);
+		hang = int.Parse(header[1]);
+		lie = int.Parse(header[2]);
+        round = int.Parse(header[3]);
+        roundMax= int.Parse(header[4]);
+         viccon = header[5];
+         defcon = header[6];
+         zhandoutypeinfo = header[7];
+        exp= int.Parse(header[8]);
+        gold = int.Parse(header[9]);
+        id = int.Parse(header[10]);
+        zhengjiucunzhuangnum=int.Parse(header[11]);
+         startdia = header[12];
+         enddia=header[13];
+        zhujue.x = int.Parse(header[14]);
+        zhujue.y = int.Parse(header[15]);
+        needjl = int.Parse(header[16]);
         zhujues = new List<ZhandouWujiang>();
 
          for (int j = 1; j < strs1.Length-1; j++)
@@ -91,7 +91,7 @@ public class MapInfo
     {
         string info = string.Empty;
         info += zhangjieId + "_" + hang + "_" + lie + "_" + round + "_" + roundMax + "_" + viccon + "_" + defcon + "_"+zhandoutypeinfo + "_";
-        info += exp + "_" + gold + "_" + id + "_" + zhengjiucnuzhuangnum + "_" + startdia + "_" + enddia + "_" + zhujue.x+"_"+zhujue.y + "_" + needjl+"=";
+        info += exp + "_" + gold + "_" + id + "_" + zhengjiucunzhuangnum + "_" + startdia + "_" + enddia + "_" + zhujue.x+"_"+zhujue.y + "_" + needjl+"=";
 
         foreach (ZhandouWujiang z in zhujues)
         {
@@ -215,16 +215,16 @@ public class MapInfo
                 Node n = new Node(j,i,strsinfo1[5],strsinfo1[5]);
 
 				string key = j.ToString()+","+i.ToString();
-                bool shawang = false;
+                bool isset = false;
 
 				if(IsContain(strs3,key))
 				{
                     n = new Node(j, i, strsinfo1[6],strsinfo1[6]);
-                    shawang = true;
+                    isset = true;
 				}
 
 
-                if (!shawang)
+                if (!isset)
                 {
                     foreach (string temp in strs7)
                     {
@@ -232,13 +232,13 @@ public class MapInfo
                         {
                             Debug.Log("sa");
                             n = new  Node(j,i,"营寨",temp.Split(',')[2]);
-                            shawang = true;
+                            isset = true;
                         }
                     }
 				}
 
 
-                if (!shawang)
+                if (!isset)
                 {
 
                     foreach (string temp in strs5)
@@ -246,33 +246,33 @@ public class MapInfo
                     if (IsContain(temp, key))
                     {
                             n = new  Node(j,i,"村庄","村庄",int.Parse(temp.Split(',')[2]));
-                            shawang = true;
+                            isset = true;
 						}
 				}
 				
 				}
 
 
-				if(!shawang)
+				if(!isset)
 				{
 					foreach (string temp in strs4)
 				{
 						if (IsContain(temp, key))
 						{
                             n = new  Node(j,i,"城池",temp.Split(',')[2]);
-                            shawang = true;
+                            isset = true;
 						}
 				}
 				}
 
-                if (!shawang)
+                if (!isset)
                 {
                     foreach (string temp in strs8)
                     {
                         if (IsContain(temp, key))
                         {
                             n = new  Node(j,i,temp.Split(',')[2],temp.Split(',')[3]);
-                            shawang = true;
+                            isset = true;
                         }
                     }
 				}
@@ -345,7 +345,7 @@ public class MapInfo
                         ZhandouMapManager._instance.AddMsg("强盗正在攻击村庄(" + n.naijiunow + "/" + n.naijiu + ")", "r", 1, 1);
                         if (n.naijiunow <= 0)
                         {
-                            //将村庄设置为剿匪后的为弃村庄   
+                            //村庄被强盗攻破，设为废弃村庄   
                             n.name = "废弃村庄";
                             n.type = "废弃村庄";
                         ZhandouMapManager._instance.AddMsg("村庄被攻破强盗消灭了全村", "r", 1, 1);
@@ -409,7 +409,7 @@ public class MapInfo
 
     }
 
-    public Dijun GetFightEnmey()
+    public Dijun GetFightEnemy()
     {
         return nodes[(int)zhujue.x, (int)zhujue.y].enemylist[0];
     }
@@ -515,7 +515,7 @@ public class MapInfo
        }
 
    }
-//备埋伏
+//被埋伏
    public void BeiMaifu()
    {
        foreach (ZhandouWujiang zd in zhujues)
@@ -557,21 +557,13 @@ public class MapInfo
    //根据地图信息返回每次胜利后的经验值
    public int GetCurrentMapExpPerFight()
    {
-       int exp = 0;
-
-       exp = 500;
-
-       return exp;
+       return 500;
    }
 
    //根据地图信息返回每次胜利后的金粮资源
    public int GetCurrentMapGoldPerFight()
    {
-       int gold = 0;
-
-       gold = 100;
-
-       return gold;
+       return 100;
    }
 
    

@@ -29,7 +29,7 @@ public class Node   {
         y = int.Parse(strs[3]);
         desc = strs[4];
 
-        istansuo = strs[5] == "1" ? true : false;
+        istansuo = strs[5] == "1";
         status = strs[6];
         naijiu = int.Parse(strs[7]);
         naijiunow = int.Parse(strs[8]);
@@ -60,7 +60,7 @@ public class Node   {
     {
 string info = string.Empty;
 
-        info += name + "#" + type + "#" + x + "#" + y + "#" + desc + "#" + (istansuo == true ? 1 : 0) + "#" + status + "#" + naijiu + "#" + naijiunow+"#";
+        info += name + "#" + type + "#" + x + "#" + y + "#" + desc + "#" + (istansuo ? 1 : 0) + "#" + status + "#" + naijiu + "#" + naijiunow+"#";
         info += dia+ "#" + item+"#";
         foreach (Dijun d in enemylist)
         {

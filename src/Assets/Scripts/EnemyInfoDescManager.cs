@@ -107,8 +107,7 @@ public class EnemyInfoDescManager : MonoBehaviour
             if (enemypos > 10)
                 enemypos = 1;
         }
-        ZhandouWujiang wj = ZhandouManager._instance.GetZDWJMByPoscode(enemypos).zdwj;
-        UpdateShow(wj);
+        UpdateShow(ZhandouManager._instance.GetZDWJMByPoscode(enemypos).zdwj);
     }
 
     public void Back()

@@ -644,7 +644,7 @@ public class SGGameManager : MonoBehaviour
         }
         else if (e == "fight")
         {
-            m.Fight(sg.currentMap.GetFightEnmey().dia, Zhenying() + Str(r, "pstr"), Str(r, "actions"));
+            m.Fight(sg.currentMap.GetFightEnemy().dia, Zhenying() + Str(r, "pstr"), Str(r, "actions"));
         }
         if (e == "rest" || e == "chetui" || Str(r, "pstr") == "vic")
         {

@@ -54,10 +54,10 @@ public class MapNodePref : MonoBehaviour {
 	public void CheckFight(){
 		if (SGManager._instance.currentMap.IsFight()){
 			//先设置一下对白，在设置战斗
-			Dijun dijun = SGManager._instance.currentMap.GetFightEnmey();
+			Dijun dijun = SGManager._instance.currentMap.GetFightEnemy();
 			ZhandouMapManager._instance.SetDialogue(dijun.dia);
 
-			string pa = SGManager._instance.currentMap.ZhujuetoStr()+string.Empty+dijun.ToStr();
+			string pa = SGManager._instance.currentMap.ZhujuetoStr()+dijun.ToStr();
 			pa = SGManager._instance.currentMap.zhandoutypeinfo+"_"+dijun.id+"_"+pa;
          	ZhandouMapManager._instance.delaypa = pa;
 			ZhandouMapManager._instance.diastatus = "fight";

@@ -304,8 +304,7 @@ public class ZhandouMapManager : MonoBehaviour
             if(isfightover)
             {
                 isfightover = false;
-                MapNodePref xiaozhuren = GetCurrentNodePref();
-                if (xiaozhuren != null)
+                if (GetCurrentNodePref() != null)
                 {
                     if (SGManager._instance.currenTeam != null)
                     {
@@ -352,7 +351,7 @@ public class ZhandouMapManager : MonoBehaviour
         diaindex++;
     }
     /// <summary>
-    /// msg consle
+    /// msg console
     /// </summary>
     /// <param name="s"></param>
     public void AddMsg(string s, string co = "w", int ind = 1, int max = 1)
@@ -469,15 +468,14 @@ public class ZhandouMapManager : MonoBehaviour
 
                 if (j == m.zhujue.x && i == m.zhujue.y)
                 {
-                    GameObject zhujue = NGUITools.AddChild(smallmap, smallmapman);
-                    zhujue.transform.position = go.transform.position;
-                    zj = zhujue;
+                    zj = NGUITools.AddChild(smallmap, smallmapman);
+                    zj.transform.position = go.transform.position;
                 }
                 if (m.nodes[j, i].enemylist.Count != 0 && m.nodes[j, i].type != "城池" && m.nodes[j, i].type != "营寨" && m.nodes[j, i].type != "森林")
                 {
-                    GameObject zhujue = NGUITools.AddChild(smallmap, smallmapman);
-                    zhujue.transform.position = go.transform.position;
-                    zhujue.GetComponent<UISprite>().color = new Color(1f, 0, 0);
+                    GameObject dijun = NGUITools.AddChild(smallmap, smallmapman);
+                    dijun.transform.position = go.transform.position;
+                    dijun.GetComponent<UISprite>().color = new Color(1f, 0, 0);
                 }
             }
         }
@@ -698,8 +696,7 @@ public class ZhandouMapManager : MonoBehaviour
         }
         else
         {
-            MapNodePref xiaozhuren = GetCurrentNodePref();
-            if (xiaozhuren != null)
+            if (GetCurrentNodePref() != null)
             {
                 if (SGManager._instance.currenTeam != null)
                 {

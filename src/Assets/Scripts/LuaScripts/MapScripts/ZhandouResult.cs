@@ -99,12 +99,12 @@ public class ZhandouResultItem : MonoBehaviour
     /// <summary>
     /// 展示其他战斗奖励
     /// </summary>
-    /// <param name="type"></param>
+    /// <param name="numstr"></param>
     /// <param name="n"></param>
-    public void UpdateShow(string type, string n)
+    public void UpdateShow(string numstr, string n)
     {
         itemname.text = n;
-        num.text = type;
+        num.text = numstr;
     }
     /// <summary>
     /// 展示金币，魂魄的奖励
