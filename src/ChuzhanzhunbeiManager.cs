@@ -258,7 +258,7 @@ public class ChuzhanzhunbeiManager : MonoBehaviour
             Debug.Log(2);
             if (uziyan.junliang < 20)
             {
-                AllSTipManager._intance.Add("粮草不足");
+                AllSTipManager._instance.Add("粮草不足");
                 Cancel();
                 return;
             }
@@ -295,7 +295,7 @@ public class ChuzhanzhunbeiManager : MonoBehaviour
             Debug.Log(3);
             if (uziyan.junliang < 20)
             {
-                AllSTipManager._intance.Add("粮草不足");
+                AllSTipManager._instance.Add("粮草不足");
                 Cancel();
                 return;
             }
@@ -317,7 +317,7 @@ public class ChuzhanzhunbeiManager : MonoBehaviour
             Debug.Log(4);
             if (uziyan.junliang < 30)
             {
-                AllSTipManager._intance.Add("粮草不足");
+                AllSTipManager._instance.Add("粮草不足");
                 Cancel();
                 return;
             }

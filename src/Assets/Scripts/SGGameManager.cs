@@ -157,7 +157,7 @@ public class SGGameManager : MonoBehaviour
         }
         if (testpa == "addfriend" || (testpa == "tofriend" && actionstatus != 1))
         {
-            AllSTipManager._intance.Add(Str(result, "pstr"));
+            AllSTipManager._instance.Add(Str(result, "pstr"));
         }
         if (testpa == "agreeaddfriend" || testpa == "disagreeaddfriend")
         {
@@ -251,7 +251,7 @@ public class SGGameManager : MonoBehaviour
         ZhaomuManager._instance.CloseBuyjiangyinInter();
         if (r.Get<int>("actionstatus") != 1)
         {
-            GameSTipManager._intance.Add(Str(r, "pstr"));
+            GameSTipManager._instance.Add(Str(r, "pstr"));
             return;
         }
         SGManager sg = SGManager._instance;
@@ -332,7 +332,7 @@ public class SGGameManager : MonoBehaviour
     {
         if (actionstatus != 1)
         {
-            AllSTipManager._intance.Add(Str(r, "pstr"));
+            AllSTipManager._instance.Add(Str(r, "pstr"));
             return;
         }
         SGManager._instance.GetMyWujiangs(string.Empty, string.Empty, Str(r, "ziyuan"), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
@@ -362,13 +362,13 @@ public class SGGameManager : MonoBehaviour
         }
         if (actionstatus != 1)
         {
-            AllSTipManager._intance.Add(Str(r, "pstr"));
+            AllSTipManager._instance.Add(Str(r, "pstr"));
             return;
         }
         sg.GetMyWujiangs(string.Empty, string.Empty, Str(r, "ziyuan"), string.Empty, Str(r, "dj"), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
         if (Str(r, "pstr2") != string.Empty)
         {
-            AllSTipManager._intance.Add(Str(r, "pstr2"));
+            AllSTipManager._instance.Add(Str(r, "pstr2"));
             shopWindow.SetActive(false);
         }
         if (testpa != "checktimeoutdingdan")
@@ -388,7 +388,7 @@ public class SGGameManager : MonoBehaviour
     {
         if (receipt == string.Empty)
         {
-            AllSTipManager._intance.Add("支付未完成");
+            AllSTipManager._instance.Add("支付未完成");
             return;
         }
         SGManager._instance.AddReceiptList(receipt);
@@ -418,7 +418,7 @@ public class SGGameManager : MonoBehaviour
         }
         if (status != 1)
         {
-            AllSTipManager._intance.Add(Str(r, "pstr"));
+            AllSTipManager._instance.Add(Str(r, "pstr"));
             return;
         }
         if (testpa == "chuzheng")
@@ -484,7 +484,7 @@ public class SGGameManager : MonoBehaviour
         }
         else
         {
-            AllSTipManager._intance.Add(Str(r, "pstr"));
+            AllSTipManager._instance.Add(Str(r, "pstr"));
         }
     }
 
@@ -525,7 +525,7 @@ public class SGGameManager : MonoBehaviour
         }
         if (status != 1 || testpa == "teaminvite")
         {
-            AllSTipManager._intance.Add(Str(r, "pstr"));
+            AllSTipManager._instance.Add(Str(r, "pstr"));
         }
         if (testpa == "sendexcute" || testpa == "teamfight")
         {
@@ -838,7 +838,7 @@ public class SGGameManager : MonoBehaviour
     {
         if (status != 1)
         {
-            AllSTipManager._intance.Add(Str(r, "pstr"));
+            AllSTipManager._instance.Add(Str(r, "pstr"));
             return;
         }
         SGManager sg = SGManager._instance;

@@ -194,7 +194,7 @@ public class SGStartManager : MonoBehaviour {
             char ch = chs[i];
             if (ch == ',')
             {
-                AllSTipManager._intance.Add("不能含有,");
+                AllSTipManager._instance.Add("不能含有,");
                 return;
             }
         }
@@ -205,7 +205,7 @@ public class SGStartManager : MonoBehaviour {
             char ch = chs1[i];
             if (ch == ',')
             {
-                AllSTipManager._intance.Add("不能含有,");
+                AllSTipManager._instance.Add("不能含有,");
                 return;
             }
         }
@@ -220,12 +220,12 @@ public class SGStartManager : MonoBehaviour {
             }
             else
             {
-                AllSTipManager._intance.Add("密码长度不符");
+                AllSTipManager._instance.Add("密码长度不符");
             }
         }
         else
         {
-            AllSTipManager._intance.Add("帐号长度不符");
+            AllSTipManager._instance.Add("帐号长度不符");
         }
 
     }
@@ -262,7 +262,7 @@ public class SGStartManager : MonoBehaviour {
             char ch = chs[i];
             if (ch == ',')
             {
-                AllSTipManager._intance.Add("不能含有,");
+                AllSTipManager._instance.Add("不能含有,");
                 return;
             }
         }
@@ -273,7 +273,7 @@ public class SGStartManager : MonoBehaviour {
             char ch = chs1[i];
             if (ch == ',')
             {
-                AllSTipManager._intance.Add("不能含有,");
+                AllSTipManager._instance.Add("不能含有,");
                 return;
             }
         }
@@ -287,12 +287,12 @@ public class SGStartManager : MonoBehaviour {
             }
             else
             {
-                AllSTipManager._intance.Add("密码长度不符");
+                AllSTipManager._instance.Add("密码长度不符");
             }
         }
         else
         {
-            AllSTipManager._intance.Add("帐号长度不符");
+            AllSTipManager._instance.Add("帐号长度不符");
         }
     }
 
@@ -372,7 +372,7 @@ public class SGStartManager : MonoBehaviour {
     {
         if (createinput.value.Length > 5)
         {
-            AllSTipManager._intance.Add("不能超过5个字");
+            AllSTipManager._instance.Add("不能超过5个字");
             return;
         }
 
@@ -383,13 +383,13 @@ public class SGStartManager : MonoBehaviour {
             char ch = chs[i];
             if (ch == 'x' || ch == 'X')
             {
-                AllSTipManager._intance.Add("不能含有X,x");
+                AllSTipManager._instance.Add("不能含有X,x");
                 return;
             }
         }
         if (!IsHanzi(createinput.value))
         {
-            AllSTipManager._intance.Add("昵称只能是汉字字母和数字组成");
+            AllSTipManager._instance.Add("昵称只能是汉字字母和数字组成");
             return;
         }
         if (createinput.value == string.Empty)
@@ -535,7 +535,7 @@ public class SGStartManager : MonoBehaviour {
             }
             else if (actionstatus == 10)
             {
-                AllSTipManager._intance.Add(pstr);
+                AllSTipManager._instance.Add(pstr);
             }
         }
         else if (testpa == "bindid")
@@ -547,7 +547,7 @@ public class SGStartManager : MonoBehaviour {
             }
             else
             {
-                AllSTipManager._intance.Add(pstr);
+                AllSTipManager._instance.Add(pstr);
             }
         }
         else if (testpa == "idlogin")
@@ -574,7 +574,7 @@ public class SGStartManager : MonoBehaviour {
             }
             else if (actionstatus == 10)
             {
-                AllSTipManager._intance.Add(pstr);
+                AllSTipManager._instance.Add(pstr);
             }
             else if (actionstatus == 110)
             {
@@ -590,7 +590,7 @@ public class SGStartManager : MonoBehaviour {
             }
             else
             {
-                AllSTipManager._intance.Add(pstr);
+                AllSTipManager._instance.Add(pstr);
             }
         }
 

@@ -2,14 +2,14 @@ using UnityEngine;
 using System.Collections.Generic;
 public class AllSTipManager : MonoBehaviour
 {
-	public static AllSTipManager _intance;
+	public static AllSTipManager _instance;
 	public GameObject pref;
 	public GameObject bg;
 	public List<string> lists = new List<string> ();
 	public float waittimer;
 	void Awake ()
 	{
-		_intance = this;
+		_instance = this;
 	}
 	// Use this for initialization
 	void Start ()

@@ -2,12 +2,12 @@ using UnityEngine;
 using System.Collections.Generic;
 public class FightTipManager : MonoBehaviour
 {
-	public static FightTipManager _intance;
+	public static FightTipManager _instance;
 	public GameObject pref;
 	public List<string> lists = new List<string> ();
 	void Awake ()
 	{
-		_intance = this;
+		_instance = this;
 	}
 	// Use this for initialization
 	void Start ()

@@ -82,7 +82,7 @@ public class PvpTeamManager : MonoBehaviour
     {
         if (msg != string.Empty)
         {
-            AllSTipManager._intance.Add(msg);
+            AllSTipManager._instance.Add(msg);
         }
         if (info == string.Empty)
         {

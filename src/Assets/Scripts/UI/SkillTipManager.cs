@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 public class GameSTipManager : MonoBehaviour
 {
-	public static GameSTipManager _intance;
+	public static GameSTipManager _instance;
 	public GameObject pref;
 	public GameObject bg;
 	public List<string> lists = new List<string> ();
 	void Awake ()
 	{
-		_intance = this;
+		_instance = this;
 	}
 	// Use this for initialization
 	void Start ()

@@ -306,15 +306,15 @@ public class TeamManager : MonoBehaviour {
 			return;
 		}
 		if (chooseIndex < 0) {
-			AllSTipManager._intance.Add ("选择一个目标");
+			AllSTipManager._instance.Add ("选择一个目标");
 			return;
 		}
 		if (SGManager._instance.currenTeam.teammateUids [chooseIndex] == SGManager._instance.id) {
-			AllSTipManager._intance.Add ("已经是队长");
+			AllSTipManager._instance.Add ("已经是队长");
 			return;
 		}
 		if (SGManager._instance.currenTeam.teammateUids [chooseIndex] == string.Empty) {
-			AllSTipManager._intance.Add ("选择一个目标");
+			AllSTipManager._instance.Add ("选择一个目标");
 			return;
 		}
 		swteamleader.SetActive (false);

@@ -59,9 +59,9 @@ public class GongdazhudiPref : MonoBehaviour {
 			SGManager._instance.sggame.SetActive(false);
 			SGManager._instance.chuzhan.SetActive(true);
 		}else if(gongdal.text=="失败"){
-			AllSTipManager._intance.Add("无法再次挑战");
+			AllSTipManager._instance.Add("无法再次挑战");
 		}else{
-			AllSTipManager._intance.Add("已击破");
+			AllSTipManager._instance.Add("已击破");
 		}
 	}
 

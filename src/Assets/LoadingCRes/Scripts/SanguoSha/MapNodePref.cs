@@ -78,11 +78,11 @@ public class MapNodePref : MonoBehaviour {
 			node.dia = string.Empty;//只会触发一次，所以用完要清空
 		}else if(node.item!=string.Empty){
 			if (node.item=="破咒符"){
-				AllSTipManager._intance.Add("获得破咒符");
+				AllSTipManager._instance.Add("获得破咒符");
 				SGManager._instance.daojus.Add(new MapDaoju(node.item + "_0_" + node.item + "__0_0_0_1"));
 				node.item = string.Empty;
 			}else if(node.item=="七星刀图"){
-				AllSTipManager._intance.Add("获得七星刀图");
+				AllSTipManager._instance.Add("获得七星刀图");
 				SGManager._instance.daojus.Add(new MapDaoju(node.item + "_0_" + node.item + "__0_0_0_1"));
 				node.item = string.Empty;
 			}
@@ -116,7 +116,7 @@ public class MapNodePref : MonoBehaviour {
 		if (SGManager._instance.currentMap.zhangjieId==0){
 			Node currentnode = SGManager._instance.currentMap.GetCurrentNode();
         	if (currentnode.type=="营寨"&&!SGManager._instance.currentMap.IsMaxHp()){
-        		AllSTipManager._intance.Add("张飞：你需要点击休息来恢复士兵体力");
+        		AllSTipManager._instance.Add("张飞：你需要点击休息来恢复士兵体力");
 				FriendsManager._instance.OpenXiaoquanInter(ZhandouMapManager._instance.restbtn.transform);
         		return;
         	}

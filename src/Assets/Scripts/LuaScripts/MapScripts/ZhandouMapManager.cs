@@ -773,7 +773,7 @@ public class ZhandouMapManager : MonoBehaviour
         }
         else
         {
-            GameSTipManager._intance.Add("此道具不可使用");
+            GameSTipManager._instance.Add("此道具不可使用");
             _instance.daojudescg.SetActive(false);
         }
     }

@@ -930,7 +930,7 @@ public class ZhandouWujiangManager : MonoBehaviour {
 					}
 					else
 					{
-						AllSTipManager._intance.Add("还需要" + (sk.needcd - sk.nowcd) + "回合才可使用");
+						AllSTipManager._instance.Add("还需要" + (sk.needcd - sk.nowcd) + "回合才可使用");
 					}
 				}
 			}
@@ -948,7 +948,7 @@ public class ZhandouWujiangManager : MonoBehaviour {
 					}
 					else
 					{
-						AllSTipManager._intance.Add("还需要" + (sk.needcd - sk.nowcd) + "回合才可使用");
+						AllSTipManager._instance.Add("还需要" + (sk.needcd - sk.nowcd) + "回合才可使用");
 					}
 				}
 			}
