@@ -491,8 +491,7 @@ public class SGGameManager : MonoBehaviour
     // The battle's actions so far, as the answer a battle gives: ZhandouAction records joined by '$'.
     static string Actions()
     {
-        List<string> list = Zhandou._instance.actionlists.ConvertAll(a => a.ToStr());
-        return string.Join("$", list);
+        return string.Join("$", Zhandou._instance.actionlists.ConvertAll(a => a.ToStr()));
     }
 
     // The start of a battle string: my side's teamcode (my place in the team, 1 alone) and the battle's kind.

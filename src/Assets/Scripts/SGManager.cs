@@ -18,7 +18,7 @@ public class SGManager : MonoBehaviour {
     void Awake()
     {
         _instance = this;
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         skillinfo = Resources.Load("sgskillinfo").ToString();
         enemywujianginfo = Resources.Load("sgenemyinfo").ToString();
         Application.targetFrameRate = 120;
@@ -342,7 +342,7 @@ public class SGManager : MonoBehaviour {
     {
         foreach (Suipian sp in userziyuan.suipians)
         {
-            if (sp.name.ToString() == name)
+            if (sp.name == name)
             {
                 return sp;
             }
@@ -591,8 +591,8 @@ public class SGManager : MonoBehaviour {
         if (tks != string.Empty)
         {
             tasks.Clear();
-            string[] tasksss = tks.Split('|');
-            foreach (string s in tasksss)
+            string[] tkss = tks.Split('|');
+            foreach (string s in tkss)
             {
                 tasks.Add(new Task(s));
             }
@@ -601,8 +601,8 @@ public class SGManager : MonoBehaviour {
         if (acs != string.Empty)
         {
             achieves.Clear();
-            string[] acssss = acs.Split('|');
-            foreach (string s in acssss)
+            string[] acss = acs.Split('|');
+            foreach (string s in acss)
             {
                 achieves.Add(new Achieve(s));
             }
@@ -611,12 +611,12 @@ public class SGManager : MonoBehaviour {
         if (umail != string.Empty)
         {
             mails.Clear();
-            string[] mailsss = umail.Split('|');
-            if (mailsss.Length > 1)
+            string[] umails = umail.Split('|');
+            if (umails.Length > 1)
             {
-                for (int i = 1; i < mailsss.Length; i++)
+                for (int i = 1; i < umails.Length; i++)
                 {
-                    mails.Add(new MailInfo(mailsss[i]));
+                    mails.Add(new MailInfo(umails[i]));
                 }
             }
         }
@@ -635,8 +635,7 @@ public class SGManager : MonoBehaviour {
         {
             return string.Empty;
         }
-        s = s.Split('_')[0];
-        return s;
+        return s.Split('_')[0];
     }
 
     public string Get4jiantao(string k)
@@ -647,8 +646,7 @@ public class SGManager : MonoBehaviour {
         {
             return string.Empty;
         }
-        s = s.Split('_')[1];
-        return s;
+        return s.Split('_')[1];
     }
 
     public string currentur = string.Empty;
@@ -784,7 +782,6 @@ public class SGManager : MonoBehaviour {
 
     public void Luxijiazai(GameObject gri, GameObject pre, List<Wujiang> list, string jzt, List<MyWujiangPref> mwjp = null)
     {
-        mwjps = null;
         mwjps = mwjp;
         jztype = jzt;
         List<Wujiang> wjl = new List<Wujiang>();
@@ -1324,17 +1321,17 @@ public class SGManager : MonoBehaviour {
                 MyWujiangsManager._instance.jinshengorjiyilabel.text = "晋升";
             }
         }
-        int jiationh = 1;
+        int jie = 1;
         if (MyWujiangsManager._instance.selectedWJ.skillsp == string.Empty)
         {
-            jiationh = 0;
+            jie = 0;
         }
         else
         {
-            jiationh = int.Parse(MyWujiangsManager._instance.selectedWJ.skillsp.Split('=')[1]);
+            jie = int.Parse(MyWujiangsManager._instance.selectedWJ.skillsp.Split('=')[1]);
         }
-        int maxss = jiationh == 4 ? 0 : jiationh * 50;
-        MyWujiangsManager._instance.jinshengspnum.text = "碎片 " + userziyuan.GetSuipianNumByWjid(MyWujiangsManager._instance.selectedWJ.wujiangid) + "/" + (maxss);
+        int needsp = jie == 4 ? 0 : jie * 50;
+        MyWujiangsManager._instance.jinshengspnum.text = "碎片 " + userziyuan.GetSuipianNumByWjid(MyWujiangsManager._instance.selectedWJ.wujiangid) + "/" + needsp;
     }
 
     public bool HasThisWujiang(string id)
@@ -1359,8 +1356,7 @@ public class SGManager : MonoBehaviour {
         }
         foreach (Suipian sp in userziyuan.suipians)
         {
-            UnityEngine.GameObject obj = NGUITools.AddChild(mysuipiansGrid, suipinpref);
-            obj.GetComponent<WujiangSuipianManager>().Updateshow(sp);
+            NGUITools.AddChild(mysuipiansGrid, suipinpref).GetComponent<WujiangSuipianManager>().Updateshow(sp);
         }
         mysuipiansGrid.GetComponent<UIGrid>().repositionNow = true;
         if (userziyuan.suipians.Count == 0)
@@ -1487,21 +1483,17 @@ public class SGManager : MonoBehaviour {
         }
         int zhengshu = (int)(num * (Mathf.Pow(bl,(60 - (lv + (star - 2) * 5)))));
         int jindu = 1;
-        if (wj.skillsp != string.Empty && wj.skillsp != null && wj.skillsp != "")
+        if (wj.skillsp != string.Empty && wj.skillsp != null)
         {
             jindu = int.Parse(wj.skillsp.Split('=')[1]);
         }
         string[] jxinfo = wj.juexinginfo.Split('=');
-        int jixingpointnum = int.Parse(jxinfo[1]) + int.Parse(jxinfo[3]) + int.Parse(jxinfo[5]) + int.Parse(jxinfo[7]);
-        int shuaixingzenum = jixingpointnum < 10 ? 0 : jixingpointnum < 20 ? 1 : jixingpointnum < 40 ? 2 : 3;
-        int num1 = int.Parse(jxinfo[1]);
-        int jiaquanbinglishangling = (num1 <= 5 ? num1 : (num1 - 5) * 2 + 5) + (shuaixingzenum == 3 ? 5 : 0);
+        int juexingpointnum = int.Parse(jxinfo[1]) + int.Parse(jxinfo[3]) + int.Parse(jxinfo[5]) + int.Parse(jxinfo[7]);
+        int shuaixingzenum = juexingpointnum < 10 ? 0 : juexingpointnum < 20 ? 1 : juexingpointnum < 40 ? 2 : 3;
         int num2 = int.Parse(jxinfo[3]);
         int defshuaixing = num2 + (shuaixingzenum == 3 ? 5 : 0);
         int num3 = int.Parse(jxinfo[5]);
         int temp = (num3 <= 5 ? num3 : (num3 - 5) * 2 + 5) + (shuaixingzenum == 3 ? 5 : 0);
-        int num4 = int.Parse(jxinfo[7]);
-        int spdyizhen = (num3 <= 5 ? num3 : (num3 - 5) * 2 + 5) + (shuaixingzenum == 3 ? 5 : 0);
 
         if (jindu <= 3)
         {
@@ -1853,26 +1845,21 @@ public class SGManager : MonoBehaviour {
         long timechuo = Convert.ToInt64(ts.TotalSeconds); //秒
         timechuo = (timechuo + _instance.timesp) * 10000000;
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        DateTime yt = startTime.Add(new TimeSpan(timechuo));
-        return yt;
+        return startTime.Add(new TimeSpan(timechuo));
     }
 
     public static DateTime GetDateTime(string timechuo)
     {
-        long timechuol = 0;
-        timechuol = (long.Parse(timechuo) + _instance.timesp) * 10000000;
+        long timechuol = (long.Parse(timechuo) + _instance.timesp) * 10000000;
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        DateTime yt = startTime.Add(new TimeSpan(timechuol));
-        return yt;
+        return startTime.Add(new TimeSpan(timechuol));
     }
 
     public static DateTime GetCurrentDateTime(string timechuo)
     {
-        long timechuol = 0;
-        timechuol = long.Parse(timechuo) * 10000000;
+        long timechuol = long.Parse(timechuo) * 10000000;
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        DateTime yt = startTime.Add(new TimeSpan(timechuol));
-        return yt;
+        return startTime.Add(new TimeSpan(timechuol));
     }
 
 
@@ -1975,8 +1962,7 @@ public class SGManager : MonoBehaviour {
 
     public static string MsgStrReplace(string s)
     {
-        s = s.Replace(',', '，').Replace('_', ' ').Replace('|', ' ').Replace('.', '。').Replace(';',' ').Replace(':',' ');
-        return s;
+        return s.Replace(',', '，').Replace('_', ' ').Replace('|', ' ').Replace('.', '。').Replace(';',' ').Replace(':',' ');
     }
 
     public int GetZhuanjingNumByProNameAndLv(string pro,string n,int lv)

@@ -171,9 +171,8 @@ public class SGStartManager : MonoBehaviour {
 
     public string BuildUUid()
     {
-        string uuid = string.Empty;
         DateTime dt = DateTime.Now;
-        uuid = dt.Year + string.Empty + dt.Month + string.Empty + dt.Day + string.Empty + dt.Hour + string.Empty + dt.Minute + string.Empty + SGManager.GetNowTimechuoMill() + string.Empty + UnityEngine.Random.Range(0, 10000);
+        string uuid = dt.Year + string.Empty + dt.Month + string.Empty + dt.Day + string.Empty + dt.Hour + string.Empty + dt.Minute + string.Empty + SGManager.GetNowTimechuoMill() + string.Empty + UnityEngine.Random.Range(0, 10000);
         currentuuid = uuid;
         PlayerPrefs.SetString("sanguouuid", uuid);
         return uuid;
@@ -357,10 +356,9 @@ public class SGStartManager : MonoBehaviour {
         string[] ming2str = ming2.Split(' ');
         string[] ming3str = ming3.Split(' ');
 
-        string name = xingstr[UnityEngine.Random.Range(0, xingstr.Length)] + string.Empty
+        return xingstr[UnityEngine.Random.Range(0, xingstr.Length)] + string.Empty
             + ming2str[UnityEngine.Random.Range(0, ming2str.Length)] + string.Empty
             + ming3str[UnityEngine.Random.Range(0, ming3str.Length)];
-        return name;
     }
 
     public void OnClickSuijiName()
@@ -429,8 +427,7 @@ public class SGStartManager : MonoBehaviour {
 
         foreach (ServerInfo si in servers)
         {
-            GameObject seritem = NGUITools.AddChild(serverGrid, serverPref);
-            seritem.GetComponent<ServerListPref>().UpdateShow(si);
+            NGUITools.AddChild(serverGrid, serverPref).GetComponent<ServerListPref>().UpdateShow(si);
         }
         serverGrid.GetComponent<UIGrid>().repositionNow = true;
     }
@@ -472,8 +469,7 @@ public class SGStartManager : MonoBehaviour {
             { 
                 if (pstr != string.Empty)
                 {
-                    ServerInfo si = new ServerInfo(pstr);
-                    InitMain(si);
+                    InitMain(new ServerInfo(pstr));
                 }
                 else
                 {
@@ -498,8 +494,7 @@ public class SGStartManager : MonoBehaviour {
                 string[] pstrs = pstr.Split('|');
                 foreach (string si in pstrs)
                 {
-                    ServerInfo sif = new ServerInfo(si);
-                    slist.Add(sif);
+                    slist.Add(new ServerInfo(si));
                 }
                 OpenServerList(slist);
             }
