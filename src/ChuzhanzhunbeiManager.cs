@@ -111,8 +111,8 @@ public class ChuzhanzhunbeiManager : MonoBehaviour
             Userziyuan uziyuan = SGManager._instance.userziyuan;
             if (uziyuan.shoubei != string.Empty)
             {
-                string[] shoubeiss = uziyuan.shoubei.Split(',');
-                foreach (string s in shoubeiss)
+                string[] shoubeiids = uziyuan.shoubei.Split(',');
+                foreach (string s in shoubeiids)
                 {
                     Wujiang wj = SGManager._instance.GetWujiangById(s);
                     if (wj == null)
@@ -252,11 +252,11 @@ public class ChuzhanzhunbeiManager : MonoBehaviour
     public void Chuzheng()
     {
         Debug.Log(1);
-        Userziyuan uziyan = SGManager._instance.userziyuan;
+        Userziyuan uziyuan = SGManager._instance.userziyuan;
         if (SGManager._instance.zhandoutype == "zhuxian")
 		{
             Debug.Log(2);
-            if (uziyan.junliang < 20)
+            if (uziyuan.junliang < 20)
             {
                 AllSTipManager._instance.Add("粮草不足");
                 Cancel();
@@ -293,7 +293,7 @@ public class ChuzhanzhunbeiManager : MonoBehaviour
         else if (SGManager._instance.zhandoutype == "juexing")
         {
             Debug.Log(3);
-            if (uziyan.junliang < 20)
+            if (uziyuan.junliang < 20)
             {
                 AllSTipManager._instance.Add("粮草不足");
                 Cancel();
@@ -315,7 +315,7 @@ public class ChuzhanzhunbeiManager : MonoBehaviour
         else if (SGManager._instance.zhandoutype == "jianghun")
         {
             Debug.Log(4);
-            if (uziyan.junliang < 30)
+            if (uziyuan.junliang < 30)
             {
                 AllSTipManager._instance.Add("粮草不足");
                 Cancel();

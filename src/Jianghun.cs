@@ -164,37 +164,32 @@ public class Jianghun
     public int GetProByProType(string pro)
     {
         int s = 0;
-        string p = pro;
-        if (pro1 == p)
+        if (pro1 == pro)
             s += pro1n;
-        else if (pro2 == p)
+        else if (pro2 == pro)
             s += pro2n;
-        else if (pro3 == p)
+        else if (pro3 == pro)
             s += pro3n;
-        else if (pro4 == p)
+        else if (pro4 == pro)
             s += pro4n;
-        if (mpro == p)
+        if (mpro == pro)
             s += mpron;
         return s;
     }
 
     public int GetLevelupExp()
     {
-        int exp = 0;
         int baseN = (star * 500 + 500);
-        exp = baseN + (level * baseN / 2);
-        return exp;
+        return baseN + (level * baseN / 2);
     }
 
     public int GetLevelupExp(int l)
     {
-        int exp = 0;
         int baseN = (star * 500 + 500);
-        exp = baseN + (l * baseN / 2);
-        return exp;
+        return baseN + (l * baseN / 2);
     }
 
-    public int GetQianghuExp()
+    public int GetQianghuaExp()
     {
         int qhexp = star * 250 + 250;
         int exp = 0;
@@ -218,10 +213,9 @@ public class Jianghun
     public int WillLvupNum(int ex)
     {
         int n = this.level;
-        int ex2 = ex;
-        while (ex2 >= GetLevelupExp(n))
+        while (ex >= GetLevelupExp(n))
         {
-            ex2 -= GetLevelupExp(n);
+            ex -= GetLevelupExp(n);
             n++;
         }
         if (n > 15)

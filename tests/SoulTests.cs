@@ -129,9 +129,9 @@ public class SoulTests
     {
         Assert.Equal(1000, Soul(1, 0).GetLevelupExp());
         Assert.Equal(3500 + 5 * 1750, Soul(6, 5).GetLevelupExp());
-        Assert.Equal(750, Soul(2, 0).GetQianghuExp());
-        Assert.Equal(1000 + 1500, Soul(1, 2).GetQianghuExp());
-        Assert.Equal((10000 - 4500) * 80 / 100 + 4500, Soul(1, 5).GetQianghuExp());
+        Assert.Equal(750, Soul(2, 0).GetQianghuaExp());
+        Assert.Equal(1000 + 1500, Soul(1, 2).GetQianghuaExp());
+        Assert.Equal((10000 - 4500) * 80 / 100 + 4500, Soul(1, 5).GetQianghuaExp());
         Assert.Equal(0, Soul(1, 0).WillLvupNum(999));
         Assert.Equal(2, Soul(1, 0).WillLvupNum(2500));
         Assert.Equal(15, Soul(1, 0).WillLvupNum(1000000));

@@ -86,52 +86,48 @@ public class Team  {
 
     public string GetMapname()
     {
-        string mapname = string.Empty;
-
-        string[] tems = zhandoutypeinfo.Split(',');
+        string[] strs = zhandoutypeinfo.Split(',');
         string leixing = string.Empty;
         string ceng = string.Empty;
-        if (tems[0] == "jx1")
+        if (strs[0] == "jx1")
             leixing = "青龙祠";
-        else if (tems[0] == "jx2")
+        else if (strs[0] == "jx2")
             leixing = "白虎祠";
-        else if (tems[0] == "jx3")
+        else if (strs[0] == "jx3")
             leixing = "朱雀祠";
-        else if (tems[0] == "jx4")
+        else if (strs[0] == "jx4")
             leixing = "玄武祠";
-        else if (tems[0] == "jh1")
+        else if (strs[0] == "jh1")
             leixing = "火神殿";
-        else if (tems[0] == "jh2")
+        else if (strs[0] == "jh2")
             leixing = "娲皇宫";
-        else if (tems[0] == "jh3")
+        else if (strs[0] == "jh3")
             leixing = "蚩尤城";
-        else if (tems[0] == "jh4")
+        else if (strs[0] == "jh4")
             leixing = "盘古庙";
 
-        if (tems[1] == "1")
+        if (strs[1] == "1")
             ceng = "第一层";
-        else if (tems[1] == "2")
+        else if (strs[1] == "2")
             ceng = "第二层";
-        else if (tems[1] == "3")
+        else if (strs[1] == "3")
             ceng = "第三层";
-        else if (tems[1] == "4")
+        else if (strs[1] == "4")
             ceng = "第四层";
-        else if (tems[1] == "5")
+        else if (strs[1] == "5")
             ceng = "第五层";
-        else if (tems[1] == "6")
+        else if (strs[1] == "6")
             ceng = "第六层";
-        else if (tems[1] == "7")
+        else if (strs[1] == "7")
             ceng = "第七层";
-        else if (tems[1] == "8")
+        else if (strs[1] == "8")
             ceng = "第八层";
-        else if (tems[1] == "9")
+        else if (strs[1] == "9")
             ceng = "第九层"; 
-        else if (tems[1] == "10")
+        else if (strs[1] == "10")
             ceng = "第十层"; 
 
 
-        mapname = leixing + ceng;
-
-        return mapname;
+        return leixing + ceng;
     }
 }

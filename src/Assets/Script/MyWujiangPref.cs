@@ -169,12 +169,12 @@ public class MyWujiangPref : MonoBehaviour {
 		MyWujiangsManager._instance.selectedWJname.text = wujiangname.text;
 		MyWujiangsManager._instance.selectedWJ = wj;
 		MyWujiangsManager._instance.selectWjLv.text = "Lv."+MyWujiangsManager._instance.selectedWJ.level;
-		int juenumber = 1;
+		int jienumber = 1;
 		if(MyWujiangsManager._instance.selectedWJ.skillsp==string.Empty){
-			MyWujiangsManager._instance.selectWjjie.text=juenumber+"阶";
+			MyWujiangsManager._instance.selectWjjie.text=jienumber+"阶";
 		}else{
-		juenumber = int.Parse(MyWujiangsManager._instance.selectedWJ.skillsp.Split(new char[]{'='})[1]);
-		MyWujiangsManager._instance.selectWjjie.text=juenumber+"阶";
+		jienumber = int.Parse(MyWujiangsManager._instance.selectedWJ.skillsp.Split(new char[]{'='})[1]);
+		MyWujiangsManager._instance.selectWjjie.text=jienumber+"阶";
 		}
 		if (MyWujiangsManager._instance.selectedWJ.zhenying != string.Empty && MyWujiangsManager._instance.selectedWJ.skillsp != string.Empty) {
 			int jie=int.Parse (MyWujiangsManager._instance.selectedWJ.skillsp.Split (new char[]{'='}) [1]);
@@ -183,7 +183,7 @@ public class MyWujiangPref : MonoBehaviour {
 			} else {
 			MyWujiangsManager._instance.jinshengspnum.text = "碎片 " + SGManager._instance.GetSuipianById (wj.wujiangid.ToString ()).num+"/"+0;
 		}
-		if (juenumber == 4) {
+		if (jienumber == 4) {
 			MyWujiangsManager._instance.jinshengorjiyilabel.text="回收记忆";
 			} else {
 			MyWujiangsManager._instance.jinshengorjiyilabel.text="晋升";

@@ -147,7 +147,7 @@ public class MyWujiangsManager : MonoBehaviour
         int exp = selectedJH.exp;
         foreach (Jianghun jh in qianghualist)
         {
-            exp += jh.GetQianghuExp();
+            exp += jh.GetQianghuaExp();
         }
         jhqhlv2.text = jianghunType == "qianghua" ? selectedJH.WillLvupNum(exp).ToString() : string.Empty;
     }

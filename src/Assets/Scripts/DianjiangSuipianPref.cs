@@ -22,25 +22,25 @@ public class DianjiangSuipianPref : MonoBehaviour
         string[] ss=info.Split(',');
         spname.text = ss[0];
 
-        int iii=1;
+        int num=1;
         if (ss[1] == "SSR")
-            iii = 1;
+            num = 1;
         else if (ss[1] == "SR")
         {
-            iii = 2;
+            num = 2;
         }
         else if (ss[1] == "R")
         {
-            iii = 3;
+            num = 3;
         }
         else if (ss[1] == "N")
         {
-            iii = 4;
+            num = 4;
         }
 
         if (ss.Length > 2 && ss[2] == "UP")
-            iii *= 3;
-        spnum.text = "碎片x"+iii;
+            num *= 3;
+        spnum.text = "碎片x"+num;
 
         SGManager.ChangeColor(spname, ss[1], false);
     }

@@ -20,9 +20,9 @@ public class RegisterTest : MonoBehaviour
     public void Inquiry()
     {
         NetWriter.SetUrl();
-        RankData crsc = new RankData();
-        crsc.UserName = "inquiry";
-        Net.Instance.Send(100, Backc, new ActionParam(crsc), true);
+        RankData rankdata = new RankData();
+        rankdata.UserName = "inquiry";
+        Net.Instance.Send(100, Backc, new ActionParam(rankdata), true);
     }
     public void CreateRole()
     {
@@ -31,7 +31,7 @@ public class RegisterTest : MonoBehaviour
         ap["roleName"] = ipt.value;
         ap["Sex"] = 0 + "";
         ap["HeadID"] = "role1";
-        Net.Instance.Send(1005, CreateRoteCallback, ap, true);
+        Net.Instance.Send(1005, CreateRoleCallback, ap, true);
     }
     public void Backc(ActionResult r)
     {
@@ -73,7 +73,7 @@ public class RegisterTest : MonoBehaviour
         }
     }
 
-    void CreateRoteCallback(ActionResult actionResult)
+    void CreateRoleCallback(ActionResult actionResult)
     {
         Debug.Log(1);
         if (actionResult != null)

@@ -10,11 +10,11 @@ public class ZhudiDaoju
 
     public ZhudiDaoju(string info)
     {
-        string[] ses=info.Split(',');
-        id = ses[0];
-        name = ses[1];
-        rate =int.Parse(ses[2]);
-        time = int.Parse(ses[3]);
-        star = int.Parse(ses[4]);
+        string[] strs=info.Split(',');
+        id = strs[0];
+        name = strs[1];
+        rate =int.Parse(strs[2]);
+        time = int.Parse(strs[3]);
+        star = int.Parse(strs[4]);
     }
 }

@@ -113,8 +113,8 @@ public class Wujiang
     public Wujiang(string info,string ismingpian)
     {
         Debug.Log(info);
-        string[] tes = info.Split(':');
-        string[] infos = tes[0].Split('_');
+        string[] strs = info.Split(':');
+        string[] infos = strs[0].Split('_');
         id = infos[0];
         name = infos[1];
         level = int.Parse(infos[2]);
@@ -133,12 +133,12 @@ public class Wujiang
         skill2 = infos[15];
         skill3 = infos[16];
         skillsp = infos[17];
-        jianghunlist[0] = tes[1] == string.Empty ? null : new Jianghun(tes[1]);
-        jianghunlist[1] = tes[2] == string.Empty ? null : new Jianghun(tes[2]);
-        jianghunlist[2] = tes[3] == string.Empty ? null : new Jianghun(tes[3]);
-        jianghunlist[3] = tes[4] == string.Empty ? null : new Jianghun(tes[4]);
-        jianghunlist[4] = tes[5] == string.Empty ? null : new Jianghun(tes[5]);
-        jianghunlist[5] = tes[6] == string.Empty ? null : new Jianghun(tes[6]);
+        jianghunlist[0] = strs[1] == string.Empty ? null : new Jianghun(strs[1]);
+        jianghunlist[1] = strs[2] == string.Empty ? null : new Jianghun(strs[2]);
+        jianghunlist[2] = strs[3] == string.Empty ? null : new Jianghun(strs[3]);
+        jianghunlist[3] = strs[4] == string.Empty ? null : new Jianghun(strs[4]);
+        jianghunlist[4] = strs[5] == string.Empty ? null : new Jianghun(strs[5]);
+        jianghunlist[5] = strs[6] == string.Empty ? null : new Jianghun(strs[6]);
         jhstr = int.Parse(infos[24]);
         jhdef = int.Parse(infos[25]);
         jhhp = int.Parse(infos[26]);

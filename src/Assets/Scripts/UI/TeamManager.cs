@@ -169,8 +169,7 @@ public class TeamManager : MonoBehaviour {
 			Destroy (inviteGrid.transform.GetChild(i).gameObject);
 		}
 		foreach(Friend f in list){
-			GameObject fp = NGUITools.AddChild (inviteGrid,invitePref);
-			fp.GetComponent<InvitePref> ().UpdateShow (f);
+			NGUITools.AddChild (inviteGrid,invitePref).GetComponent<InvitePref> ().UpdateShow (f);
 		}
 		inviteGrid.GetComponent<UIGrid> ().repositionNow = true;
 	}
@@ -212,8 +211,8 @@ public class TeamManager : MonoBehaviour {
 	/// 准备倒数读秒的时差
 	/// </summary>
 	public void CalChazhi(string bztimechuo){
-		long datatimeold = long.Parse (bztimechuo) * 10000;
-		DateTime oldtime = new DateTime (1970, 1, 1).Add (new TimeSpan (datatimeold));
+		long ticks = long.Parse (bztimechuo) * 10000;
+		DateTime oldtime = new DateTime (1970, 1, 1).Add (new TimeSpan (ticks));
 		DateTime nowtime = SGManager.GetNowTime ();
 		chazhi = nowtime - oldtime;
 	}

@@ -62,22 +62,21 @@ public class ZhaomuPrefManager : MonoBehaviour
 		} else {
 			ur.gameObject.SetActive (true);
 		}
-		Wujiang zhaomuWujiang = wj;
 		ur.text = wj.ur;
-		wujiangname.text = zhaomuWujiang.name;
-		SGManager.ChangeColor (ur, zhaomuWujiang.ur, true);
-		if (zhaomuWujiang.ur == "SSR") {
+		wujiangname.text = wj.name;
+		SGManager.ChangeColor (ur, wj.ur, true);
+		if (wj.ur == "SSR") {
 			GetComponent<UISprite> ().color = new Color (1, 0.56f, 0);
-		} else if (zhaomuWujiang.ur == "SP") {
+		} else if (wj.ur == "SP") {
 			GetComponent<UISprite> ().color = new Color (1, 0, 0);
-		} else if (zhaomuWujiang.ur == "SR") {
+		} else if (wj.ur == "SR") {
 			GetComponent<UISprite> ().color = new Color (0.8f, 0, 1);
-		} else if (zhaomuWujiang.ur == "R") {
+		} else if (wj.ur == "R") {
 			GetComponent<UISprite> ().color = new Color (0.01f, 0.38f, 1);
-		} else if (zhaomuWujiang.ur == "N") {
+		} else if (wj.ur == "N") {
 			GetComponent<UISprite> ().color = new Color (0.6f, 0.6f, 0.6f);
 		}
-		if (issp == true) {
+		if (issp) {
 			starG.SetActive (false);
 			sp.gameObject.SetActive (true);
 		} else {
@@ -88,7 +87,7 @@ public class ZhaomuPrefManager : MonoBehaviour
 		if (wj.name == "金魂x50" || wj.name == "原魂x50" || wj.name == "残魂x5") {
 			starG.SetActive (false);
 			sp.gameObject.SetActive (false);
-			SGManager.ChangeColor (wujiangname, zhaomuWujiang.ur, false);
+			SGManager.ChangeColor (wujiangname, wj.ur, false);
 		} else {
 			if (wj.ur == "R") {
 				sp.text = "碎片x" + ((wj.star - 2) * 5 + 5);
@@ -97,9 +96,9 @@ public class ZhaomuPrefManager : MonoBehaviour
 			} else if (wj.ur == "SSR") {
 				sp.text = "碎片x" + ((wj.star - 2) * 25 + 50);
 			}
-			SGManager.ChangeColor (sp, zhaomuWujiang.ur, false);
+			SGManager.ChangeColor (sp, wj.ur, false);
 			for (int i = 0; i < star.Count; i++) {
-				if (i < zhaomuWujiang.star) {
+				if (i < wj.star) {
 					star [i].spriteName = "气黄改";
 				} else {
 					star [i].spriteName = "气灰改";

@@ -63,7 +63,6 @@ public class GuanqiaDescManager : MonoBehaviour {
 				chanchus[i].text = string.Empty;
 			}
 		}
-		Userziyuan u = SGManager._instance.userziyuan;
 		if (SGManager._instance.zhandoutype=="zhuxian"){
 			if (SGManager._instance.piannow==1){
 				pianL.text = "黄巾篇";

@@ -6,7 +6,7 @@ public class JianghunEquipPref : MonoBehaviour {
 	public Jianghun jianghun;
 
 	public UILabel pos;
-	//类型+强化等级
+	//强化等级
 	public UILabel qianghua;
 	//类型
 	public UILabel jhtype;
@@ -88,7 +88,6 @@ public class JianghunEquipPref : MonoBehaviour {
 				}
 			}
 
-			float delta = 0.0130f;//偏移量
 		}
 
 		public void OnClick(){
