@@ -1562,7 +1562,7 @@ public class ZhandouWujiang{
                     List<int> otdems = new List<int>();
                     int jiuzhupos = 0;
                     int spos = 0;
-                    List<ZhandouWujiang> danti4v = new List<ZhandouWujiang>();
+                    List<ZhandouWujiang> dikangdanqis = new List<ZhandouWujiang>();
                     List<ZhandouWujiang> dqs = new List<ZhandouWujiang>();
                     List<ZhandouWujiang> qinglongs = new List<ZhandouWujiang>();
                     List<ZhandouWujiang> zhenlongs = new List<ZhandouWujiang>();//真龙
@@ -1599,7 +1599,7 @@ public class ZhandouWujiang{
                     {
                         bool hit = Xuanyun(zs.dmg, target, 1);
                         if (!hit) {
-                            danti4v.Add(target);
+                            dikangdanqis.Add(target);
                         }
                     }
                     for (int i = 0; i < ts; i++)
@@ -1674,14 +1674,14 @@ public class ZhandouWujiang{
                         {
                             if (!Hunluan(20, target))
                             {
-                                danti4v.Add(target);
+                                dikangdanqis.Add(target);
                             }
                         }
                         else if (zs.skillname == "吞狼")
                         {
                             if (!Hunluan(zs.dmg*2/3, target))
                             {
-                                danti4v.Add(target);
+                                dikangdanqis.Add(target);
                             }
                         }
                         else if (zs.skillname == "破甲")
@@ -1690,7 +1690,7 @@ public class ZhandouWujiang{
                         }
                         if (DamageTo(td, target, out iscrit, out otd, end, out jiuzhupos))
                         {
-                            danti4v.Add(target);
+                            dikangdanqis.Add(target);
                         }
                         if (zs.skillname == "急袭" && iscrit)
                         {
@@ -1710,7 +1710,7 @@ public class ZhandouWujiang{
                             bool hit = Xuanyun(10, target, 1);
                             if (!hit)
                             {
-                                danti4v.Add(target);
+                                dikangdanqis.Add(target);
                             }
                         }
                         //毒计
@@ -1718,7 +1718,7 @@ public class ZhandouWujiang{
                         {
                             if (!Derest(100, 50, target))
                             {
-                                danti4v.Add(target);
+                                dikangdanqis.Add(target);
                             }
                         }
                         while (otd > 0 && target.GetDun() != null)
@@ -1751,27 +1751,27 @@ public class ZhandouWujiang{
                         if (zs.smalltype == "hunluan1") {
                             if (!Hunluan(100, target))
                             {
-                                danti4v.Add(target);
+                                dikangdanqis.Add(target);
                             }
                         }
                         else if (zs.smalltype == "1duandestr20") {
                             if (!DeStr(100, 20, target))
                             {
-                                danti4v.Add(target);
+                                dikangdanqis.Add(target);
                             }
                         }
                         else if (zs.smalltype == "1duandestr205")
                         {
                             if (!DeStr(50, 20, target))
                             {
-                                danti4v.Add(target);
+                                dikangdanqis.Add(target);
                             }
                         }
                         else if (zs.smalltype == "1duandestr40")
                         {
                             if (!DeStr(100, 40, target))
                             {
-                                danti4v.Add(target);
+                                dikangdanqis.Add(target);
                             }
                         }
                         else if (zs.smalltype == "1duanlatiao") {
@@ -1954,7 +1954,7 @@ public class ZhandouWujiang{
                                     bool hit = Shuimian(20, target);
                                     if (!hit)
                                     {
-                                        danti4v.Add(target);
+                                        dikangdanqis.Add(target);
                                     }
                                     if (hit)
                                     {
@@ -1966,7 +1966,7 @@ public class ZhandouWujiang{
                                     bool hit = Xuanyun(8, target, 1);
                                     if (!hit)
                                     {
-                                        danti4v.Add(target);
+                                        dikangdanqis.Add(target);
                                     }
                                     if (hit)
                                     {
@@ -1978,7 +1978,7 @@ public class ZhandouWujiang{
                                     bool hit = Hunluan(15, target);
                                     if (!hit)
                                     {
-                                        danti4v.Add(target);
+                                        dikangdanqis.Add(target);
                                     }
                                     if (hit)
                                     {
@@ -2079,7 +2079,7 @@ public class ZhandouWujiang{
                     for (int i = 0; i < otdsems.Count; i++)
                     {
                         if (otdems[i] > 0) {
-                            Aoediaoxue(otdsems[i], otdems[i], danti4v, dqs, qinglongs, zhenlongs, huangtians, ref jiuzhupos);
+                            Aoediaoxue(otdsems[i], otdems[i], dikangdanqis, dqs, qinglongs, zhenlongs, huangtians, ref jiuzhupos);
                         }
                     }
                     if (spos > 0 && skill2.skillname == "江东之虎")
@@ -2092,7 +2092,7 @@ public class ZhandouWujiang{
                                 zws.Add(zw);
                             }
                         }
-                        Aoediaoxue(zws, spos, danti4v, dqs, qinglongs, zhenlongs, huangtians, ref jiuzhupos);
+                        Aoediaoxue(zws, spos, dikangdanqis, dqs, qinglongs, zhenlongs, huangtians, ref jiuzhupos);
                         RemoveBuff("zuiwo");
                     }
                     if (Zhandou._instance.isOver())
@@ -2126,7 +2126,7 @@ public class ZhandouWujiang{
                         }
                     }
                     //浑身是胆发动
-                    foreach (ZhandouWujiang zw in danti4v)
+                    foreach (ZhandouWujiang zw in dikangdanqis)
                     {
                         if (zw.skill2.skillname == "浑身是胆")
                         {
@@ -2218,7 +2218,7 @@ public class ZhandouWujiang{
                     List<ZhandouWujiang> dqs = new List<ZhandouWujiang>();
                     List<ZhandouWujiang> qinglongs = new List<ZhandouWujiang>();
                     List<ZhandouWujiang> zhenlongs = new List<ZhandouWujiang>();//真龙
-                    List<ZhandouWujiang> danti4v = new List<ZhandouWujiang>();
+                    List<ZhandouWujiang> dikangdanqis = new List<ZhandouWujiang>();
                     List<ZhandouWujiang> huangtians = new List<ZhandouWujiang>();
                     List<List<ZhandouWujiang>> otdsems = new List<List<ZhandouWujiang>>();
                     List<int> otdems = new List<int>();
@@ -2293,7 +2293,7 @@ public class ZhandouWujiang{
                                 {
                                     if (!Hunluan(zs.dmg*4/10, en))
                                     {
-                                        danti4v.Add(en);
+                                        dikangdanqis.Add(en);
                                     }
                                 }
                                 else if (zs.skillname == "小霸王")
@@ -2308,7 +2308,7 @@ public class ZhandouWujiang{
                                 }
                                 if (DamageTo(otd, en, out iscrit, out int totd, end, out jiuzhupos))
                                 {
-                                    danti4v.Add(en);
+                                    dikangdanqis.Add(en);
                                 }
                                 if (zs.skillname == "称帝")
                                 {
@@ -2321,7 +2321,7 @@ public class ZhandouWujiang{
                                 {
                                     if (!Xuanyun(20+ (GetSpd()- en.GetSpd()>=5 ? (GetSpd() - en.GetSpd()) / 5:0), en, 1))
                                     {
-                                        danti4v.Add(en);
+                                        dikangdanqis.Add(en);
                                     }
                                     totd = totd * (100 + (en.GetSpd() - GetSpd() > 0 ? (en.GetSpd() - GetSpd()) * 2 : 0)) / 100;
                                     if (zs.skillname == "威震合肥" && UnityEngine.Random.Range(0, 100) < 20) {
@@ -2453,14 +2453,14 @@ public class ZhandouWujiang{
                                 }
                                 if (zs.smalltype == "zhenlong2" && UnityEngine.Random.Range(0, 100) < 10) {
                                     if (!Xuanyun(500, en, 1)) {
-                                        danti4v.Add(en);
+                                        dikangdanqis.Add(en);
                                     }
                                 }
                                 if (zs.smalltype == "zhenlong3" && UnityEngine.Random.Range(0, 100) < 20)
                                 {
                                     if (!Xuanyun(500, en, 1))
                                     {
-                                        danti4v.Add(en);
+                                        dikangdanqis.Add(en);
                                     }
                                 }
                                 if (skill2.smalltype == "zhengfu")
@@ -2609,7 +2609,7 @@ public class ZhandouWujiang{
                                         bool hit = Shuimian(20, en);
                                         if (!hit)
                                         {
-                                            danti4v.Add(en);
+                                            dikangdanqis.Add(en);
                                         }
                                         if (hit)
                                         {
@@ -2621,7 +2621,7 @@ public class ZhandouWujiang{
                                         bool hit = Xuanyun(8, en, 1);
                                         if (!hit)
                                         {
-                                            danti4v.Add(en);
+                                            dikangdanqis.Add(en);
                                         }
                                         if (hit)
                                         {
@@ -2633,7 +2633,7 @@ public class ZhandouWujiang{
                                         bool hit = Hunluan(15, en);
                                         if (!hit)
                                         {
-                                            danti4v.Add(en);
+                                            dikangdanqis.Add(en);
                                         }
                                         if (hit)
                                         {
@@ -2703,7 +2703,7 @@ public class ZhandouWujiang{
                     {
                         if (otdems[i] > 0)
                         {
-                            Aoediaoxue(otdsems[i], otdems[i], danti4v, dqs, qinglongs, zhenlongs, huangtians, ref jiuzhupos);
+                            Aoediaoxue(otdsems[i], otdems[i], dikangdanqis, dqs, qinglongs, zhenlongs, huangtians, ref jiuzhupos);
                         }
                     }
                     //救主
@@ -2729,7 +2729,7 @@ public class ZhandouWujiang{
                         }
                     }
                     //浑身是胆发动
-                    foreach (ZhandouWujiang zw in danti4v)
+                    foreach (ZhandouWujiang zw in dikangdanqis)
                     {
                         if (zw.skill2.skillname == "浑身是胆")
                         {
