@@ -1035,8 +1035,7 @@ public class ZhandouWujiang{
         if (skill2.smalltype == "zaiqi" && iscrit) {
             AdZaiqi(1,0);
         }
-        bool isdikang = false;
-        isdikang = BeidongSkillXiaoguo(target);
+        bool isdikang = BeidongSkillXiaoguo(target);
         //天独
         if (target.skill2.smalltype == "tiandu") {
             td = Math.Max(0, td - target.hpmaxnow * 3 / 100);
